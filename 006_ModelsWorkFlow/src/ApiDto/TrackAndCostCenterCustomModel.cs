@@ -1,0 +1,8 @@
+namespace Models.WorkFlow.ApiDto
+{
+    public class TrackAndCostCenterCustomModel
+    {
+        public ApiTrackModel trackNavigation { get; set; }
+        public string CostCenter { get; set; }
+    }
+}
