@@ -1,0 +1,8 @@
+namespace Models.Personal
+{
+    public class EmployeeModel
+    {
+        public int EmployeeCode { get; set; }
+        public string EMail { get; set; }
+    }
+}
