@@ -14,15 +14,11 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.Data.SqlClient;
-using Telerik.Reporting;
-using Telerik.Reporting.Processing;
 using ReportParameterModel = Models.Common.ReportParameterModel;
 using System.Net.Http;
 using DAL.WorkFlow;
 using DALTATOArchitectureBase;
 using AutoMapper;
-using RazorEngine;
-using RazorEngine.Templating;
 
 namespace BLL.Common
 {

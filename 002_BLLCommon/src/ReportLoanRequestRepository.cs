@@ -12,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Data.SqlClient;
-using RazorEngine.Compilation.ImpromptuInterface;
 using System.Data;
 
 namespace BLL.Common

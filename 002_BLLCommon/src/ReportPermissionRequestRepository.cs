@@ -5,7 +5,6 @@ using Dapper;
 using System.Collections.Generic;
 using System.Linq;
 using Models.Base;
-using SST.Utilities;
 using Models.WorkFlow;
 using System.Text;
 using BLL.Base;
