@@ -1,0 +1,289 @@
+import java.sql.*;
+import java.util.*;
+
+/** Turns a T-SQL batch into H2 statements: splitting, and the few rewrites of what H2 lacks. */
+final class TSql
+{
+    /** SET options of SQL Server that H2 doesn't have; they are accepted and ignored (NOCOUNT is kept). */
+    static final Set<String> OPTIONS = Set.of("NOCOUNT", "ANSI_NULLS", "ANSI_PADDING", "ANSI_WARNINGS",
+        "ANSI_NULL_DFLT_ON", "QUOTED_IDENTIFIER", "ARITHABORT", "XACT_ABORT", "TRANSACTION", "DATEFORMAT",
+        "DATEFIRST", "LANGUAGE", "TEXTSIZE", "CONCAT_NULL_YIELDS_NULL", "NUMERIC_ROUNDABORT",
+        "DEADLOCK_PRIORITY", "LOCK_TIMEOUT", "IMPLICIT_TRANSACTIONS", "IDENTITY_INSERT", "FMTONLY",
+        "NO_BROWSETABLE", "STATISTICS", "ROWCOUNT", "CURSOR_CLOSE_ON_COMMIT");
+    /** Words after which a statement keyword continues the statement instead of starting one. */
+    static final Set<String> CONTINUES = Set.of("UNION", "ALL", "EXCEPT", "INTERSECT", "MINUS", "AS", "FOR",
+        "THEN", "ELSE", "ON", "OF", "AFTER", "BEFORE", "INSTEAD", "INTO", "NOT", ",", "(");
+    static final Set<String> DDL = Set.of("CREATE", "ALTER", "GRANT", "REVOKE", "DENY");
+    static final Set<String> MAIN = Set.of("SELECT", "INSERT", "UPDATE", "DELETE", "MERGE");
+    static volatile Map<String, String> schemas = Map.of();
+
+    static final class Sql
+    {
+        final StringBuilder text = new StringBuilder();
+        final List<Object> args = new ArrayList<>();
+    }
+
+    /** Words, [names], "names", 'strings', N'strings', $$bodies$$, comments, blanks, single characters. */
+    static List<String> tokens(String s)
+    {
+        List<String> out = new ArrayList<>();
+        int n = s.length();
+        for (int i = 0, j; i < n; i = j)
+        {
+            char c = s.charAt(i);
+            char d = i + 1 < n ? s.charAt(i + 1) : 0;
+            j = i + 1;
+            if (Character.isWhitespace(c))
+                while (j < n && Character.isWhitespace(s.charAt(j))) j++;
+            else if (c == '-' && d == '-')
+                while (j < n && s.charAt(j) != '\n') j++;
+            else if ((c == '/' && d == '*') || (c == '$' && d == '$'))
+                j = (j = s.indexOf(c == '/' ? "*/" : "$$", i + 2)) < 0 ? n : j + 2;
+            else if (c == '\'' || c == '"' || c == '[' || ((c == 'N' || c == 'n') && d == '\''))
+            {
+                char close = c == '[' ? ']' : c == '"' ? '"' : '\'';
+                if (d == '\'' && c != '\'')
+                    j++;
+                while (j < n)
+                    if (s.charAt(j++) == close)
+                    {
+                        if (j < n && s.charAt(j) == close) j++;
+                        else break;
+                    }
+            }
+            else if (word(c))
+                while (j < n && (word(s.charAt(j)) || s.charAt(j) == '$')) j++;
+            out.add(s.substring(i, j));
+        }
+        return out;
+    }
+
+    static boolean word(char c)
+    {
+        return Character.isLetterOrDigit(c) || c == '_' || c == '@' || c == '#';
+    }
+
+    static boolean blank(String t)
+    {
+        return Character.isWhitespace(t.charAt(0)) || t.startsWith("--") || t.startsWith("/*");
+    }
+
+    static boolean isName(String t)
+    {
+        char c = t.charAt(0);
+        return c == '[' || c == '"' || Character.isLetter(c) || c == '_' || c == '#';
+    }
+
+    static String name(String t)
+    {
+        char c = t.charAt(0);
+        return c == '[' ? t.substring(1, t.length() - 1).replace("]]", "]")
+            : c == '"' ? t.substring(1, t.length() - 1).replace("\"\"", "\"") : t;
+    }
+
+    static String up(String t)
+    {
+        return t.toUpperCase(Locale.ROOT);
+    }
+
+    /** The k-th non-blank token of t, upper case, or "". */
+    static String word(List<String> t, int k)
+    {
+        for (String x : t)
+            if (!blank(x) && k-- == 0)
+                return up(x);
+        return "";
+    }
+
+    static int next(List<String> t, int i)
+    {
+        for (i++; i < t.size() && blank(t.get(i)); i++) ;
+        return i;
+    }
+
+    static int close(List<String> t, int open)
+    {
+        int depth = 0;
+        for (int i = open; i < t.size(); i++)
+            if (t.get(i).equals("(")) depth++;
+            else if (t.get(i).equals(")") && --depth == 0) return i;
+        return t.size() - 1;
+    }
+
+    static void refreshSchemas(Connection c) throws SQLException
+    {
+        Map<String, String> m = new HashMap<>();
+        try (Statement s = c.createStatement();
+             ResultSet r = s.executeQuery("SELECT SCHEMA_NAME FROM INFORMATION_SCHEMA.SCHEMATA"))
+        {
+            while (r.next())
+                m.put(r.getString(1).toLowerCase(Locale.ROOT), r.getString(1));
+        }
+        schemas = m;
+    }
+
+    /**
+     * Splits a batch at ';', at GO lines and where T-SQL starts a new statement without a separator
+     * (e.g. "INSERT ... VALUES (...) SELECT ...", "DELETE ... \n DELETE ..."). DECLAREs become SETs.
+     */
+    static List<List<String>> split(List<String> toks)
+    {
+        List<List<String>> out = new ArrayList<>();
+        List<String> cur = new ArrayList<>();
+        String first = null, prev = null;
+        int depth = 0;
+        boolean values = false, main = false, lineStart = true;
+        for (String t : toks)
+        {
+            if (blank(t))
+            {
+                lineStart |= t.indexOf('\n') >= 0;
+                cur.add(t);
+                continue;
+            }
+            String u = up(t);
+            boolean sep = depth == 0 && (t.equals(";") || (u.equals("GO") && lineStart));
+            if (sep || (depth == 0 && first != null && starts(u, first, prev, values, main)))
+            {
+                flush(out, cur);
+                cur = new ArrayList<>();
+                first = null;
+                if (sep)
+                    continue;
+            }
+            if (t.equals("(")) depth++;
+            else if (t.equals(")")) depth--;
+            if (first == null)
+            {
+                first = u;
+                values = false;
+                main = !u.equals("WITH");
+            }
+            else if (depth == 0 && u.equals("VALUES"))
+                values = true;
+            else if (depth == 0 && MAIN.contains(u))
+                main = true;
+            cur.add(t);
+            prev = u;
+            lineStart = false;
+        }
+        flush(out, cur);
+        return out;
+    }
+
+    static boolean starts(String u, String first, String prev, boolean values, boolean main)
+    {
+        boolean cont = CONTINUES.contains(prev) && (!prev.equals("ON") || DDL.contains(first)); // ON DELETE ...
+        switch (u)
+        {
+            case "SELECT":
+                return main && !cont && !(first.equals("INSERT") && !values);
+            case "INSERT": case "UPDATE": case "DELETE": case "MERGE":
+                return main && !cont && !Set.of("MERGE", "GRANT", "REVOKE", "DENY").contains(first);
+            case "SET":
+                return !cont && !Set.of("UPDATE", "MERGE", "WITH").contains(first) && !DDL.contains(first);
+            case "DECLARE": case "EXEC": case "EXECUTE": case "PRINT": case "TRUNCATE": case "BEGIN":
+            case "COMMIT": case "ROLLBACK": case "SAVE":
+                return !cont && !DDL.contains(first);
+            case "CREATE":
+                return !cont;
+            case "DROP": case "ALTER":
+                return !cont && !first.equals("ALTER");
+            default:
+                return false;
+        }
+    }
+
+    static void flush(List<List<String>> out, List<String> cur)
+    {
+        String w = word(cur, 0);
+        if (w.equals("DECLARE"))
+            declare(out, cur);
+        else if (!w.isEmpty())
+            out.add(cur);
+    }
+
+    /** DECLARE @a type [= value], ... becomes SET @a = CAST(value AS type) per variable (H2 session variables). */
+    static void declare(List<List<String>> out, List<String> t)
+    {
+        int i = next(t, -1) + 1;
+        while (i < t.size())
+        {
+            int depth = 0, eq = -1, end = i;
+            for (; end < t.size(); end++)
+            {
+                String x = t.get(end);
+                if (x.equals("(")) depth++;
+                else if (x.equals(")")) depth--;
+                else if (depth == 0 && x.equals(",")) break;
+                else if (depth == 0 && x.equals("=") && eq < 0) eq = end;
+            }
+            int v = next(t, i - 1), ty = next(t, v);
+            if (ty < t.size() && up(t.get(ty)).equals("AS"))
+                ty = next(t, ty);
+            if (ty >= (eq < 0 ? end : eq))
+                break; // no type: left for H2 to report
+            String type = String.join("", t.subList(ty, eq < 0 ? end : eq)).trim();
+            String value = eq < 0 ? "NULL" : String.join("", t.subList(eq + 1, end));
+            out.add(tokens("SET " + t.get(v) + " = CAST(" + value + " AS " + type + ")"));
+            i = end + 1;
+        }
+    }
+
+    /**
+     * One statement to H2: INSERT without INTO, @@ROWCOUNT and friends, parameters (as typed '?'),
+     * schema names in any case, database-qualified names (db.schema.table), COUNT and SUM typed as SQL Server types them.
+     */
+    static Sql rewrite(List<String> t, Map<String, Session.Param> params, long rowCount, boolean inTran)
+    {
+        Sql q = new Sql();
+        Map<Integer, Integer> closeCasts = new HashMap<>();
+        int firstWord = next(t, -1);
+        for (int i = 0; i < t.size(); i++)
+        {
+            String x = t.get(i), u = up(x);
+            int n = next(t, i);
+            String nx = n < t.size() ? up(t.get(n)) : "";
+            if (i == firstWord && u.equals("INSERT") && !nx.equals("INTO"))
+                x = x + " INTO";
+            else if (u.startsWith("@@"))
+                x = u.equals("@@ROWCOUNT") ? String.valueOf(rowCount) : u.equals("@@IDENTITY") ? "SCOPE_IDENTITY()"
+                    : u.equals("@@TRANCOUNT") ? (inTran ? "1" : "0") : u.equals("@@ERROR") ? "0"
+                    : u.equals("@@SPID") ? "51" : u.equals("@@VERSION") ? "'Microsoft SQL Server " + Session.VERSION + " (H2)'" : x;
+            else if (x.startsWith("@") && params != null && params.containsKey(u))
+            {
+                Session.Param p = params.get(u);
+                x = "CAST(? AS " + p.cast + ")";
+                q.args.add(p.value);
+            }
+            else if (u.equals("SUM") && nx.equals("("))
+                x = "MSSQL_SUM";
+            else if (u.equals("COUNT_BIG"))
+                x = "COUNT";
+            else if (u.equals("COUNT") && nx.equals("("))
+            {
+                int end = close(t, n), over = next(t, end);
+                if (over < t.size() && up(t.get(over)).equals("OVER") && next(t, over) < t.size() && t.get(next(t, over)).equals("("))
+                    end = close(t, next(t, over));
+                closeCasts.merge(end, 1, Integer::sum);
+                x = "CAST(" + x;
+            }
+            else if (isName(x) && i + 2 < t.size() && t.get(i + 1).equals("."))
+            {
+                String exact = schemas.get(name(x).toLowerCase(Locale.ROOT));
+                if (exact == null && i + 3 < t.size() && isName(t.get(i + 2)) && t.get(i + 3).equals(".")
+                    && schemas.containsKey(name(t.get(i + 2)).toLowerCase(Locale.ROOT)))
+                {
+                    i++;
+                    continue;
+                }
+                if (exact != null && !exact.equals(name(x)))
+                    x = "\"" + exact + "\"";
+            }
+            q.text.append(x);
+            for (int k = closeCasts.getOrDefault(i, 0); k > 0; k--)
+                q.text.append(" AS INT)");
+        }
+        return q;
+    }
+}

@@ -1,0 +1,2 @@
+-- Shared seed data of the tests: loaded by tests/Database/SqlServerFixture.cs after the scripts
+-- of Database/, in file-name order with any other tests/data/*.sql. Rows go here as tests need them.
