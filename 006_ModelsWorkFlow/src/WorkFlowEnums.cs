@@ -73,4 +73,126 @@ namespace Models.WorkFlow
         Approved = 1,
         Refused = 2
     }
+
+    /// <summary>
+    /// Request types a delegation can cover (WF_RequestType ids); Request is the vacation request.
+    /// </summary>
+    public enum RequestType
+    {
+        Request = 1,
+        CombinedVacationRequest = 1,
+        Disclaimer = 11
+    }
+
+    /// <summary>
+    /// Request types by WF_RequestType id, with the final-approval tracks of overtime and
+    /// rest-day compensation.
+    /// </summary>
+    public enum RequestTypesEnum
+    {
+        VacationRequest = 1,
+        PermissionRequest = 2,
+        OverTimeRequest = 3,
+        AirTicketRequest = 4,
+        FingerPrintRequest = 5,
+        NewHireRequest = 6,
+        ResignationRequest = 7,
+        CasualRequest = 8,
+        LoanRequest = 9,
+        PromotionRequest = 10,
+        DisclaimerRequest = 11,
+        PenaltyRequest = 13,
+        NewEmployeesRequest = 14,
+        CompensationRequestForADayOfRest = 18,
+        ChangeDayoffRequest = 33,
+        CompensationRequestFinalDayRestApp = 34,
+        OverTimeRequestFinalSignature = 35
+    }
+
+    /// <summary>
+    /// A signature's decision (its Approved column).
+    /// </summary>
+    public enum ApprovalStatus
+    {
+        NA = 0,
+        Approved = 1,
+        Returned = 3
+    }
+
+    public enum ApprovalTypeEnum
+    {
+        Approve = 1,
+        Reject = 2
+    }
+
+    public enum DepartmentApproval
+    {
+        Waiting = 0
+    }
+
+    public enum HRApproval
+    {
+        Waiting = 0
+    }
+
+    public enum DepartmentApprovalEnum
+    {
+        Reject = 2
+    }
+
+    public enum LoanMainTypeEnum
+    {
+        Add = 0,
+        Cancel = 1
+    }
+
+    public enum LoanTypeEnum
+    {
+        Monthly = 1,
+        Cumulative = 2
+    }
+
+    /// <summary>
+    /// When a new cumulative loan may follow the last one: after it is repaid (TakeRole) or a
+    /// number of years or months after it.
+    /// </summary>
+    public enum RepeatLoanTypeEnums
+    {
+        TakeRole = 1,
+        YearlyRest = 2,
+        MonthlyRest = 3
+    }
+
+    public enum UserTypeEnum
+    {
+        Specific_User = 3
+    }
+
+    /// <summary>
+    /// Result of checking a track's default and bridge settings against the other tracks.
+    /// </summary>
+    public enum ValidationResult
+    {
+        Success = 0,
+        Another_Track_Has_Default_Settings = 1,
+        Another_Track_Has_Bridge_Settings = 2,
+        Another_Track_Has_Default_And_Bridge_Settings = 3
+    }
+
+    /// <summary>
+    /// Overtime types by OvertimeTypeCode, and the WFMethodOFCalculateOvertime setting values
+    /// (by day type, per hour, open law).
+    /// </summary>
+    public enum EnumOvertimeType
+    {
+        WorkingDay = 1,
+        DayOff = 2,
+        Holiday = 3,
+        MorningTime = 4,
+        EveningTime = 5,
+        EveningTime2 = 6,
+        Composite = 7,
+        OverTimePerHour = 2,
+        OpenLaw = 3
+    }
 }

@@ -41,10 +41,9 @@ namespace Models.WorkFlow
 
     public class RequestTypeModel
     {
-    }
-
-    public class TrackModel
-    {
+        public int RequestTypeId { get; set; }
+        public string RequestTypeName { get; set; }
+        public string RequestTypeNameEn { get; set; }
     }
 
     public class SaveAirTicketModel

@@ -40,6 +40,7 @@ namespace Tests.Database
             server = Start("java", $"-cp {Quote(classes + ":" + H2)} SqlServer {port} "
                 + Quote(Path.Combine(RepoRoot, "Database")) + " " + Quote(Path.Combine(RepoRoot, "tests", "data")));
             WaitUntilListening(port);
+            Mapping.Init();
             ConnectionString = $"Data Source=127.0.0.1,{port};Initial Catalog=HRWorkflow;User ID=sa;Password=test;";
         }
 

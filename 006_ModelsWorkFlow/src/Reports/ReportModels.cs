@@ -461,6 +461,12 @@ namespace Models.WorkFlow
     public class DisclaimerRequestSignatureModel
     {
         public int UserCode { get; set; }
+        public int? UserTypeCode { get; set; }
+        public int RequestCode { get; set; }
+        public int RequestTypeId { get; set; }
+        public int StepNumber { get; set; }
+        public byte Turn { get; set; }
+        public byte Approved { get; set; }
         public DateTime? SignatureDate { get; set; }
         public string UserName { get; set; }
         public string ApprovalName { get; set; }

@@ -36,5 +36,6 @@ namespace Models.WorkFlow.Resources
 
         public static string SectionNameLabel => ResourceManager.GetString("SectionNameLabel", resourceCulture);
         public static string SectionNameLabelAr => ResourceManager.GetString("SectionNameLabelAr", resourceCulture);
+        public static string ReplacementEmployeeCodeLabel => ResourceManager.GetString("ReplacementEmployeeCodeLabel", resourceCulture);
     }
 }

@@ -54,6 +54,9 @@ namespace Models.Common
     {
         public int SecurityUserCode { get; set; }
         public byte LocationCode { get; set; }
+        public string LocationName { get; set; }
+        public string LocationNameAr { get; set; }
+        public bool IsMainLocation { get; set; }
     }
 
     public class SecUserGeneralTypeModel

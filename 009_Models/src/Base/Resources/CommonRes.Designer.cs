@@ -35,5 +35,7 @@ namespace Models.Base.Resources
         }
 
         public static string BranchLabel => ResourceManager.GetString("BranchLabel", resourceCulture);
+        public static string Female => ResourceManager.GetString("Female", resourceCulture);
+        public static string Male => ResourceManager.GetString("Male", resourceCulture);
     }
 }

@@ -38,5 +38,9 @@ namespace Models.Base.Resources
         public static string MsgCantDeleteMasterReqTableData => ResourceManager.GetString("MsgCantDeleteMasterReqTableData", resourceCulture);
         public static string MsgInvalidHijriDateFormat => ResourceManager.GetString("MsgInvalidHijriDateFormat", resourceCulture);
         public static string RebootSystemSavedSuccessWithErrorInSomeRows => ResourceManager.GetString("RebootSystemSavedSuccessWithErrorInSomeRows", resourceCulture);
+        public static string EmployeeInTrackNotFound => ResourceManager.GetString("EmployeeInTrackNotFound", resourceCulture);
+        public static string GeneralError => ResourceManager.GetString("GeneralError", resourceCulture);
+        public static string MsgUserDelegatorNotActive => ResourceManager.GetString("MsgUserDelegatorNotActive", resourceCulture);
+        public static string MsgUserNotActive => ResourceManager.GetString("MsgUserNotActive", resourceCulture);
     }
 }

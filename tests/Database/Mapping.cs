@@ -1,0 +1,26 @@
+using AutoMapper;
+
+namespace Tests.Database
+{
+    /// <summary>
+    /// Registers every part's AutoMapper maps once per run, as the host program does at start.
+    /// </summary>
+    static class Mapping
+    {
+        static readonly object Gate = new object();
+        static bool initialized;
+
+        public static void Init()
+        {
+            lock (Gate)
+            {
+                if (initialized)
+                    return;
+                Mapper.Initialize(cfg =>
+                {
+                });
+                initialized = true;
+            }
+        }
+    }
+}
