@@ -3,9 +3,6 @@ using Domain.Appraisal;
 using Models.Appraisal;
 using Models.Base;
 using Models.Common;
-using Models.Common.Service.Response;
-using SST.Utilities;
-using SST.Utilities.Extensions;
 using SSTArchitectureBase.Application.Services;
 using System.Collections.Generic;
 

@@ -14,7 +14,6 @@ using DAL.Common;
 using Models.WorkFlow;
 using SSTArchitectureBase.ExtensionMethods;
 using System.Data.Entity.SqlServer;
-using ArrayExtension = BLL.Base.ArrayExtension;
 using Models.Common;
 using Models.Common.DynamicForm;
 

@@ -2,7 +2,6 @@ using Dapper;
 using DAL.Personal;
 using Models.Attendance;
 using Models.Personal;
-using Models.Personal.Vacation;
 using Models.WorkFlow;
 using BLL.Base;
 using System;
@@ -11,12 +10,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
-using Models.Attendance.LoanEmployee;
 using Models.Base;
 using BLL.Common;
-using Models.PaySys;
 using Models.Base.Resources;
-using Models.Administration.ControlsSettings;
 using DAL.Common;
 
 namespace BLL.Personal

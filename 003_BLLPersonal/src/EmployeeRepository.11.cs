@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using BLL.Base;
-using DAL.Base;
 using DAL.Common;
 using Models.Personal;
 using DALTATOArchitectureBase.ExtensionMethods;

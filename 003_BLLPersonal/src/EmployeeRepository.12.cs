@@ -15,7 +15,6 @@ using DALTATOWeb.Helper;
 using Models.Attendance;
 using DAL.Common;
 using Models.Base;
-using Utility;
 using Models.Personal;
 using DAL.Base45;
 

@@ -1,13 +1,6 @@
 using Dapper;
 using DAL.Personal;
 using Models.Personal;
-using Models.Personal.Critirias;
-using Models.TimeAttendance;
-using DALTATO.Utilities.Helpers;
-using DALTATO.Utilities.Models;
-using DALTATO.Utilities.Models.Enums;
-using DALTATOWeb.Helper.Models;
-using DALTATOWeb.Helper.Paging;
 using System;
 using System.Collections.Generic;
 using System.Data;

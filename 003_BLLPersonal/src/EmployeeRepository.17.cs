@@ -33,7 +33,7 @@ namespace BLL.Personal
             List<int> statusList;
             using (IDbConnection connection = new SqlConnection(ConnectionString))
             {
-                statusList = connection.Query<int>("SELECT HRStatusCode from HRStatus where HRActive=1", null, null, true).ToList();
+                statusList = connection.Query<int>("SELECT HRStatusCode from HRStatus where HRActive=1", (object)null, null, true).ToList();
             }
             DateTime todayDate = DateTime.Today.Date;
             // With no taskDate, every task row counts, so "has tasks" means any task on any date.

@@ -10,7 +10,6 @@ using Models.Base;
 using Models.Common;
 using Models.Personal;
 using DALTATOArchitectureBase.ExtensionMethods;
-using DALTATOWeb.Helper.ExtensionMethods;
 using DAL.Common;
 using DALTATOWeb.Helper;
 using Models.WorkFlow;

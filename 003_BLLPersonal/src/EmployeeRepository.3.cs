@@ -24,7 +24,7 @@ namespace BLL.Personal
             // LanguageId 1 selects Arabic names everywhere below. For any other language, an
             // employee whose Arabic_Name is null is filtered out, so this method returns null for
             // them.
-            var records = LanguageId == 1? _dbContext.Employees.Where(p => p.EmployeeCode == id): _dbContext.Employees.Where(p => p.EmployeeCode == id && p.Arabic_Name != null);
+            var records = (int)LanguageId == 1? _dbContext.Employees.Where(p => p.EmployeeCode == id): _dbContext.Employees.Where(p => p.EmployeeCode == id && p.Arabic_Name != null);
             // Each lookup runs as a subquery inside the same database query. A missing lookup row
             // gives null for that name. The manager label joins code and name with a hyphen, so
             // manager code 42 gives "42-" followed by the name.
@@ -45,7 +45,7 @@ namespace BLL.Personal
                 HiringDateHijri = s.HiringDateHijri,
                 ContractExpireDate = s.ContractExpireDate,
                 ContractDate = s.ContractDate,
-                ContractName =_dbContext.Contracts.Where(p => p.ContractCode == (int?)s.ContractCode).Select(p=>LanguageId == 1? p.Arabic_Name:p.Name).FirstOrDefault(),
+                ContractName =_dbContext.Contracts.Where(p => p.ContractCode == (int?)s.ContractCode).Select(p=>(int)LanguageId == 1? p.Arabic_Name:p.Name).FirstOrDefault(),
 
                 LevelCode =s.LevelCode,
                 ContractCode = s.ContractCode,
@@ -55,14 +55,14 @@ namespace BLL.Personal
                 ResidenceNumber =_dbContext.EmployeesExtends.Where(x=> x.EmployeeExtendCode == s.EmployeeCode).Select(e => e.ResidenceNumber).FirstOrDefault(),
                 ManagerCode = _dbContext.EmployeesExtends.Where(x => x.EmployeeExtendCode == s.EmployeeCode).Select(e => e.ManagerCode).FirstOrDefault(),
 
-                LocationName = _dbContext.Locations.Where(p => p.LocationCode == (int?)s.LocationCode).Select(p => LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
-                LevelName = _dbContext.Levels.Where(p => p.LevelCode == (int?)s.LevelCode).Select(p => LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
-                PositionName = _dbContext.Positions.Where(p => p.PositionCode == s.PositionCode).Select(p => LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
-                NationalityName = LanguageId == 1 ? _dbContext.Nationalities.Where(p => p.NationalityCode == (int?)s.NationalityCode).Select(p => p.Arabic_Name).FirstOrDefault() : _dbContext.Nationalities.Where(p => p.NationalityCode == (int?)s.NationalityCode).Select(p => p.Name).FirstOrDefault(),
-                DivisionName = _dbContext.Divisions.Where(p => p.DivisionCode == s.DivisionCode).Select(p => LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault() ,
-                DepartmentName = _dbContext.Departments.Where(p => p.DepartmentCode == s.DepartmentCode).Select(p => LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
-                SectionName = _dbContext.Sections.Where(p => p.SectionCode == s.SectionCode).Select(p => LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
-                ManagerSectionName = _dbContext.Sections.Where(p => p.SectionCode == s.SectionCode).Select(p => p.ManagerCode).Select(managerCode => _dbContext.Employees.Where(employee => employee.EmployeeCode == managerCode).Select(employee => LanguageId == 1 ? employee.EmployeeCode + "-" + employee.Arabic_Name : employee.EmployeeCode + "-" + employee.Name).FirstOrDefault()).FirstOrDefault()
+                LocationName = _dbContext.Locations.Where(p => p.LocationCode == (int?)s.LocationCode).Select(p => (int)LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
+                LevelName = _dbContext.Levels.Where(p => p.LevelCode == (int?)s.LevelCode).Select(p => (int)LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
+                PositionName = _dbContext.Positions.Where(p => p.PositionCode == s.PositionCode).Select(p => (int)LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
+                NationalityName = (int)LanguageId == 1 ? _dbContext.Nationalities.Where(p => p.NationalityCode == (int?)s.NationalityCode).Select(p => p.Arabic_Name).FirstOrDefault() : _dbContext.Nationalities.Where(p => p.NationalityCode == (int?)s.NationalityCode).Select(p => p.Name).FirstOrDefault(),
+                DivisionName = _dbContext.Divisions.Where(p => p.DivisionCode == s.DivisionCode).Select(p => (int)LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault() ,
+                DepartmentName = _dbContext.Departments.Where(p => p.DepartmentCode == s.DepartmentCode).Select(p => (int)LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
+                SectionName = _dbContext.Sections.Where(p => p.SectionCode == s.SectionCode).Select(p => (int)LanguageId == 1 ? p.Arabic_Name : p.Name).FirstOrDefault(),
+                ManagerSectionName = _dbContext.Sections.Where(p => p.SectionCode == s.SectionCode).Select(p => p.ManagerCode).Select(managerCode => _dbContext.Employees.Where(employee => employee.EmployeeCode == managerCode).Select(employee => (int)LanguageId == 1 ? employee.EmployeeCode + "-" + employee.Arabic_Name : employee.EmployeeCode + "-" + employee.Name).FirstOrDefault()).FirstOrDefault()
             });
             // The query only runs here. It throws if two employees share the code.
             return model.SingleOrDefault();

@@ -5,12 +5,8 @@ using BLL.Base;
 using DAL.Personal;
 using System.Linq.Expressions;
 using Models.Personal;
-using DALTATOUtility;
 using System.Data.Entity;
-using DALTATOArchitectureBase.ConstantsDefinitions;
 using BLL.Common;
-using Common;
-using DALTATOUtilities;
 using DALTATOArchitectureBase.ExtensionMethods;
 
 namespace BLL.Personal

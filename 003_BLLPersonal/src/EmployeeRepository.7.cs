@@ -12,7 +12,6 @@ using Dapper;
 using System.Linq;
 using System.Linq.Expressions;
 using DAL.Common;
-using DALTATOUtility;
 
 #endregion
 

@@ -10,13 +10,9 @@ using DAL.Personal;
 using DALTATOArchitectureBase.ExtensionMethods;
 using DALTATO.Utilities;
 using Models.Personal;
-using BLL.Common.Configurations;
 using DAL.Common;
 using BLL.Base;
 using Models.Common;
-using DAL.Attendance;
-using Models.Lookup;
-using DAL.Base;
 using DALTATOWeb.Helper;
 using Dapper;
 

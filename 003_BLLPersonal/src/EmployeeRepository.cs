@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALTATO.Utilities.CultureInfo;
 using AutoMapper;
 using BLL.Base;
 using DAL.Personal;

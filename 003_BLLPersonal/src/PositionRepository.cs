@@ -6,7 +6,6 @@ using System.Linq;
 using BLL.Base;
 using BLL.Common;
 using Models.Base;
-using DALTATOArchitectureBase.Logger;
 using Models.Personal;
 using Models.Common;
 using DAL.Personal;

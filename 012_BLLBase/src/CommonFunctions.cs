@@ -44,6 +44,29 @@ namespace BLL.Base
         }
 
         /// <summary>
+        /// Whether the application reads the payroll system's own database: the IsReadFromPayRoll
+        /// app setting of the host's config file ("true"/"false"), false when missing.
+        /// </summary>
+        public static bool IsReadFromPayRoll()
+        {
+            bool value;
+            return bool.TryParse(ConfigurationManager.AppSettings["IsReadFromPayRoll"], out value) && value;
+        }
+
+        /// <summary>
+        /// The date a search text stands for (dd/MM/yyyy, d/M/yyyy, yyyy/MM/dd or yyyy-MM-dd), or
+        /// null when the text is not a date.
+        /// </summary>
+        public static DateTime? TryParseStringToDate(string text)
+        {
+            DateTime date;
+            var formats = new[] { "dd/MM/yyyy", "d/M/yyyy", "yyyy/MM/dd", "yyyy-MM-dd" };
+            if (DateTime.TryParseExact(text?.Trim(), formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+                return date;
+            return null;
+        }
+
+        /// <summary>
         /// Days of the month in the current year; month 13 is the next January, as callers pass
         /// "month + 1" after December.
         /// </summary>

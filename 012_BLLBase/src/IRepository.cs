@@ -1,13 +1,12 @@
 namespace BLL.Base
 {
     /// <summary>
-    /// Read, add, edit and delete of one kind of record; Add returns the new key.
+    /// The read by key that every repository offers. Each repository adds its own add, edit and
+    /// delete, whose shapes differ (most return the new int key, PositionRepository's Add the new
+    /// position code, EmployeeRepository has none).
     /// </summary>
     public interface IRepository<TModel, TKey>
     {
         TModel GetById(TKey id);
-        int Add(TModel model);
-        void Edit(TModel model);
-        void Delete(TKey id);
     }
 }

@@ -232,6 +232,13 @@ final class Session implements Runnable
             done(token, more, 0, 0);
             return;
         }
+        if (w.equals("IF"))
+        {
+            runIf(t, params, token, more);
+            return;
+        }
+        if (w.equals("EXEC") || w.equals("EXECUTE"))
+            t = TSql.exec(t);
         TSql.Sql q = TSql.rewrite(t, params, rowCount, tranDepth > 0);
         try (PreparedStatement st = db.prepareStatement(q.text.toString()))
         {
@@ -253,6 +260,31 @@ final class Session implements Runnable
             if (TSql.DDL.contains(w) || w.equals("DROP"))
                 TSql.refreshSchemas(db);
         }
+    }
+
+    /** IF cond BEGIN ... END [ELSE BEGIN ... END]: the condition is asked of H2, then the chosen block's statements run. */
+    void runIf(List<String> t, Map<String, Param> params, int token, int more) throws SQLException
+    {
+        List<List<String>> parts = TSql.ifParts(t);
+        List<String> test = new ArrayList<>(TSql.tokens("SELECT CASE WHEN "));
+        test.addAll(parts.get(0));
+        test.addAll(TSql.tokens(" THEN 1 ELSE 0 END"));
+        TSql.Sql q = TSql.rewrite(test, params, rowCount, tranDepth > 0);
+        boolean yes;
+        try (PreparedStatement st = db.prepareStatement(q.text.toString()))
+        {
+            for (int i = 0; i < q.args.size(); i++)
+                st.setObject(i + 1, q.args.get(i));
+            try (ResultSet r = st.executeQuery())
+            {
+                yes = r.next() && r.getInt(1) == 1;
+            }
+        }
+        List<List<String>> body = TSql.split(parts.get(yes ? 1 : 2));
+        for (int k = 0; k < body.size(); k++)
+            exec(body.get(k), params, token, k + 1 < body.size() ? more | MORE : more);
+        if (body.isEmpty())
+            done(token, more, 0, 0);
     }
 
     /** A result set: all rows are read first (a decimal of no fixed scale takes that of its values). */

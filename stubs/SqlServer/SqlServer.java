@@ -24,7 +24,8 @@ import java.util.stream.*;
 public final class SqlServer
 {
     static final String URL = "jdbc:h2:mem:sqlserver;MODE=MSSQLServer;DATABASE_TO_UPPER=FALSE;"
-        + "CASE_INSENSITIVE_IDENTIFIERS=TRUE;IGNORECASE=TRUE;DB_CLOSE_DELAY=-1;LOCK_TIMEOUT=10000";
+        + "CASE_INSENSITIVE_IDENTIFIERS=TRUE;IGNORECASE=TRUE;DB_CLOSE_DELAY=-1;LOCK_TIMEOUT=10000"
+        + ";NON_KEYWORDS=YEAR,MONTH"; // column names in SQL Server, keywords in H2
 
     public static void main(String[] args) throws Exception
     {
@@ -39,6 +40,9 @@ public final class SqlServer
             s.execute("CREATE SCHEMA IF NOT EXISTS dbo");
             s.execute("CREATE ALIAS IF NOT EXISTS dbo.SERVERPROPERTY FOR \"SqlServer.serverProperty\"");
             s.execute("CREATE AGGREGATE IF NOT EXISTS dbo.MSSQL_SUM FOR \"SqlServer$Sum\"");
+            s.execute("CREATE ALIAS IF NOT EXISTS dbo.SYSDATETIME FOR \"SqlServer.sysDateTime\"");
+            s.execute("CREATE ALIAS IF NOT EXISTS dbo.MSSQL_FORMAT FOR \"SqlServer.format\"");
+            s.execute("CREATE ALIAS IF NOT EXISTS dbo.MSSQL_PARSE FOR \"SqlServer.parse\"");
         }
         TSql.refreshSchemas(boot);
         Session loader = new Session(null);
@@ -118,6 +122,40 @@ public final class SqlServer
             case "servername": case "machinename": return "localhost";
             default: return null;
         }
+    }
+
+    public static java.sql.Timestamp sysDateTime()
+    {
+        return new java.sql.Timestamp(System.currentTimeMillis());
+    }
+
+    /** Date patterns of CONVERT's styles (as far as the project's SQL uses them). */
+    static final Map<Integer, String> STYLES = Map.of(101, "MM/dd/yyyy", 102, "yyyy.MM.dd", 103, "dd/MM/yyyy", 104, "dd.MM.yyyy",
+        105, "dd-MM-yyyy", 108, "HH:mm:ss", 111, "yyyy/MM/dd", 112, "yyyyMMdd", 120, "yyyy-MM-dd HH:mm:ss", 23, "yyyy-MM-dd");
+
+    static java.time.format.DateTimeFormatter style(int style)
+    {
+        String p = STYLES.get(style);
+        if (p == null)
+            throw new IllegalArgumentException("CONVERT style " + style + " is not supported by this SQL Server replacement");
+        return java.time.format.DateTimeFormatter.ofPattern(p);
+    }
+
+    /** CONVERT(varchar, date, style). */
+    public static String format(java.sql.Timestamp v, int style)
+    {
+        return v == null ? null : v.toLocalDateTime().format(style(style));
+    }
+
+    /** CONVERT(date type, text, style). */
+    public static java.sql.Timestamp parse(String v, int style)
+    {
+        if (v == null)
+            return null;
+        java.time.temporal.TemporalAccessor a = style(style).parse(v.trim());
+        java.time.LocalDate d = a.query(java.time.temporal.TemporalQueries.localDate());
+        java.time.LocalTime t = a.query(java.time.temporal.TemporalQueries.localTime());
+        return java.sql.Timestamp.valueOf((d == null ? java.time.LocalDate.of(1900, 1, 1) : d).atTime(t == null ? java.time.LocalTime.MIDNIGHT : t));
     }
 
     /** SUM as SQL Server types it: int for int, smallint and tinyint (H2 gives bigint), bigint for bigint. */

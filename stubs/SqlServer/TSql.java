@@ -131,8 +131,8 @@ final class TSql
         List<List<String>> out = new ArrayList<>();
         List<String> cur = new ArrayList<>();
         String first = null, prev = null;
-        int depth = 0;
-        boolean values = false, main = false, lineStart = true;
+        int depth = 0, block = 0; // block: open BEGIN/CASE of an IF statement
+        boolean values = false, main = false, lineStart = true, ifOpen = false;
         for (String t : toks)
         {
             if (blank(t))
@@ -142,8 +142,11 @@ final class TSql
                 continue;
             }
             String u = up(t);
-            boolean sep = depth == 0 && (t.equals(";") || (u.equals("GO") && lineStart));
-            if (sep || (depth == 0 && first != null && starts(u, first, prev, values, main)))
+            boolean inIf = "IF".equals(first) && depth == 0;
+            if (inIf && ifOpen && (u.equals("BEGIN") || u.equals("CASE")))
+                block++;
+            boolean sep = depth == 0 && (t.equals(";") || (u.equals("GO") && lineStart)) && !(inIf && ifOpen);
+            if (sep || (depth == 0 && first != null && (inIf ? !ifOpen && !u.equals("ELSE") : starts(u, first, prev, values, main))))
             {
                 flush(out, cur);
                 cur = new ArrayList<>();
@@ -158,7 +161,13 @@ final class TSql
                 first = u;
                 values = false;
                 main = !u.equals("WITH");
+                ifOpen = u.equals("IF");
+                block = 0;
             }
+            else if (inIf && u.equals("ELSE") && block == 0)
+                ifOpen = true;
+            else if (inIf && u.equals("END") && --block == 0)
+                ifOpen = false;
             else if (depth == 0 && u.equals("VALUES"))
                 values = true;
             else if (depth == 0 && MAIN.contains(u))
@@ -194,6 +203,137 @@ final class TSql
         }
     }
 
+    /** IF cond BEGIN a END [ELSE BEGIN b END]: cond, a and b (empty when absent). */
+    static List<List<String>> ifParts(List<String> t)
+    {
+        List<List<String>> parts = new ArrayList<>();
+        int i = next(t, -1) + 1, depth = 0;
+        for (int k = i; k < t.size() && parts.isEmpty(); k++)
+        {
+            String u = up(t.get(k));
+            if (u.equals("(")) depth++;
+            else if (u.equals(")")) depth--;
+            else if (depth == 0 && u.equals("BEGIN"))
+            {
+                parts.add(t.subList(i, k));
+                i = k;
+            }
+        }
+        while (parts.size() < 3 && i < t.size())
+        {
+            int block = 0, k = i;
+            for (; k < t.size(); k++)
+            {
+                String u = up(t.get(k));
+                if (u.equals("BEGIN") || u.equals("CASE")) block++;
+                else if (u.equals("END") && --block == 0) break;
+            }
+            parts.add(t.subList(Math.min(i + 1, k), k));
+            i = next(t, k);
+            if (i < t.size() && up(t.get(i)).equals("ELSE"))
+                i = next(t, i);
+            else
+                break;
+        }
+        while (parts.size() < 3)
+            parts.add(List.of());
+        return parts;
+    }
+
+    /** EXEC[UTE] proc [@name =] value, ... becomes CALL proc(value, ...), the values in the order given. */
+    static List<String> exec(List<String> t)
+    {
+        int n = next(t, next(t, -1)), k = n;
+        StringBuilder call = new StringBuilder("CALL ");
+        for (; k < t.size() && !blank(t.get(k)); k++)
+            call.append(t.get(k));
+        call.append('(');
+        int depth = 0;
+        boolean argStart = true;
+        for (k = next(t, k - 1); k < t.size(); k++)
+        {
+            String x = t.get(k);
+            if (x.equals("(")) depth++;
+            else if (x.equals(")")) depth--;
+            if (argStart && x.startsWith("@") && next(t, k) < t.size() && t.get(next(t, k)).equals("="))
+            {
+                k = next(t, k);
+                argStart = false;
+                continue;
+            }
+            if (depth == 0 && x.equals(";"))
+                break;
+            argStart = depth == 0 && x.equals(",") || (argStart && blank(x));
+            call.append(x);
+        }
+        return tokens(call.append(')').toString());
+    }
+
+    /** DATEADD/DATEDIFF taking a date as a number of days since 1900-01-01 (0, or DATEDIFF's result) as SQL Server does. */
+    static List<String> dates(List<String> src)
+    {
+        List<String> t = new ArrayList<>(src);
+        String zero = "TIMESTAMP '1900-01-01 00:00:00'";
+        for (int i = t.size() - 1; i >= 0; i--)
+        {
+            String u = up(t.get(i));
+            int o = next(t, i);
+            if (!(u.equals("DATEADD") || u.equals("DATEDIFF")) || o >= t.size() || !t.get(o).equals("("))
+                continue;
+            int c = close(t, o), depth = 0;
+            List<Integer> commas = new ArrayList<>();
+            for (int k = o + 1; k < c; k++)
+                if (t.get(k).equals("(")) depth++;
+                else if (t.get(k).equals(")")) depth--;
+                else if (depth == 0 && t.get(k).equals(",")) commas.add(k);
+            if (commas.size() != 2)
+                continue;
+            for (int a : new int[] {commas.get(0), commas.get(1)})
+            {
+                int v = next(t, a), end = next(t, v);
+                boolean date = u.equals("DATEDIFF") || a == commas.get(1);
+                if (date && t.get(v).equals("0") && (end == c || end == commas.get(1)))
+                    t.set(v, zero);
+                else if (date && u.equals("DATEADD") && up(t.get(v)).equals("DATEDIFF"))
+                {
+                    t.set(v, "DATEADD(DAY, " + t.get(v));
+                    t.set(c, ", " + zero + "))");
+                }
+            }
+        }
+        return t;
+    }
+
+    /**
+     * CONVERT(type, value, style): to text, the value formatted in the style (MSSQL_FORMAT); to a
+     * date type, the text parsed in the style (MSSQL_PARSE) and cast.
+     */
+    static List<String> styles(List<String> t)
+    {
+        for (int i = t.size() - 1; i >= 0; i--)
+        {
+            int o = next(t, i);
+            if (!up(t.get(i)).equals("CONVERT") || o >= t.size() || !t.get(o).equals("("))
+                continue;
+            int c = close(t, o), depth = 0;
+            List<Integer> commas = new ArrayList<>();
+            for (int k = o + 1; k < c; k++)
+                if (t.get(k).equals("(")) depth++;
+                else if (t.get(k).equals(")")) depth--;
+                else if (depth == 0 && t.get(k).equals(",")) commas.add(k);
+            if (commas.size() != 2)
+                continue;
+            String type = String.join("", t.subList(o + 1, commas.get(0))).trim();
+            boolean text = up(type).matches("N?(VAR)?CHAR.*");
+            t.set(i, text ? "MSSQL_FORMAT" : "CAST(MSSQL_PARSE");
+            for (int k = o + 1; k <= commas.get(0); k++)
+                t.set(k, " ");
+            if (!text)
+                t.set(c, ") AS " + type + ")");
+        }
+        return t;
+    }
+
     static void flush(List<List<String>> out, List<String> cur)
     {
         String w = word(cur, 0);
@@ -225,6 +365,8 @@ final class TSql
                 break; // no type: left for H2 to report
             String type = String.join("", t.subList(ty, eq < 0 ? end : eq)).trim();
             String value = eq < 0 ? "NULL" : String.join("", t.subList(eq + 1, end));
+            if (up(type).matches("(SMALL)?DATE(TIME2?)?") && eq >= 0)
+                value = "REPLACE(" + value + ", '/', '-')"; // SQL Server reads yyyy/MM/dd text as a date
             out.add(tokens("SET " + t.get(v) + " = CAST(" + value + " AS " + type + ")"));
             i = end + 1;
         }
@@ -237,6 +379,7 @@ final class TSql
     static Sql rewrite(List<String> t, Map<String, Session.Param> params, long rowCount, boolean inTran)
     {
         Sql q = new Sql();
+        t = styles(dates(t));
         Map<Integer, Integer> closeCasts = new HashMap<>();
         int firstWord = next(t, -1);
         for (int i = 0; i < t.size(); i++)
@@ -256,6 +399,10 @@ final class TSql
                 x = "CAST(? AS " + p.cast + ")";
                 q.args.add(p.value);
             }
+            else if (x.matches("'(1[89]|[2-9]\\d)\\d\\d/\\d\\d/\\d\\d( [0-9:.]+)?'"))
+                x = x.replace('/', '-'); // a Gregorian date written yyyy/MM/dd, as SQL Server reads it
+            else if (x.startsWith("@") && x.length() > 1)
+                x = "@\"" + u.substring(1) + "\""; // a variable: quoted, as its name may be an H2 keyword (@from)
             else if (u.equals("SUM") && nx.equals("("))
                 x = "MSSQL_SUM";
             else if (u.equals("COUNT_BIG"))

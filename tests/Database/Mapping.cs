@@ -18,6 +18,10 @@ namespace Tests.Database
                     return;
                 Mapper.Initialize(cfg =>
                 {
+                    BLL.Common.CommonAutoMapperConfig.Configure(cfg);
+                    BLL.Personal.PersonalAutoMapperConfig.Configure(cfg);
+                    BLL.Appraisal.AppraisalAutoMapperConfig.Configure(cfg);
+                    NotificationService.NotificationAutoMapperConfig.Configure(cfg);
                 });
                 initialized = true;
             }

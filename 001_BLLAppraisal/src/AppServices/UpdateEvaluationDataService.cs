@@ -15,7 +15,7 @@ using System.Text;
 
 namespace BLL.Appraisal.AppServices
 {
-    public class UpdateEvaluationDataService : IUpdateEvaluationDataService
+    public partial class UpdateEvaluationDataService : IUpdateEvaluationDataService
     {
         private readonly IRepository<EmployeeEvaluation> _employeeEvaluationRepository;
         private readonly IRepository<Employee> _employeeRepository;

@@ -100,6 +100,9 @@ namespace Models.Appraisal
         public int CreatedBy { get; set; }
         public DateTime CreationDate { get; set; }
         public string CreationDateHijri { get; set; }
+        public string PositionName { get; set; }
+        public string DepartmentName { get; set; }
+        public string DivisionName { get; set; }
     }
 
     public class EmployeeEvaluationCategoryModel
@@ -210,8 +213,15 @@ namespace Models.Appraisal
         public string Arabic_Name { get; set; }
     }
 
+    /// <summary>
+    /// Which evaluations the evaluation-data screen lists; a null field doesn't filter.
+    /// </summary>
     public class PositionsAppraisalElementSrch
     {
+        public int? EvaluationTypeCode { get; set; }
+        public int? EvaluationPeriodCode { get; set; }
+        public string DepartmentCode { get; set; }
+        public string PositionCode { get; set; }
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using DALTATOArchitectureBase.Paging;
@@ -16,12 +17,28 @@ namespace DALTATOArchitectureBase.ExtensionMethods
         }
 
         /// <summary>
+        /// The same for lists and other in-memory sequences.
+        /// </summary>
+        public static IEnumerable<T> WhereIf<T>(this IEnumerable<T> source, bool condition, Func<T, bool> predicate)
+        {
+            return condition ? source.Where(predicate) : source;
+        }
+
+        /// <summary>
         /// Counts the whole query, orders it by the requested sort columns and takes one page.
         /// Entity Framework pages only ordered queries, so a request on an entity set needs a sort.
         /// </summary>
         public static PagingResult<T> ToPagingResult<T>(this IQueryable<T> query, PagingRequest pagingRequest)
         {
-            var result = new PagingResult<T> { TotalCount = query.Count() };
+            return ToPagingResult(query, pagingRequest, query.Count());
+        }
+
+        /// <summary>
+        /// As above, with the count of the whole query already known to the caller.
+        /// </summary>
+        public static PagingResult<T> ToPagingResult<T>(this IQueryable<T> query, PagingRequest pagingRequest, int totalCount)
+        {
+            var result = new PagingResult<T> { TotalCount = totalCount };
             var sort = pagingRequest?.Sort ?? new SortObject[0];
             for (int i = 0; i < sort.Length; i++)
             {

@@ -20,6 +20,7 @@ namespace DAL.Common
         {
         }
 
+        public DbSet<AC_SecurityUserExportAuthority> AC_SecurityUserExportAuthority { get; set; }
         public DbSet<Basis> Basis { get; set; }
         public DbSet<CandidacySetup> CandidacySetups { get; set; }
         public DbSet<CandidacySetupMonth> CandidacySetupMonths { get; set; }
@@ -30,16 +31,22 @@ namespace DAL.Common
         public DbSet<DefaultPagesForParentMenu> DefaultPagesForParentMenu { get; set; }
         public DbSet<EmailTemplateType> EmailTemplateTypes { get; set; }
         public DbSet<EmployeeFiltering> EmployeeFilterings { get; set; }
+        public DbSet<EmployeeMobileAppData> EmployeeMobileAppDatas { get; set; }
         public DbSet<Employee> Employees { get; set; }
+        public DbSet<Personal.EmployeesExtend> EmployeesExtend { get; set; }
+        public DbSet<HRStatus> HRStatus { get; set; }
         public DbSet<LookupTable> LookupTables { get; set; }
         public DbSet<MobileDevice> MobileDevices { get; set; }
         public DbSet<MobileNotificationTemplate> MobileNotificationTemplates { get; set; }
         public DbSet<MobileNotificationType> MobileNotificationTypes { get; set; }
+        public DbSet<Personal.Nationality> Nationalities { get; set; }
         public DbSet<Notification> Notifications { get; set; }
         public DbSet<NotificationUser> NotificationUsers { get; set; }
         public DbSet<Parameter> Parameters { get; set; }
         public DbSet<ParameterReport> ParameterReports { get; set; }
         public DbSet<PaySlipNotification> PaySlipNotifications { get; set; }
+        public DbSet<Personal.Position> Positions { get; set; }
+        public DbSet<PositionsGroup> PositionsGroups { get; set; }
         public DbSet<ReportCountry> ReportCountries { get; set; }
         public DbSet<ReportGroupColumn> ReportGroupColumns { get; set; }
         public DbSet<ReportGroupTable> ReportGroupTables { get; set; }
@@ -52,6 +59,7 @@ namespace DAL.Common
         public DbSet<ReportsGroup> ReportsGroups { get; set; }
         public DbSet<ReportVariableFormula> ReportVariableFormulas { get; set; }
         public DbSet<SecurityGroupDetail> SecurityGroupDetails { get; set; }
+        public DbSet<SecurityUserAuthority> SecurityUserAuthorities { get; set; }
         public DbSet<SecurityUser> SecurityUsers { get; set; }
         public DbSet<SecurityUserBranch> SecurityUserBranches { get; set; }
         public DbSet<SecurityUserDetail> SecurityUserDetails { get; set; }
@@ -59,6 +67,7 @@ namespace DAL.Common
         public DbSet<SecurityUserEmployee> SecurityUserEmployees { get; set; }
         public DbSet<SecurityUserLocation> SecurityUserLocations { get; set; }
         public DbSet<SecUserGeneralType> SecUserGeneralTypes { get; set; }
+        public DbSet<Tasks> Tasks { get; set; }
         public DbSet<TimeSheet> TimeSheets { get; set; }
         public DbSet<UserModifyAttendance> UserModifyAttendances { get; set; }
         public DbSet<UserType> UserTypes { get; set; }

@@ -144,6 +144,7 @@ namespace DAL.Common
         public int UserTypeCode { get; set; }
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
+        public bool? HaveEmployee { get; set; }
     }
 
     public class MobileDevice
@@ -168,6 +169,9 @@ namespace DAL.Common
         public byte? HRStatusCode { get; set; }
         public string DivisionCode { get; set; }
         public byte? LevelCode { get; set; }
+        public string SectionCode { get; set; }
+        public int? NationalityCode { get; set; }
+        public DateTime? ResignationDate { get; set; }
     }
 
     public class Location
@@ -176,5 +180,7 @@ namespace DAL.Common
         public byte LocationCode { get; set; }
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
+        public bool? IsMain { get; set; }
+        public int? ManagerCode { get; set; }
     }
 }

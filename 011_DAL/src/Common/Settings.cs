@@ -24,6 +24,7 @@ namespace DAL.Common
         public string Arabic_Name { get; set; }
         public int? SystemEffect { get; set; }
         public bool? ShowInAssignmentRequest { get; set; }
+        public bool? Basic { get; set; }
     }
 
     public class Contract

@@ -97,9 +97,8 @@ namespace NotificationService.Appraisal.BLL
 
 
                         var appraisalSettingSql = new StringBuilder();
-                        // Arabic_Name is selected twice and Name never, so the model's Name stays
-                        // null.
-                        appraisalSettingSql.AppendLine(" select e.Arabic_Name ,e.Arabic_Name ,a.PYear,a.AppraisalSettingCode,a.ResponsibleKPIUserId ");
+                        // The evaluation's names fill EvaluationNameAR and EvaluationName of the mail.
+                        appraisalSettingSql.AppendLine(" select e.Arabic_Name ,e.Name ,a.PYear,a.AppraisalSettingCode,a.ResponsibleKPIUserId ");
                         appraisalSettingSql.AppendLine(" from [PMS].AppraisalSettings  a");
                         appraisalSettingSql.AppendLine(" INNER JOIN [PMS].Evaluations e on e.EvaluationCode =a.EvaluationCode");
                         appraisalSettingSql.AppendLine(" where a.AppraisalSettingCode = @settingCode");

@@ -78,6 +78,9 @@ namespace NotificationService.Appraisal.BLL
                                 // evaluation never exists without its categories.
                                 using (TransactionScope ts = new TransactionScope(TransactionScopeOption.Required))
                                 {
+                                    // Opened in the scope and kept open until it ends: Mono's
+                                    // SqlClient fails the scope's end when Dapper closed it first.
+                                    db.Open();
                                     int empEvalCode = db.Query<int>(
                                        @"insert into appraisal.EmployeeEvaluation (EmployeeCode,EvaluationTypeCode,DepartmentCode,SectionCode,DivisionCode,EvaluationPeriodCode,CreatedBy,CreationDate,Status,Percentage,CreationDateHijri) values (@EmployeeCode,@EvaluationTypeCode,@DepartmentCode,@SectionCode,@DivisionCode,@EvaluationPeriodCode,1,@CreationDate,@Status,@Percentage,@CreationDateHijri); SELECT CAST(SCOPE_IDENTITY() as int)",
                                        empEval).Single();
@@ -111,6 +114,7 @@ namespace NotificationService.Appraisal.BLL
 
                                     ts.Complete();
                                 }
+                                db.Close();
                             }
                         }
                     }
