@@ -75,7 +75,7 @@ CREATE TABLE AC_SecurityUserTransType (SecurityUserCode int NOT NULL);
 CREATE TABLE ClientSecurityUser (ClientUserCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, UserName nvarchar(100) NULL,
     Password nvarchar(200) NULL, IsActive bit NOT NULL DEFAULT 1, DefaultBranchId int NULL);
 CREATE TABLE Branches (BranchId int NOT NULL PRIMARY KEY, ClientCode int NULL, Name nvarchar(200) NULL, NameAr nvarchar(200) NULL,
-    ServerName nvarchar(200) NULL, DatabaseName nvarchar(200) NULL, IsVisible bit NOT NULL DEFAULT 1);
+    ServerName nvarchar(200) NULL, DatabaseName nvarchar(200) NULL, _password nvarchar(100) NULL, IsVisible bit NOT NULL DEFAULT 1);
 CREATE TABLE Branch (BranchCode int NOT NULL PRIMARY KEY, ServerName nvarchar(200) NULL, DataBaseName nvarchar(200) NULL);
 
 -- Attendance and payroll

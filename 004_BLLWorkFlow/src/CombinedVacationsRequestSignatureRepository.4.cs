@@ -9,13 +9,11 @@ using DAL.WorkFlow;
 using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
-using RazorEngine.Templating;
 using SSTWeb.Helper;
 using System.Data.SqlClient;
 using System.Data;
 using System.Linq;
 using System.Transactions;
-using TimeAttendance = Models.WorkFlow.TimeAttendance;
 
 namespace BLL.WorkFlow
 {
@@ -50,7 +48,7 @@ namespace BLL.WorkFlow
                         EmployeeCode = p.EmployeeId,
                         RequestDate = p.AddDate,
                         DepartmentApproval = p.DepartmentApproval,
-                        DepartmentApprovalName = LanguageId == 1
+                        DepartmentApprovalName = (int)LanguageId == 1
                             ? p.DepartmentApprovalStatus.RequestStatusName
                             : p.DepartmentApprovalStatus.RequestStatusNameEn,
                         FromDate = _dbContext.WF_VacationRequest.Where(w => w.UnitNumber == p.UnitNumber)

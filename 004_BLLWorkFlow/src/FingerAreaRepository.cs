@@ -11,7 +11,6 @@ using Models.Base;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using Models.WorkFlow.Ticket;
 using Dapper;
 using System.Data.SqlClient;
 using DALTATOArchitectureBase.ExtensionMethods;

@@ -1,7 +1,6 @@
 using AutoMapper;
 using BLL.Base;
 using BLL.Common;
-using DAL.Base;
 using DAL.WorkFlow;
 using Models.WorkFlow;
 using System;

@@ -1,4 +1,3 @@
-using DAL.Base;
 using DAL.WorkFlow;
 using Models.WorkFlow;
 using System;

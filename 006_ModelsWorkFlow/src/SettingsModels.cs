@@ -12,6 +12,10 @@ namespace Models.WorkFlow
         public int? FingerAreaCode { get; set; }
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
+        public string ShortName { get; set; }
+        public string AreaCode { get; set; }
+        public bool IsVisible { get; set; }
+        public int SerialNo { get; set; }
         public int? CreatedBy { get; set; }
         public DateTime? CreationDate { get; set; }
         public List<FingerAreaPointModel> FingerAreaPoints { get; set; }
@@ -21,10 +25,14 @@ namespace Models.WorkFlow
 
     public class FingerAreaPointModel
     {
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
     }
 
     public class FingerAreaProjectDetailModel
     {
+        public int FingerAreaCode { get; set; }
+        public int ProjectContractCode { get; set; }
     }
 
     /// <summary>
@@ -94,6 +102,8 @@ namespace Models.WorkFlow
         public int OvertimeTypeCode { get; set; }
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
+        public TimeSpan? FromTime { get; set; }
+        public TimeSpan? ToTime { get; set; }
         public double? Factor { get; set; }
         public double? BalanceFactor { get; set; }
     }
@@ -137,5 +147,19 @@ namespace Models.WorkFlow
     public class ProjectsContractModel
     {
         public int ProjectContractCode { get; set; }
+        public int ContractCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+    }
+
+    /// <summary>
+    /// A branch database of the client (Branches table of the client database).
+    /// </summary>
+    public class BranchViewModel
+    {
+        public int BranchId { get; set; }
+        public string ServerName { get; set; }
+        public string DatabaseName { get; set; }
+        public string _password { get; set; }
     }
 }

@@ -87,8 +87,14 @@ namespace Models.WorkFlow
         public long? LoanRequestId { get; set; }
         public int EmployeeId { get; set; }
         public DateTime RequestDate { get; set; }
+        public int? TrackCode { get; set; }
+        public int? LoanTypeCode { get; set; }
+        public double LoanAmount { get; set; }
+        public int? NumberOfInstallments { get; set; }
+        public int? GuarantorCode { get; set; }
         public byte MainType { get; set; }
-        public byte DepartmentApproval { get; set; }
+        public long? CancelRequestNumber { get; set; }
+        public int? DepartmentApproval { get; set; }
         public bool? Closed { get; set; }
         public string TrackName { get; set; }
         public List<LoanRequestSplitDetailModel> LoanRequestSplitDetail { get; set; }
@@ -97,6 +103,8 @@ namespace Models.WorkFlow
 
     public class LoanRequestSplitDetailModel
     {
+        public DateTime? InstallmentDate { get; set; }
+        public double? Amount { get; set; }
     }
 
     public class RequestsFileModel

@@ -43,6 +43,7 @@ public final class SqlServer
             s.execute("CREATE ALIAS IF NOT EXISTS dbo.SYSDATETIME FOR \"SqlServer.sysDateTime\"");
             s.execute("CREATE ALIAS IF NOT EXISTS dbo.MSSQL_FORMAT FOR \"SqlServer.format\"");
             s.execute("CREATE ALIAS IF NOT EXISTS dbo.MSSQL_PARSE FOR \"SqlServer.parse\"");
+            s.execute("CREATE ALIAS IF NOT EXISTS dbo.MSSQL_CHARINDEX FOR \"SqlServer.charIndex\"");
         }
         TSql.refreshSchemas(boot);
         Session loader = new Session(null);
@@ -145,6 +146,20 @@ public final class SqlServer
     public static String format(java.sql.Timestamp v, int style)
     {
         return v == null ? null : v.toLocalDateTime().format(style(style));
+    }
+
+    /** CHARINDEX(find, text[, start]) ignoring case: 1-based position, 0 when absent. */
+    public static Integer charIndex(String find, String text, Integer start)
+    {
+        if (find == null || text == null)
+            return null;
+        int from = start == null || start < 1 ? 0 : start - 1;
+        return text.toLowerCase(java.util.Locale.ROOT).indexOf(find.toLowerCase(java.util.Locale.ROOT), from) + 1;
+    }
+
+    public static Integer charIndex(String find, String text)
+    {
+        return charIndex(find, text, null);
     }
 
     /** CONVERT(date type, text, style). */

@@ -16,6 +16,8 @@ final class TSql
     static final Set<String> DDL = Set.of("CREATE", "ALTER", "GRANT", "REVOKE", "DENY");
     static final Set<String> MAIN = Set.of("SELECT", "INSERT", "UPDATE", "DELETE", "MERGE");
     static volatile Map<String, String> schemas = Map.of();
+    /** Names of bit columns (lower case) that no table has as text: "name = 1" becomes "name = TRUE". */
+    static volatile Set<String> bits = Set.of();
 
     static final class Sql
     {
@@ -120,6 +122,46 @@ final class TSql
                 m.put(r.getString(1).toLowerCase(Locale.ROOT), r.getString(1));
         }
         schemas = m;
+        Set<String> b = new HashSet<>(), text = new HashSet<>();
+        try (Statement s = c.createStatement();
+             ResultSet r = s.executeQuery("SELECT LOWER(COLUMN_NAME), DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS"))
+        {
+            while (r.next())
+                (r.getString(2).equals("BOOLEAN") ? b : r.getString(2).startsWith("CHARACTER") ? text : new HashSet<String>()).add(r.getString(1));
+        }
+        b.removeAll(text);
+        bits = b;
+    }
+
+    /**
+     * "bitColumn = 1" and "1 = bitColumn" (also 0) compare with TRUE/FALSE: H2 can't compare its
+     * BOOLEAN with a number once it turns "a = 1 OR b = 1" into "1 IN (a, b)".
+     */
+    static List<String> bits(List<String> t)
+    {
+        for (int k = 0; k < t.size(); k++)
+        {
+            if (!t.get(k).equals("="))
+                continue;
+            int p = k - 1, n = next(t, k);
+            while (p >= 0 && blank(t.get(p))) p--;
+            if (p < 0 || n >= t.size())
+                continue;
+            int name = -1, number = -1;
+            if ((t.get(n).equals("0") || t.get(n).equals("1")) && isName(t.get(p)))
+            {
+                name = p;
+                number = n;
+            }
+            else if ((t.get(p).equals("0") || t.get(p).equals("1")) && isName(t.get(n)))
+            {
+                for (name = n; next(t, name) + 1 < t.size() && t.get(next(t, name)).equals("."); name = next(t, next(t, name))) ;
+                number = p;
+            }
+            if (number >= 0 && (number != n || next(t, n) >= t.size() || !t.get(next(t, n)).equals(".")) && bits.contains(name(t.get(name)).toLowerCase(Locale.ROOT)))
+                t.set(number, t.get(number).equals("1") ? "TRUE" : "FALSE");
+        }
+        return t;
     }
 
     /**
@@ -334,6 +376,65 @@ final class TSql
         return t;
     }
 
+    /**
+     * OUTER APPLY (SELECT [TOP (1)] e1 AS c1, ... FROM rest) AS x, as Entity Framework writes it for
+     * FirstOrDefault (H2 has no APPLY/LATERAL): dropped, and each x.ci becomes (SELECT TOP (1) ei FROM rest).
+     */
+    static List<String> apply(List<String> t)
+    {
+        for (int i = 0; i < t.size(); i++)
+        {
+            int a = next(t, i), o = next(t, a);
+            if (!up(t.get(i)).equals("OUTER") || a >= t.size() || !up(t.get(a)).equals("APPLY") || o >= t.size() || !t.get(o).equals("("))
+                continue;
+            int c = close(t, o), x = next(t, c), s = next(t, o), from = -1, depth = 0;
+            if (x < t.size() && up(t.get(x)).equals("AS"))
+                x = next(t, x);
+            if (x >= t.size() || !up(t.get(s)).equals("SELECT"))
+                return t;
+            int k = next(t, s);
+            if (up(t.get(k)).equals("TOP"))
+                k = next(t, close(t, next(t, k)));
+            Map<String, String> cols = new HashMap<>();
+            for (int e = k, j = k; j < c && from < 0; j++)
+            {
+                String u = up(t.get(j));
+                if (u.equals("(")) depth++;
+                else if (u.equals(")")) depth--;
+                else if (depth == 0 && (u.equals(",") || u.equals("FROM")))
+                {
+                    int as = j - 1;
+                    while (blank(t.get(as))) as--;
+                    int kw = as - 1;
+                    while (blank(t.get(kw))) kw--;
+                    cols.put(name(t.get(as)).toLowerCase(Locale.ROOT), String.join("", t.subList(e, up(t.get(kw)).equals("AS") ? kw : as + 1)));
+                    e = j + 1;
+                    if (u.equals("FROM")) from = j;
+                }
+            }
+            if (from < 0)
+                return t;
+            String rest = String.join("", t.subList(from, c)), alias = name(t.get(x)).toLowerCase(Locale.ROOT);
+            StringBuilder b = new StringBuilder();
+            for (int j = 0; j < t.size(); j++)
+            {
+                if (j >= i && j <= x)
+                    continue;
+                int d = next(t, j), col = next(t, d);
+                if (isName(t.get(j)) && name(t.get(j)).toLowerCase(Locale.ROOT).equals(alias) && d < t.size() && t.get(d).equals(".")
+                    && col < t.size() && cols.containsKey(name(t.get(col)).toLowerCase(Locale.ROOT)))
+                {
+                    b.append("(SELECT TOP (1) ").append(cols.get(name(t.get(col)).toLowerCase(Locale.ROOT))).append(' ').append(rest).append(')');
+                    j = col;
+                }
+                else
+                    b.append(t.get(j));
+            }
+            return apply(tokens(b.toString()));
+        }
+        return t;
+    }
+
     static void flush(List<List<String>> out, List<String> cur)
     {
         String w = word(cur, 0);
@@ -379,7 +480,7 @@ final class TSql
     static Sql rewrite(List<String> t, Map<String, Session.Param> params, long rowCount, boolean inTran)
     {
         Sql q = new Sql();
-        t = styles(dates(t));
+        t = bits(styles(dates(apply(t))));
         Map<Integer, Integer> closeCasts = new HashMap<>();
         int firstWord = next(t, -1);
         for (int i = 0; i < t.size(); i++)
@@ -407,6 +508,8 @@ final class TSql
                 x = "MSSQL_SUM";
             else if (u.equals("COUNT_BIG"))
                 x = "COUNT";
+            else if (u.equals("CHARINDEX") && nx.equals("("))
+                x = "MSSQL_CHARINDEX"; // case-insensitive, as under SQL Server's default collation
             else if (u.equals("COUNT") && nx.equals("("))
             {
                 int end = close(t, n), over = next(t, end);

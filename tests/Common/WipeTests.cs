@@ -18,7 +18,7 @@ namespace Tests.Common
         string[] WorkflowTables() => Rows<string>("SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = 'dbo' "
             + "AND (TABLE_NAME LIKE 'WF%' OR TABLE_NAME IN ('Notification', 'NotificationUser'))").ToArray();
 
-        void Requests() => Sql("INSERT INTO WF_VacationRequest VALUES (6601); INSERT INTO WF_LoanRequest (LoanRequestId, EmployeeId, RequestDate) VALUES (6601, 6001, '2031-01-01');"
+        void Requests() => Sql("INSERT INTO WF_VacationRequest (Id) VALUES (6601); INSERT INTO WF_LoanRequest (LoanRequestId, EmployeeId, RequestDate) VALUES (6601, 6001, '2031-01-01');"
             + "INSERT INTO WF_MasterRequests (RequestTypeId) VALUES (6601); INSERT INTO WF_EmployeeTrack (EmployeeCode) VALUES (6601);"
             + "DELETE FROM EmailTemplateType WHERE EmailTemplateTypeCode > 6600; INSERT INTO EmailTemplateType (EmailTemplateTypeCode, AppModuleCode) VALUES (6601, 1), (6602, 3);"
             + "SET IDENTITY_INSERT Notification ON; INSERT INTO Notification (NotificationCode, NotificationTypeCode) VALUES (6601, 6601), (6602, 6602);"
@@ -57,10 +57,11 @@ namespace Tests.Common
                 {
                     Sql("ALTER TABLE zz_Loan RENAME TO WF_LoanRequestSignature");
                 }
+                Assert.Equal(1, Sql<int>("SELECT COUNT(*) FROM WF_LoanRequest WHERE LoanRequestId = 6601"));
             });
             Assert.Equal(2, repo.OperationResult);
             Assert.Equal("Workflow data was cleared, but some rows could not be deleted: Loan", message);
-            Assert.Equal((0, 1), (after["WF_VacationRequest"], after["WF_LoanRequest"]));
+            Assert.Equal(0, after["WF_VacationRequest"]);
         }
 
         [Fact]
@@ -74,11 +75,11 @@ namespace Tests.Common
             {
                 Requests();
                 new RebootWorkflowDatatRepository(Cs, Languages.English).DeleteMasterRequests(errors, ref types, 0);
+                Assert.Equal(1, Sql<int>("SELECT COUNT(*) FROM WF_VacationRequest WHERE Id = 6601"));
             });
             Assert.Empty(types);
             Assert.Empty(errors);
             Assert.Equal((0, 0), (after["WF_MasterRequests"], after["WF_TargetRequest"]));
-            Assert.Equal(1, after["WF_VacationRequest"]);
             Assert.Equal(1, Sql<int>("SELECT COUNT(*) FROM Academic_Awards"));
             Sql("DROP TABLE Academic_Awards");
         }

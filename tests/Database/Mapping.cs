@@ -18,10 +18,12 @@ namespace Tests.Database
                     return;
                 Mapper.Initialize(cfg =>
                 {
-                    BLL.Common.CommonAutoMapperConfig.Configure(cfg);
                     BLL.Personal.PersonalAutoMapperConfig.Configure(cfg);
+                    BLL.WorkFlow.WorkFlowAutoMapperConfig.Configure(cfg);
                     BLL.Appraisal.AppraisalAutoMapperConfig.Configure(cfg);
                     NotificationService.NotificationAutoMapperConfig.Configure(cfg);
+                    // Last: its SecurityUser map (with the user's locations, types, branches) replaces the service's narrower one.
+                    BLL.Common.CommonAutoMapperConfig.Configure(cfg);
                 });
                 initialized = true;
             }

@@ -17,5 +17,10 @@ namespace SSTWeb.Helper
             get { return DALTATOWeb.Helper.AppBranchProperties.PayrollAppConnection; }
             set { DALTATOWeb.Helper.AppBranchProperties.PayrollAppConnection = value; }
         }
+
+        public static DALTATOWeb.Helper.BranchConfigParameter GetConfigParameter(string configKey)
+        {
+            return DALTATOWeb.Helper.AppBranchProperties.GetConfigParameter(configKey);
+        }
     }
 }

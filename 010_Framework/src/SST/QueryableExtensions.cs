@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using SSTArchitectureBase.Paging;
@@ -15,6 +16,11 @@ namespace SSTArchitectureBase.ExtensionMethods
         public static IQueryable<T> WhereIf<T>(this IQueryable<T> query, bool condition, Expression<Func<T, bool>> predicate)
         {
             return Base.WhereIf(query, condition, predicate);
+        }
+
+        public static IEnumerable<T> WhereIf<T>(this IEnumerable<T> source, bool condition, Func<T, bool> predicate)
+        {
+            return Base.WhereIf(source, condition, predicate);
         }
 
         /// <summary>

@@ -70,10 +70,13 @@ namespace DAL.Personal
     {
         [Key, DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public int SecurityUserCode { get; set; }
+        public string UserName { get; set; }
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
         public string Email { get; set; }
         public bool IsActive { get; set; }
+        public bool IsGeneral { get; set; }
+        public int? ClientUserCode { get; set; }
         public int? EmployeeCode { get; set; }
         public int? UserTypeCode { get; set; }
 
