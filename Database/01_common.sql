@@ -8,18 +8,23 @@ CREATE TABLE Employees (EmployeeCode int NOT NULL PRIMARY KEY, Name nvarchar(200
     HRStatusCode tinyint NULL, LocationCode tinyint NULL, DivisionCode nvarchar(20) NULL, DepartmentCode nvarchar(20) NULL,
     SectionCode nvarchar(20) NULL, PositionCode nvarchar(20) NULL, LevelCode tinyint NULL, CityCode int NULL,
     TotalSalary float NULL, ProbationDate datetime NULL, ContractDate datetime NULL, ContractExpireDate datetime NULL,
-    ContractCode tinyint NULL, NationalityCode int NULL, ResignationDate datetime NULL);
-CREATE TABLE EmployeesExtend (EmployeeExtendCode int NOT NULL PRIMARY KEY, SalaryPayWayCode tinyint NULL);
-CREATE TABLE Location (LocationCode tinyint NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
+    ContractCode tinyint NULL, NationalityCode int NULL, ResignationDate datetime NULL, GeneralTypeCode tinyint NULL,
+    IdNumber nvarchar(50) NULL, IDpolice_station nvarchar(200) NULL, Mobile nvarchar(50) NULL, ArabicFullAddress nvarchar(500) NULL,
+    SpecialID nvarchar(50) NULL);
+CREATE TABLE EmployeesExtend (EmployeeExtendCode int NOT NULL PRIMARY KEY, SalaryPayWayCode tinyint NULL, ResidenceJob nvarchar(200) NULL);
+CREATE TABLE GeneralTypes (GeneralTypeCode tinyint NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
+CREATE TABLE Location (LocationCode tinyint NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, ManagerCode int NULL);
 CREATE TABLE Divisions (DivisionCode nvarchar(20) NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
     MandatoryLocation tinyint NULL);
 CREATE TABLE Departments (DepartmentCode nvarchar(20) NOT NULL PRIMARY KEY, DivisionCode nvarchar(20) NULL,
-    Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
+    Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, ManagerCode int NULL);
 CREATE TABLE Sections (SectionCode nvarchar(20) NOT NULL PRIMARY KEY, DepartmentCode nvarchar(20) NULL,
-    Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
-CREATE TABLE Positions (PositionCode nvarchar(20) NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
+    Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, ManagerCode int NULL);
+CREATE TABLE Positions (PositionCode nvarchar(20) NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
+    MinimumSalary float NULL, MaximumSalary float NULL, Budget int NULL, Actual int NULL);
+CREATE TABLE Levels (LevelCode tinyint NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
 CREATE TABLE Cities (CityCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
-CREATE TABLE HRStatus (HRStatusCode tinyint NOT NULL PRIMARY KEY, HRActive bit NOT NULL DEFAULT 1);
+CREATE TABLE HRStatus (HRStatusCode tinyint NOT NULL PRIMARY KEY, HRActive tinyint NOT NULL DEFAULT 1);
 CREATE TABLE Salary_Details (EmployeeCode int NOT NULL, BandCode int NOT NULL, Amount float NULL, PRIMARY KEY (EmployeeCode, BandCode));
 CREATE TABLE Basis (BandCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
     SystemEffect int NULL, ShowInAssignmentRequest bit NULL);
@@ -120,23 +125,12 @@ CREATE TABLE VacationsBalances (EmployeeCode int NOT NULL, PYear int NOT NULL, P
 CREATE ALIAS Emp_GetDayOffAndHoliday AS $$
 java.sql.ResultSet count(java.sql.Connection c, String start, String end, String employeeCode) throws java.sql.SQLException
 {
-    org.h2.tools.SimpleResultSet rs = new org.h2.tools.SimpleResultSet();
-    rs.addColumn("AffectedDayCount", java.sql.Types.INTEGER, 10, 0);
-    if (c.getMetaData().getURL().equals("jdbc:columnlist:connection"))
-        return rs;
-    try (java.sql.PreparedStatement p = c.prepareStatement("SELECT COUNT(DISTINCT d) FROM (SELECT CAST(DayDate AS date) d FROM HolidaysMap"
-        + " UNION SELECT CAST(DayDate AS date) FROM DayOffMap WHERE EmployeeCode = ?) x WHERE d BETWEEN ? AND ?"))
-    {
-        p.setInt(1, Integer.parseInt(employeeCode.trim()));
-        p.setObject(2, java.time.LocalDate.parse(start.replace('/', '-')));
-        p.setObject(3, java.time.LocalDate.parse(end.replace('/', '-')));
-        try (java.sql.ResultSet r = p.executeQuery())
-        {
-            r.next();
-            rs.addRow(r.getInt(1));
-        }
-    }
-    return rs;
+    java.sql.PreparedStatement p = c.prepareStatement("SELECT CAST(COUNT(DISTINCT d) AS int) AS AffectedDayCount FROM (SELECT CAST(DayDate AS date) d FROM HolidaysMap"
+        + " UNION SELECT CAST(DayDate AS date) FROM DayOffMap WHERE EmployeeCode = ?) x WHERE d BETWEEN ? AND ?");
+    p.setObject(1, employeeCode == null ? null : Integer.valueOf(employeeCode.trim()));
+    p.setObject(2, start == null ? null : java.time.LocalDate.parse(start.trim().replace('/', '-').substring(0, 10)));
+    p.setObject(3, end == null ? null : java.time.LocalDate.parse(end.trim().replace('/', '-').substring(0, 10)));
+    return p.executeQuery();
 }
 $$;
 
@@ -213,7 +207,7 @@ CREATE TABLE WF_Customer (CustomerCode int NOT NULL PRIMARY KEY, Name nvarchar(2
 CREATE TABLE WF_RequestType (RequestTypeId int NOT NULL PRIMARY KEY, RequestTypeName nvarchar(200) NULL, RequestTypeNameEn nvarchar(200) NULL,
     EmployeeFilter nvarchar(max) NULL, DisplayUserName tinyint NULL);
 CREATE TABLE WF_RequestStatus (RequestStatusId int NOT NULL PRIMARY KEY, RequestStatusName nvarchar(200) NULL, RequestStatusNameEn nvarchar(200) NULL);
-CREATE TABLE WF_Track (TrackId int NOT NULL PRIMARY KEY, EmployeeFilter nvarchar(max) NULL);
+CREATE TABLE WF_Track (TrackId int NOT NULL PRIMARY KEY, TrackName nvarchar(200) NULL, TrackNameEn nvarchar(200) NULL, EmployeeFilter nvarchar(max) NULL);
 CREATE TABLE WF_TrackDetail (TrackDetailId int IDENTITY(1,1) NOT NULL PRIMARY KEY, TrackId int NULL, UserId int NULL);
 CREATE TABLE WF_EmployeeTrack (EmployeeCode int NOT NULL, TrackId int NULL);
 CREATE TABLE WF_OtherEmployeeTrack (EmployeeCode int NOT NULL, TrackId int NULL);
@@ -236,8 +230,8 @@ CREATE TABLE WF_PenaltyRequest (PenaltyRequestCode int NOT NULL PRIMARY KEY, Emp
     PenaltyDateHijri nvarchar(20) NULL, PenaltyCode int NOT NULL, Comment nvarchar(max) NULL, Closed bit NULL, TrackCode int NULL,
     CreatedBy int NULL, CreationDate datetime NULL, CreationDateHijri nvarchar(20) NULL, DepartmentApproval int NULL, HRApproval int NULL,
     HRApprovalUserCode int NULL, HRApprovalDate datetime NULL, HRApprovalDateHijri nvarchar(20) NULL, HRApprovalComment nvarchar(max) NULL,
-    PenaltyRepeat int NULL, DiscountByDay float NULL, DiscountByValue float NULL, MovePenaltyToNextMonth bit NULL,
-    DiscountByDayNextMonth float NULL, DiscountByValueNextMonth float NULL);
+    PenaltyRepeat int NULL, DiscountByDay decimal(18,3) NULL, DiscountByValue decimal(18,3) NULL, MovePenaltyToNextMonth bit NULL,
+    DiscountByDayNextMonth decimal(18,3) NULL, DiscountByValueNextMonth decimal(18,3) NULL);
 CREATE TABLE WF_PenaltyRequestSignature (PenaltyRequestSignatureCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, PenaltyRequestCode int NOT NULL,
     UserCode int NOT NULL, UserTypeCode int NULL, SignatureDate datetime NULL, SignatureTime nvarchar(20) NULL);
 CREATE TABLE TimePermissionsTypes (TimePermissionCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
@@ -251,13 +245,52 @@ CREATE TABLE WF_PermissionRequest (PermissionRequestId bigint NOT NULL PRIMARY K
 CREATE TABLE WF_PermissionRequestSignature (PermissionRequestSignatureId int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     PermissionRequestId bigint NOT NULL, UserId int NOT NULL, UserTypeCode int NULL, SignatureDate datetime NULL, SignatureTime nvarchar(20) NULL);
 
+CREATE TABLE WF_NewHireRequest (NewHireRequestCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, EmployeeCode int NULL, Name nvarchar(200) NULL,
+    Arabic_Name nvarchar(200) NULL, CreationDate datetime NOT NULL, ContractDate datetime NULL, TrackCode int NULL, Closed bit NULL,
+    TotalSalary float NULL, LocationCode tinyint NULL, DivisionCode nvarchar(20) NULL, DepartmentCode nvarchar(20) NULL,
+    SectionCode nvarchar(20) NULL, PositionCode nvarchar(20) NULL, EmployeeImage nvarchar(max) NULL, DepartmentApproval int NULL);
+CREATE TABLE WF_NewHireRequestSignature (NewHireRequestSignatureCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, NewHireRequestCode int NOT NULL,
+    UserCode int NOT NULL, UserTypeCode int NULL, SignatureDate datetime NULL, SignatureTime nvarchar(20) NULL);
+CREATE TABLE PromotionReasons (PromotionReasonCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
+CREATE TABLE WF_PromotionRequest (PromotionRequestCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, EmployeeCode int NOT NULL,
+    PromotionReasonCode int NULL, DepartmentCode nvarchar(20) NULL, SectionCode nvarchar(20) NULL, PositionCode nvarchar(20) NULL,
+    CurrentPositionCode nvarchar(20) NULL, LevelCode tinyint NULL, OldLevelCode tinyint NULL, Comment nvarchar(max) NULL,
+    CreationDate datetime NOT NULL, EffectDate datetime NULL, TrackCode int NULL, Closed bit NULL, DepartmentApproval int NULL);
+CREATE TABLE WF_PromotionRequestDetail (PromotionRequestCode int NOT NULL, BandCode int NOT NULL, OldAmount float NOT NULL DEFAULT 0,
+    NewAmount float NOT NULL DEFAULT 0);
+CREATE TABLE WF_PromotionRequestSignature (PromotionRequestSignatureCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, PromotionRequestCode int NOT NULL,
+    UserCode int NOT NULL, UserTypeCode int NULL, SignatureDate datetime NULL);
+
+CREATE TABLE ResignationReasons (ResignationCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
+CREATE TABLE WF_ResignationRequest (ResignationRequestCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, EmployeeCode int NOT NULL,
+    PostingDate datetime NULL, ResignationDate datetime NULL, ResignationCode int NULL, Comment nvarchar(max) NULL, Closed bit NULL,
+    TrackCode int NULL, DisclaimerTrackCode int NULL, DepartmentApproval int NULL);
+CREATE TABLE WF_ResignationRequestSignature (ResignationRequestSignatureCode int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    ResignationRequestCode int NOT NULL, UserCode int NOT NULL, UserTypeCode int NULL, Approved tinyint NULL, SignatureDate datetime NULL,
+    SignatureComment nvarchar(max) NULL);
+
+CREATE TABLE VacationType (VacationCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
+    Abbreviation nvarchar(20) NULL, VacationCollectCode tinyint NULL, MYColor int NULL, DisplayInMovementVacations bit NULL,
+    IncludeWorkingHour bit NULL);
+CREATE TABLE WF_VacationRequest (VacationRequestId bigint NULL, UnitNumber float NOT NULL DEFAULT 0, EmployeeId int NOT NULL DEFAULT 0,
+    VacationTypeId tinyint NULL, MainType tinyint NOT NULL DEFAULT 0, DaysCount int NOT NULL DEFAULT 0, FromDate datetime NULL,
+    FromDateHijri nvarchar(20) NULL, ToDate datetime NULL, ToDateHijri nvarchar(20) NULL, ReplacementEmployeeCode int NULL,
+    MissionPlaceCode int NULL, Comment nvarchar(max) NULL, AddBy int NULL, AddDate datetime NULL, AddDateHijri nvarchar(20) NULL,
+    TrackCode int NOT NULL DEFAULT 0, DepartmentApproval tinyint NOT NULL DEFAULT 0, Canceled bit NOT NULL DEFAULT 0,
+    IsHaveDisclaimer bit NOT NULL DEFAULT 0);
+CREATE TABLE WF_VacationRequestSignature (VacationRequestSignatureId bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    VacationRequestId bigint NOT NULL DEFAULT 0, UserId int NOT NULL DEFAULT 0, UserTypeCode int NULL, Approved tinyint NOT NULL DEFAULT 0,
+    SignatureDate datetime NULL, SignatureTime nvarchar(20) NULL);
+
+CREATE TABLE WF_DisclaimerRequestSignature (DisclaimerRequestSignatureId int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    RequestCode int NOT NULL DEFAULT 0, RequestTypeId int NOT NULL DEFAULT 0, UserCode int NOT NULL DEFAULT 0, UserTypeCode int NULL,
+    StepNumber int NOT NULL DEFAULT 0, Turn tinyint NOT NULL DEFAULT 0, Approved tinyint NOT NULL DEFAULT 0, SignatureDate datetime NULL,
+    SignatureDateHijri nvarchar(20) NULL, SignatureTime nvarchar(20) NULL, SignatureComment nvarchar(max) NULL,
+    SignatureCommentInverse nvarchar(max) NULL, AmountRemaining float NULL);
+
 -- The other request tables the workflow wipe clears (without an existence check)
 CREATE TABLE WF_PromotionRequestCondition (Id int NULL);
-CREATE TABLE WF_PromotionRequestDetail (Id int NULL);
-CREATE TABLE WF_PromotionRequestSignature (Id int NULL);
-CREATE TABLE WF_VacationRequestSignature (Id int NULL);
 CREATE TABLE WF_VacationRequestDetail (Id int NULL);
-CREATE TABLE WF_VacationRequest (Id int NULL);
 CREATE TABLE WF_CasualRequestSignature (Id int NULL);
 CREATE TABLE WF_CasualRequest (Id int NULL);
 CREATE TABLE WF_CasualRequestSection (Id int NULL);
@@ -268,10 +301,6 @@ CREATE TABLE WF_EmployeesExperiences (Id int NULL);
 CREATE TABLE WF_SalaryDetail (Id int NULL);
 CREATE TABLE WF_NewHireRequestFiles (Id int NULL);
 CREATE TABLE WF_NewHireRequestCondition (Id int NULL);
-CREATE TABLE WF_NewHireRequestSignature (Id int NULL);
-CREATE TABLE WF_NewHireRequest (Id int NULL);
-CREATE TABLE WF_ResignationRequestSignature (Id int NULL);
-CREATE TABLE WF_ResignationRequest (Id int NULL);
 CREATE TABLE WF_OverTimeRequestSignature (Id int NULL);
 CREATE TABLE WF_OverTimeRequestFinalSignature (Id int NULL);
 CREATE TABLE WF_OverTimeRequestDetails (Id int NULL);
@@ -290,4 +319,3 @@ CREATE TABLE WF_OverTimeSymphonyRequest (Id int NULL);
 CREATE TABLE WF_CompensationRequestForADayOfRestSignature (Id int NULL);
 CREATE TABLE WF_CompensationRequestFinalDayRestSignature (Id int NULL);
 CREATE TABLE WF_CompensationRequestForADayOfRest (Id int NULL);
-CREATE TABLE WF_DisclaimerRequestSignature (Id int NULL);

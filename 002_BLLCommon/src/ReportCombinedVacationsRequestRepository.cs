@@ -406,10 +406,8 @@ namespace BLL.Common
                                 // Every signature is stretched to a fixed 130 by 100 pixels,
                                 // whatever its original aspect ratio.
                                 var resized = new Bitmap(img, new Size(130, 100));
-                                resized.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                                 ImageConverter converter = new ImageConverter();
-                                // The bytes given to the report come from ImageConverter, not from
-                                // the stream written just above.
+                                // The bytes given to the report come from ImageConverter.
                                 imageBinary = (byte[])converter.ConvertTo(resized, typeof(byte[]));
                                 resized.Dispose();
                                 ms.Close();

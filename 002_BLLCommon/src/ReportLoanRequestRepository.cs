@@ -107,10 +107,9 @@ namespace BLL.Common
                             // Every signature is stretched to a fixed 130 by 100 pixels whatever
                             // its aspect ratio, so all slots print at the same size.
                             Bitmap resized = new Bitmap(img, new Size(130, 100));
-                            resized.Save(ms, ImageFormat.Png);
                             ImageConverter imageConverter = new ImageConverter();
                             // The bytes put on the model come from the resized bitmap through
-                            // ImageConverter. They do not come from the stream written just above.
+                            // ImageConverter.
                             data = (byte[])imageConverter.ConvertTo(resized, typeof(byte[]));
                             resized.Dispose();
                             ms.Close();
@@ -293,7 +292,6 @@ namespace BLL.Common
                             MemoryStream ms = new MemoryStream(bytes);
                             Image img = Image.FromStream(ms);
                             Bitmap resized = new Bitmap(img, new Size(130, 100));
-                            resized.Save(ms, ImageFormat.Png);
                             ImageConverter imageConverter = new ImageConverter();
                             data = (byte[])imageConverter.ConvertTo(resized, typeof(byte[]));
                             resized.Dispose();
@@ -413,7 +411,7 @@ namespace BLL.Common
                 sql.AppendLine("  loanReqSignature.SignatureComment,SecurityUserSign.EMail AS Email,");
                 sql.AppendLine(" CASE WHEN @LanguageId = 1 THEN department.Arabic_Name ELSE department.Name END AS Department, ");
                 sql.AppendLine(" employee.PositionCode,employee.DepartmentCode,employee.HiringDate,empLocation.LocationCode,empLocation.Arabic_Name, ");
-               sql.AppendLine(" loanRequest.Closed,loanRequest.GuarantorCode ");                
+               sql.AppendLine(" loanRequest.Closed,loanRequest.GuarantorCode,loanRequest.LoanTypeCode ");                
                 sql.AppendLine(" FROM WF_LoanRequestSignature loanReqSignature ");
                 sql.AppendLine(" JOIN WF_LoanRequest loanRequest ON loanRequest.LoanRequestId = loanReqSignature.LoanRequestId ");
                 sql.AppendLine(" JOIN Employees employee ON employee.EmployeeCode = loanRequest.EmployeeId ");

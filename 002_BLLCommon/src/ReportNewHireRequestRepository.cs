@@ -107,10 +107,8 @@ namespace BLL.Common
                         // Each signature is stretched to a fixed 130x100 pixels without keeping
                         // its aspect ratio, so all slots print at the same size.
                         Bitmap bmp = new Bitmap(img, new Size(130, 100));
-                        bmp.Save(stream, ImageFormat.Png);
                         ImageConverter converter = new ImageConverter();
-                        // These are the bytes placed on the report. The PNG saved into the stream
-                        // just before is not read back.
+                        // These are the bytes placed on the report.
                         Sign = (byte[])converter.ConvertTo(bmp, typeof(byte[]));
                         bmp.Dispose();
                         stream.Close();

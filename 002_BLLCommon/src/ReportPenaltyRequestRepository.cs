@@ -151,7 +151,6 @@ namespace BLL.Common
                         // Every image is resized to a fixed 130x100 pixels, and the aspect ratio
                         // is not kept.
                         Bitmap bmp = new Bitmap(img, new Size(130, 100));
-                        bmp.Save(stream, ImageFormat.Png);
                         ImageConverter converter = new ImageConverter();
                         Sign = (byte[])converter.ConvertTo(bmp, typeof(byte[]));
                         bmp.Dispose();

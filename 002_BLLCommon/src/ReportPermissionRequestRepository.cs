@@ -99,7 +99,6 @@ namespace BLL.Common
                             // Forces every signature to 130x100 pixels regardless of aspect ratio,
                             // so all slots render at the same size.
                             Bitmap scaledImg = new Bitmap(newImage, 130, 100);
-                            scaledImg.Save(mem, ImageFormat.Png);
 
                             ImageConverter converter = new ImageConverter();
                             bImage = (byte[])converter.ConvertTo(scaledImg, typeof(byte[]));

@@ -87,10 +87,6 @@ namespace BLL.Common
                         // Every signature is scaled to exactly 130 by 100 pixels, whatever its
                         // aspect ratio, so all slots print at one size.
                         var imageReports = new System.Drawing.Bitmap(imageE, new System.Drawing.Size(130, 100));
-                        // This writes the PNG into the same stream the source image was read from;
-                        // the bytes handed to the report come from the ImageConverter below, not
-                        // from this stream.
-                        imageReports.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
                         var converterD = new System.Drawing.ImageConverter();
                         // ImageConverter turns the resized bitmap into an encoded byte array,
                         // which is the form the Sig fields carry to the report.
@@ -309,7 +305,6 @@ namespace BLL.Common
                         var stream = new System.IO.MemoryStream(bytes);
                         var imageE = System.Drawing.Image.FromStream(stream);
                         var imageReports = new System.Drawing.Bitmap(imageE, new System.Drawing.Size(130, 100));
-                        imageReports.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
                         var converterD = new System.Drawing.ImageConverter();
                         byteArray = (byte[])converterD.ConvertTo(imageReports, typeof(byte[]));
                         imageReports.Dispose();

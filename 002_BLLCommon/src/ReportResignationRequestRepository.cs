@@ -75,7 +75,6 @@ namespace BLL.Common
                 // Every signature is scaled to a fixed 130 by 100 pixels, whatever its original
                 // aspect ratio.
                 var pic = new Bitmap(image, new Size(130, 100));
-                pic.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
                 var ic = new ImageConverter();
                 imageData = (byte[])ic.ConvertTo(pic, typeof(byte[]));
                 pic.Dispose();
@@ -336,14 +335,14 @@ namespace BLL.Common
                 // With no matching section, the name stays null and no manager is looked up.
                 report.SectionName = section?.Arabic_Name;
                 if (section != null && section.ManagerCode != null)
-                    report.SectionManager = DapperDataLayer.Query<string>(ConnectionString, "select Arabic_Name from employees where employeeCode = "+ section.ManagerCode, null)
+                    report.SectionManager = DapperDataLayer.Query<string>(ConnectionString, "select Arabic_Name from employees where employeeCode = "+ (int?)section.ManagerCode, null)
                         .FirstOrDefault();
 
                 var department = DapperDataLayer.Query<dynamic>(ConnectionString, "select Arabic_Name, ManagerCode from Departments " +
                     " where DepartmentCode  = @DepartmentCode", new Dictionary<string, object> { { "DepartmentCode", report.DepartmentCode } }).FirstOrDefault();
                 report.DepartmentName = department?.Arabic_Name;
                 if (department != null && department.ManagerCode != null)
-                    report.DepartmentManager = DapperDataLayer.Query<string>(ConnectionString, "select Arabic_Name from employees where employeeCode = " + department.ManagerCode, null)
+                    report.DepartmentManager = DapperDataLayer.Query<string>(ConnectionString, "select Arabic_Name from employees where employeeCode = " + (int?)department.ManagerCode, null)
                         .FirstOrDefault();
 
                 if (report.HiringDate != null)
@@ -594,7 +593,6 @@ namespace BLL.Common
                             var stream = new MemoryStream(decodedstring);
                             var image = Image.FromStream(stream);
                             var pic = new Bitmap(image, new Size(130, 100));
-                            pic.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
                             var ic = new ImageConverter();
                             imageData = (byte[])ic.ConvertTo(pic, typeof(byte[]));
                             pic.Dispose();

@@ -50,9 +50,9 @@ namespace BLL.WorkFlow
                                          .Where(p => p.VacationRequestId == item)
                                          .Select(p => new CombinedVacationsRequestSignatureModel()
                                          {
-                                             UserName = (p.SecurityUser.UserName + " - " + (Convert.ToInt32(LanguageId) == 1 ? (DisplayUserName == (byte)0 ? p.SecurityUser.Employee.Arabic_Name : p.SecurityUser.Arabic_Name) : (DisplayUserName == (byte)0 ? p.SecurityUser.Employee.Name : p.SecurityUser.Name))),
-                                             ApprovalName = Convert.ToInt32(LanguageId) == 1 ? p.WF_RequestStatus.RequestStatusName : p.WF_RequestStatus.RequestStatusNameEn,
-                                             EmployeeName = (p.WF_VacationRequest.EmployeeId + " - " + (Convert.ToInt32(LanguageId) == 1 ? p.WF_VacationRequest.Employee.Arabic_Name : p.WF_VacationRequest.Employee.Name)),
+                                             UserName = (p.SecurityUser.UserName + " - " + ((int)LanguageId == 1 ? (DisplayUserName == (byte)0 ? p.SecurityUser.Employee.Arabic_Name : p.SecurityUser.Arabic_Name) : (DisplayUserName == (byte)0 ? p.SecurityUser.Employee.Name : p.SecurityUser.Name))),
+                                             ApprovalName = (int)LanguageId == 1 ? p.WF_RequestStatus.RequestStatusName : p.WF_RequestStatus.RequestStatusNameEn,
+                                             EmployeeName = (p.WF_VacationRequest.EmployeeId + " - " + ((int)LanguageId == 1 ? p.WF_VacationRequest.Employee.Arabic_Name : p.WF_VacationRequest.Employee.Name)),
                                              StepNumber = p.StepNumber,
                                              SignatureDate = p.SignatureDate,
                                              SignatureDateHijri = p.SignatureDateHijri,

@@ -34,7 +34,7 @@ namespace NotificationService
             var language = (Languages)Enum.Parse(typeof(Languages), settings["Language"], true);
             var domainName = settings["DomainName"];
             _timeZoneInfo = TimeZoneInfo.FindSystemTimeZoneById(settings["TimeZoneId"]);
-            AutoMapper.Mapper.Initialize(NotificationAutoMapperConfig.Configure);
+            AutoMapper.Mapper.Initialize(global::BLL.Common.CommonAutoMapperConfig.Configure);
             _appraisalRepositry = new AppraisalRepositry(connectionString, language, _timeZoneInfo, domainName);
             _evaluationRepositry = new EvaluationRepositry(connectionString, language, _timeZoneInfo, domainName);
 

@@ -239,6 +239,8 @@ final class Session implements Runnable
         }
         if (w.equals("EXEC") || w.equals("EXECUTE"))
             t = TSql.exec(t);
+        else if (w.equals("SELECT") && w2.startsWith("@") && !w2.startsWith("@@") && TSql.word(t, 2).equals("="))
+            t = TSql.selectInto(t);
         TSql.Sql q = TSql.rewrite(t, params, rowCount, tranDepth > 0);
         try (PreparedStatement st = db.prepareStatement(q.text.toString()))
         {

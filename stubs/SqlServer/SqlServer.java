@@ -44,6 +44,8 @@ public final class SqlServer
             s.execute("CREATE ALIAS IF NOT EXISTS dbo.MSSQL_FORMAT FOR \"SqlServer.format\"");
             s.execute("CREATE ALIAS IF NOT EXISTS dbo.MSSQL_PARSE FOR \"SqlServer.parse\"");
             s.execute("CREATE ALIAS IF NOT EXISTS dbo.MSSQL_CHARINDEX FOR \"SqlServer.charIndex\"");
+            for (String f : new String[] {"OBJECT_ID:objectId", "OBJECT_NAME:objectName", "OBJECT_SCHEMA_NAME:objectSchemaName", "QUOTENAME:quoteName"})
+                s.execute("CREATE ALIAS IF NOT EXISTS dbo." + f.split(":")[0] + " FOR \"SqlServer." + f.split(":")[1] + "\"");
         }
         TSql.refreshSchemas(boot);
         Session loader = new Session(null);
@@ -146,6 +148,50 @@ public final class SqlServer
     public static String format(java.sql.Timestamp v, int style)
     {
         return v == null ? null : v.toLocalDateTime().format(style(style));
+    }
+
+    /** Tables by the ids OBJECT_ID gave them: {schema, name}. */
+    static final Map<Integer, String[]> OBJECTS = new java.util.concurrent.ConcurrentHashMap<>();
+
+    /** OBJECT_ID('[schema].[table]' or 'table'): an id of the table, null when there is none. */
+    public static Integer objectId(Connection c, String name) throws SQLException
+    {
+        if (name == null)
+            return null;
+        String[] parts = name.replace("[", "").replace("]", "").split("\\.");
+        try (PreparedStatement p = c.prepareStatement("SELECT TABLE_SCHEMA, TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE UPPER(TABLE_NAME) = UPPER(?)"
+            + " AND (CAST(? AS VARCHAR) IS NULL OR UPPER(TABLE_SCHEMA) = UPPER(?)) ORDER BY CASE WHEN TABLE_SCHEMA = 'dbo' THEN 0 ELSE 1 END"))
+        {
+            String schema = parts.length > 1 ? parts[parts.length - 2] : null;
+            p.setString(1, parts[parts.length - 1]);
+            p.setString(2, schema);
+            p.setString(3, schema);
+            try (ResultSet r = p.executeQuery())
+            {
+                if (!r.next())
+                    return null;
+                int id = (r.getString(1) + "." + r.getString(2)).hashCode() & 0x7FFFFFFF;
+                OBJECTS.put(id, new String[] {r.getString(1), r.getString(2)});
+                return id;
+            }
+        }
+    }
+
+    public static String objectName(Integer id)
+    {
+        String[] o = id == null ? null : OBJECTS.get(id);
+        return o == null ? null : o[1];
+    }
+
+    public static String objectSchemaName(Integer id)
+    {
+        String[] o = id == null ? null : OBJECTS.get(id);
+        return o == null ? null : o[0];
+    }
+
+    public static String quoteName(String s)
+    {
+        return s == null ? null : "[" + s.replace("]", "]]") + "]";
     }
 
     /** CHARINDEX(find, text[, start]) ignoring case: 1-based position, 0 when absent. */

@@ -141,6 +141,21 @@ final class TSql
     {
         for (int k = 0; k < t.size(); k++)
         {
+            if (up(t.get(k)).equals("CASE")) // CASE bitColumn WHEN 1 ...: the same for the WHEN values
+            {
+                int w = next(t, k), name = w;
+                for (; w + 1 < t.size() && !up(t.get(w)).equals("WHEN") && (isName(t.get(w)) || t.get(w).equals(".")); w = next(t, w))
+                    name = isName(t.get(w)) ? w : name;
+                if (w < t.size() && up(t.get(w)).equals("WHEN") && name != w && bits.contains(name(t.get(name)).toLowerCase(Locale.ROOT)))
+                    for (int j = w, depth = 0; j < t.size() && depth >= 0; j++)
+                    {
+                        String u = up(t.get(j));
+                        if (u.equals("CASE")) depth++;
+                        else if (u.equals("END")) depth--;
+                        else if (depth == 0 && u.equals("WHEN") && next(t, j) < t.size() && t.get(next(t, j)).matches("[01]"))
+                            t.set(next(t, j), t.get(next(t, j)).equals("1") ? "TRUE" : "FALSE");
+                    }
+            }
             if (!t.get(k).equals("="))
                 continue;
             int p = k - 1, n = next(t, k);
@@ -282,6 +297,22 @@ final class TSql
         return parts;
     }
 
+    /**
+     * SELECT @v = expr [FROM ...] (one variable) becomes SET @v = (SELECT TOP 1 expr FROM ...); no
+     * row gives NULL (SQL Server would leave @v as it was).
+     */
+    static List<String> selectInto(List<String> t)
+    {
+        int v = next(t, next(t, -1)), eq = next(t, v), depth = 0, from = t.size();
+        for (int k = eq + 1; k < t.size() && from == t.size(); k++)
+            if (t.get(k).equals("(")) depth++;
+            else if (t.get(k).equals(")")) depth--;
+            else if (depth == 0 && t.get(k).equals(",")) return t;
+            else if (depth == 0 && up(t.get(k)).equals("FROM")) from = k;
+        String expr = String.join("", t.subList(eq + 1, from)), rest = String.join("", t.subList(from, t.size()));
+        return tokens("SET " + t.get(v) + " = " + (rest.isBlank() ? expr : "(SELECT TOP 1 " + expr + " " + rest + ")"));
+    }
+
     /** EXEC[UTE] proc [@name =] value, ... becomes CALL proc(value, ...), the values in the order given. */
     static List<String> exec(List<String> t)
     {
@@ -394,7 +425,10 @@ final class TSql
                 return t;
             int k = next(t, s);
             if (up(t.get(k)).equals("TOP"))
-                k = next(t, close(t, next(t, k)));
+            {
+                k = next(t, k); // TOP (1) or TOP 1
+                k = next(t, t.get(k).equals("(") ? close(t, k) : k);
+            }
             Map<String, String> cols = new HashMap<>();
             for (int e = k, j = k; j < c && from < 0; j++)
             {
@@ -431,6 +465,83 @@ final class TSql
                     b.append(t.get(j));
             }
             return apply(tokens(b.toString()));
+        }
+        return t;
+    }
+
+    /**
+     * A statement with a derived table that refers to a table of an outer query (H2 can't see those
+     * from a derived table), as Entity Framework nests projections: each (SELECT [TOP (n)] items
+     * FROM (SELECT e1 AS c1, ... FROM rest) AS x) of it becomes (SELECT [TOP (n)] items FROM rest),
+     * x.ci read as (ei); also at the top. Other statements are left as they are (all = false).
+     */
+    static List<String> flatten(List<String> t, boolean all)
+    {
+        for (int i = 0; i < t.size(); i++)
+        {
+            int o = next(t, i);
+            if (!up(t.get(i)).equals("FROM") || o >= t.size() || !t.get(o).equals("(") || !up(t.get(next(t, o))).equals("SELECT"))
+                continue;
+            int c = close(t, o), x = next(t, c), open = -1;
+            if (x < t.size() && up(t.get(x)).equals("AS"))
+                x = next(t, x);
+            for (int j = i - 1, depth = 0; j >= 0 && open < 0; j--)
+                if (t.get(j).equals(")")) depth++;
+                else if (t.get(j).equals("(") && depth-- == 0) open = j;
+            if (x >= t.size() || !isName(t.get(x)) || !up(t.get(next(t, open))).equals("SELECT") || next(t, x) != (open < 0 ? t.size() : close(t, open)))
+                continue;
+            Set<String> declared = new HashSet<>();
+            boolean outer = false;
+            for (int j = o + 1; j < c; j++)
+                if (up(t.get(j)).equals("AS") && next(t, j) < c)
+                    declared.add(name(t.get(next(t, j))).toLowerCase(Locale.ROOT));
+            for (int j = o + 1; j + 2 < c && !outer; j++)
+                outer = isName(t.get(j)) && t.get(j + 1).equals(".") && !t.get(j - 1).equals(".") && !schemas.containsKey(name(t.get(j)).toLowerCase(Locale.ROOT))
+                    && !declared.contains(name(t.get(j)).toLowerCase(Locale.ROOT));
+            int s2 = next(t, o), from = -1, depth = 0;
+            if (!(outer || all) || Set.of("TOP", "DISTINCT").contains(up(t.get(next(t, s2)))))
+                continue;
+            Map<String, String> cols = new HashMap<>();
+            boolean plain = true;
+            for (int e = next(t, s2), j = e; j < c && plain; j++)
+            {
+                String u = up(t.get(j));
+                if (u.equals("(")) depth++;
+                else if (u.equals(")")) depth--;
+                else if (depth == 0 && Set.of("GROUP", "UNION", "HAVING", "ORDER", "EXCEPT", "INTERSECT").contains(u)) plain = false;
+                else if (depth == 0 && from < 0 && (u.equals(",") || u.equals("FROM")))
+                {
+                    int as = j - 1;
+                    while (blank(t.get(as))) as--;
+                    int kw = as - 1;
+                    while (blank(t.get(kw))) kw--;
+                    cols.put(name(t.get(as)).toLowerCase(Locale.ROOT), String.join("", t.subList(e, up(t.get(kw)).equals("AS") ? kw : as + 1)));
+                    e = j + 1;
+                    if (u.equals("FROM")) from = j;
+                }
+            }
+            if (!plain || from < 0)
+                continue;
+            if (!all)
+                return flatten(t, true);
+            String alias = name(t.get(x)).toLowerCase(Locale.ROOT);
+            StringBuilder b = new StringBuilder(String.join("", t.subList(0, next(t, open) + 1)));
+            for (int j = next(t, open) + 1; j < i; j++)
+            {
+                int d = next(t, j), col = next(t, d);
+                if (isName(t.get(j)) && name(t.get(j)).toLowerCase(Locale.ROOT).equals(alias) && d < i && t.get(d).equals("."))
+                {
+                    String e = col < i ? cols.get(name(t.get(col)).toLowerCase(Locale.ROOT)) : null;
+                    if (e == null)
+                        return t;
+                    b.append('(').append(e).append(')');
+                    j = col;
+                }
+                else
+                    b.append(t.get(j));
+            }
+            b.append(' ').append(String.join("", t.subList(from, c))).append(' ').append(open < 0 ? "" : String.join("", t.subList(close(t, open), t.size())));
+            return flatten(tokens(b.toString()), true);
         }
         return t;
     }
@@ -480,7 +591,7 @@ final class TSql
     static Sql rewrite(List<String> t, Map<String, Session.Param> params, long rowCount, boolean inTran)
     {
         Sql q = new Sql();
-        t = bits(styles(dates(apply(t))));
+        t = bits(styles(dates(apply(flatten(t, false)))));
         Map<Integer, Integer> closeCasts = new HashMap<>();
         int firstWord = next(t, -1);
         for (int i = 0; i < t.size(); i++)

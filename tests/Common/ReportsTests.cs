@@ -55,7 +55,7 @@ namespace Tests.Common
         }
 
         [Fact]
-        public void ReportsPerModule_Header_AndParameterSetup()
+        public void ReportsPerModule_Header_ParameterSetup_AndRunTimeFilters()
         {
             Catalogues();
             int id;
@@ -68,6 +68,8 @@ namespace Tests.Common
                 var setup = repo.GetAllReportParameters(id).Where(p => p.ParameterCode > 6500).OrderBy(p => p.ParameterCode).ToList();
                 Assert.Equal(new[] { (true, true, 6501), (false, false, 0) }, setup.Select(p => (p.IsSelected, p.IsRequired, p.SelectionTable)));
                 Assert.Equal(6501, repo.GetReportParameters(id).Single().ParameterCode);
+                var filter = repo.GetReportFilters(id).ReportFilterList.Single();
+                Assert.Equal(("Loc", "Location", "Sections"), (filter.ParameterName, filter.FilterTableName, filter.LookupTable.TableName));
                 Assert.Null(repo.GetReportFilters(0).ReportCode);
                 Assert.Contains(repo.GetAllParameters(), p => p.ParameterCode == 6502);
             }

@@ -113,6 +113,9 @@ namespace Tests.Common
             Repo().AddUserToAllBranches(model, "69", 6900);
             int copy = WaitFor(() => Sql<int>("SELECT SecurityUserCode FROM SecurityUser WHERE ClientUserCode = 6820"));
             Assert.Equal(1, WaitFor(() => Sql<int>("SELECT COUNT(*) FROM SecurityUserLocation WHERE SecurityUserCode = @copy AND LocationCode = 1", new { copy })));
+            WaitFor(() => Sql<int>("SELECT COUNT(*) FROM SecurityUserSection WHERE SecurityUserCode = @copy", new { copy }));
+            Assert.Contains("100", Rows<string>("SELECT SectionCode FROM SecurityUserSection WHERE SecurityUserCode = @copy", new { copy }));
+            Thread.Sleep(500); // the copy's last step (its employees) runs on the background thread
             model.UserName = "u6820b";
             Repo().UpdateUserToAllBranches(model, "69", 6900);
             WaitFor(() => Sql<int>("SELECT COUNT(*) FROM SecurityUser WHERE UserName = 'u6820b'"));
@@ -254,7 +257,7 @@ namespace Tests.Common
             Assert.Equal(Sql<int>("SELECT COUNT(*) FROM SecurityUser WHERE IsEditable = 1 AND IsActive = 1"), active);
             Assert.Equal(active, repo.GetBranchesActiveUsersCount());
             string server = new SqlConnectionStringBuilder(Cs).DataSource;
-            Sql("INSERT INTO Branch (BranchCode, ServerName, DataBaseName) VALUES (6801, @server, 'HRWorkflow'), (6802, '127.0.0.1,1', 'Gone')", new { server });
+            Sql("INSERT INTO Branch (BranchCode, ServerName, DataBaseName) VALUES (6801, @server, 'HRWorkflow'), (6802, '127.0.0.1,1;Connect Timeout=1', 'Gone')", new { server });
             Assert.Equal(active, Repo().GetBranchesActiveUsersCount());
             Sql("DELETE FROM Branch WHERE BranchCode > 6800");
             Sql("DELETE FROM Employees WHERE EmployeeCode = 6870; INSERT INTO Employees (EmployeeCode, Name) VALUES (6870, 'Zed Ko')");

@@ -71,6 +71,27 @@ namespace Tests.Common
         }
 
         [Theory]
+        [InlineData(false, "false")]
+        [InlineData(true, "true")]
+        public void HolidayBalance_AddsTheHolidaysOfTheMonthUpToTheVacation(bool helper, string byStartEndPeriod)
+        {
+            Config("VacHolidayBalanceCalcPeriod", "28");
+            Config("Wf_DisplayVacationsBalanceDependsOnStartEndPeriod", byStartEndPeriod);
+            Sql("DELETE FROM HolidaysMap WHERE DayDate BETWEEN '2031-04-01' AND '2031-04-30'; INSERT INTO HolidaysMap (DayDate) VALUES ('2031-04-03'), ('2031-04-20')");
+            try
+            {
+                double balance = helper
+                    ? new ReportHelperRepository(Cs, Languages.English).GetEmployeeVacationDueSeperated(6701, March, null, 3, April16, null, April16, null)
+                    : new VacationDueRepository(Cs, Languages.English).GetEmployeeVacationDueSeperated(6701, March, null, 3, April16, null, April16, null);
+                Assert.Equal(2 + 1, balance);
+            }
+            finally
+            {
+                Config("Wf_DisplayVacationsBalanceDependsOnStartEndPeriod", "false");
+            }
+        }
+
+        [Theory]
         [InlineData("62", 1, 10)]
         [InlineData("62", 4, 5)]
         [InlineData("55", 1, 0)]  // end of the year: December has no balance

@@ -18,7 +18,7 @@ namespace Tests.Common
         string[] WorkflowTables() => Rows<string>("SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = 'dbo' "
             + "AND (TABLE_NAME LIKE 'WF%' OR TABLE_NAME IN ('Notification', 'NotificationUser'))").ToArray();
 
-        void Requests() => Sql("INSERT INTO WF_VacationRequest (Id) VALUES (6601); INSERT INTO WF_LoanRequest (LoanRequestId, EmployeeId, RequestDate) VALUES (6601, 6001, '2031-01-01');"
+        void Requests() => Sql("INSERT INTO WF_VacationRequest (VacationRequestId) VALUES (6601); INSERT INTO WF_LoanRequest (LoanRequestId, EmployeeId, RequestDate) VALUES (6601, 6001, '2031-01-01');"
             + "INSERT INTO WF_MasterRequests (RequestTypeId) VALUES (6601); INSERT INTO WF_EmployeeTrack (EmployeeCode) VALUES (6601);"
             + "DELETE FROM EmailTemplateType WHERE EmailTemplateTypeCode > 6600; INSERT INTO EmailTemplateType (EmailTemplateTypeCode, AppModuleCode) VALUES (6601, 1), (6602, 3);"
             + "SET IDENTITY_INSERT Notification ON; INSERT INTO Notification (NotificationCode, NotificationTypeCode) VALUES (6601, 6601), (6602, 6602);"
@@ -75,7 +75,7 @@ namespace Tests.Common
             {
                 Requests();
                 new RebootWorkflowDatatRepository(Cs, Languages.English).DeleteMasterRequests(errors, ref types, 0);
-                Assert.Equal(1, Sql<int>("SELECT COUNT(*) FROM WF_VacationRequest WHERE Id = 6601"));
+                Assert.Equal(1, Sql<int>("SELECT COUNT(*) FROM WF_VacationRequest WHERE VacationRequestId = 6601"));
             });
             Assert.Empty(types);
             Assert.Empty(errors);

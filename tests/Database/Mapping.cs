@@ -21,8 +21,6 @@ namespace Tests.Database
                     BLL.Personal.PersonalAutoMapperConfig.Configure(cfg);
                     BLL.WorkFlow.WorkFlowAutoMapperConfig.Configure(cfg);
                     BLL.Appraisal.AppraisalAutoMapperConfig.Configure(cfg);
-                    NotificationService.NotificationAutoMapperConfig.Configure(cfg);
-                    // Last: its SecurityUser map (with the user's locations, types, branches) replaces the service's narrower one.
                     BLL.Common.CommonAutoMapperConfig.Configure(cfg);
                 });
                 initialized = true;

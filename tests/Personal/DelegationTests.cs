@@ -64,6 +64,7 @@ namespace Tests.Personal
             Assert.Equal("Nour Ali", Repo().GetAll(new SerchEmpTrackModel { IsQuickSearch = true, SrchQuickSearch = "Nour", CurrentEmpSectionCode = new List<string>(), CurrentEmployeeCode = 30001 },
                 new PagingRequest { PageIndex = 0, PageSize = 50 }).Items.First(d => d.DelegationId == id).DelegationName);
 
+            Assert.Equal("Omar Adel", Repo().GetAllQueryable(search).Single(d => d.DelegationId == id).EmployeeName);
             Assert.True(Repo().CheckDelegationFound(Delegation(2043, true, null, 1)));
             Assert.False(Repo().CheckDelegationFound(Delegation(2043, true, id, 1)));
             Assert.False(Repo().CheckDelegationFound(Delegation(2043, true, null, 9)));

@@ -80,5 +80,40 @@ namespace Tests.Personal
             Assert.Equal("2031/04/05", repo.GetEmployeesContractExpireDate(30002));
             Assert.Null(repo.GetEmployeesContractExpireDate(30001));
         }
+
+        [Fact]
+        public void SearchLists_ActiveOrNot_ByCodeText_AndBySection()
+        {
+            var repo = Employees();
+            var all = repo.GetEmployees(Search(), "SA", new List<int> { 30003 }, "", 0, 0);
+            Assert.Equal(new[] { 30003, 30001, 30002 }, all.Select(e => e.EmployeeCode));
+            Assert.Equal("Worker", all[2].PositionName);
+            Assert.Equal(new[] { 30002 }, repo.GetEmployees(Search(), "EG", null, "nour").Select(e => e.EmployeeCode));
+            Assert.Equal(new[] { 30003 }, repo.GetEmployeesLst(Search(), "SA", "", false).Select(e => e.EmployeeCode));
+            Assert.Equal(new[] { 30001, 30002 }, repo.GetEmployeesLst(Search(), "SA").Select(e => e.EmployeeCode).OrderBy(c => c));
+            Assert.Equal(new[] { 30002 }, repo.GetLstEmployeesCodeOnly(Search(), "EG", "30002").Select(e => e.EmployeeCode));
+            Assert.Equal(3, repo.GetEmployeesBySection(Search()).Count(e => e.PositionName != null));
+        }
+
+        [Theory]
+        [InlineData(true, 30)]   // a resignation after the month's end keeps the employee listed
+        [InlineData(false, 1)]
+        public void Employees_OfAMonth_KeepThoseResignedAfterIt(bool kept, int day)
+        {
+            Sql("UPDATE Employees SET ResignationDate = @d WHERE EmployeeCode = 30002", new { d = new System.DateTime(2046, 4, day) });
+            var codes = Employees().GetEmployees(Search(), "EG", null, "", 2046, 3).Select(e => e.EmployeeCode);
+            Assert.Equal(kept, codes.Contains(30002));
+            Sql("UPDATE Employees SET ResignationDate = NULL WHERE EmployeeCode = 30002");
+        }
+
+        [Fact]
+        public void AdministrativeCommunication_ListsTheUsersOfTheAuthoritiesTheUserExportsTo()
+        {
+            Sql("INSERT INTO AC_Authority (AuthorityCode, LocationCode) VALUES (30301, 30), (30302, 31);"
+                + "INSERT INTO AC_SecurityUserExportAuthority (SecurityUserCode, AuthorityCode) VALUES (30001, 30301), (30001, 30302);"
+                + "INSERT INTO SecurityUserAuthority (SecurityUserCode, AuthorityCode) VALUES (30002, 30301), (30001, 30302)");
+            var list = Employees().GetEmpsFilterForAdminCommByAuthourtyPriv(new EmployeeSearch { LocationCode = 30 }, 30001);
+            Assert.Equal((30002, 30002), (list.Single().EmployeeCode, list.Single().UserId));
+        }
     }
 }

@@ -79,5 +79,29 @@ namespace Tests.Personal
             repo.Delete(other);
             Assert.Equal(0, Sql<int>("SELECT COUNT(*) FROM Employee_EmployeeGroup WHERE EmployeeGroupCode = @main", new { main }));
         }
+
+        public static IEnumerable<object[]> Unsupported() => new[]
+        {
+            new object[] { (Action<string>)(cs => new AttendanceLeavingRegistrationRepositry(cs, Languages.English).Add(null)), typeof(NotImplementedException) },
+            new object[] { (Action<string>)(cs => new AttendanceLeavingRegistrationRepositry(cs, Languages.English).GetAll()), typeof(NotImplementedException) },
+            new object[] { (Action<string>)(cs => new PositionRepository(cs, Languages.English).Edit(null)), typeof(NotImplementedException) },
+            new object[] { (Action<string>)(cs => new BudgetRepository(cs, Languages.English).GetById(1)), typeof(NotSupportedException) },
+            new object[] { (Action<string>)(cs => new BudgetRepository(cs, Languages.English).Delete(1)), typeof(NotSupportedException) },
+            new object[] { (Action<string>)(cs => new EmployeeGroupRepositry(cs, Languages.English).GetAll()), typeof(NotSupportedException) },
+            // unknown codes: Single fails loudly rather than returning null
+            new object[] { (Action<string>)(cs => new MachineRepository(cs, Languages.English).Delete(-1)), typeof(InvalidOperationException) },
+            new object[] { (Action<string>)(cs => new EmployeeGroupRepositry(cs, Languages.English).Edit(new EmployeeGroupModel { EmployeeGroupCode = -1 })), typeof(InvalidOperationException) },
+            new object[] { (Action<string>)(cs => new EmployeeDelegationRepositry(cs, Languages.English).GetById(-1)), typeof(InvalidOperationException) },
+            new object[] { (Action<string>)(cs => new PositionRepository(cs, Languages.English).GetById("none")), typeof(InvalidOperationException) },
+            new object[] { (Action<string>)(cs => new PositionRepository(cs, Languages.English).GetPositionsByEmpCode(-1)), typeof(InvalidOperationException) },
+        };
+
+        [Theory]
+        [MemberData(nameof(Unsupported))]
+        public void UnservedMembersAndUnknownCodes_Throw(Action<string> call, Type error)
+        {
+            Assert.Throws(error, () => call(Cs));
+            Assert.Null(new AttendanceLeavingRegistrationRepositry(Cs, Languages.English).GetById(1));
+        }
     }
 }

@@ -81,6 +81,7 @@ namespace Tests.WorkFlow
             Assert.Contains(repo.GetAll(), a => a.FingerAreaCode == 43021);
             Assert.Equal(new[] { 43020, 43021 }, repo.GetAllActiveAreaSelected(new List<string> { "\"43020,43021\"" }).Select(a => a.FingerAreaCode.Value).OrderBy(c => c));
             Assert.True(repo.GetLastSerialNo() >= 43021);
+            Assert.Equal("Area43021", repo.GetFingerArea(43021).Name);
             repo.UpdateAreaConditions(43020, "<x/>");
             Assert.Equal("<x/>", Sql<string>("SELECT AreaConditions FROM FingerArea WHERE FingerAreaCode = 43020"));
         }

@@ -97,7 +97,7 @@ namespace Tests.WorkFlow
         [InlineData(false, false, 0)]
         public void CheckTrackOptions_ReportsWhichSettingAnotherTrackHolds(bool isDefault, bool isBridge, int expected)
         {
-            Sql("MERGE INTO WF_RequestType KEY (RequestTypeId) VALUES (42, 'ن', 'Type42', NULL, 0, 1)");
+            Sql("MERGE INTO WF_RequestType (RequestTypeId, RequestTypeNameEn, IsUsed) KEY (RequestTypeId) VALUES (42, 'Type42', 1)");
             Sql("MERGE INTO WF_Track (TrackId, TrackName, RequestTypeId, IsDefault, IsBridge) KEY (TrackId) VALUES (41030, 'Other', 42, 1, 1)");
             Assert.Equal(expected, Repo().CheckTrackOptions(new TrackModel { TrackId = 41031, RequestTypeId = 42, IsDefault = isDefault, IsBridge = isBridge }));
         }
@@ -129,8 +129,26 @@ namespace Tests.WorkFlow
             var track = Repo().GetById(41050);
             Assert.Equal(40003, Assert.Single(Repo().OverrideTrackDetail(track, 5).WF_TrackDetail).UserId);
             Assert.Null(Repo().OverrideTrackDetail(Repo().GetById(41050), 11).WF_TrackDetail);
+            Repo().EditTrackMaxDays(new TrackMaxDaysModel { TrackMaxDaysId = range, TrackId = 41050, MinDaysCount = 4, MaxDaysCount = 12,
+                WF_TrackMaxDaysDetail = { new TrackMaxDaysDetailModel { StepNumber = 1, UserTypeId = 3, UserId = 40002 } } });
+            Assert.Equal(40002, Assert.Single(Repo().OverrideTrackDetail(Repo().GetById(41050), 11).WF_TrackDetail).UserId);
             Repo().DeleteTrackMaxDays(range);
             Assert.Empty(Repo().GetTrackMaxDays(41050));
+        }
+
+        [Fact]
+        public void SpecialTracks_BridgeSkippableAndAppraisalTracksOfAType()
+        {
+            Sql("MERGE INTO WF_RequestType (RequestTypeId, RequestTypeNameEn, IsUsed) KEY (RequestTypeId) VALUES (44, 'Type44', 1)");
+            Sql("INSERT INTO WF_Track (TrackId, TrackName, TrackNameEn, RequestTypeId, IsBridge, AllowSkipMainTrack, RelatedBonusAppraisal, RelatedPromotionIncrease)"
+                + " VALUES (41070, 'B', 'B', 44, 1, 1, 1, 0), (41071, 'P', 'P', 44, 0, 0, 0, 1)");
+            Sql("MERGE INTO Levels (LevelCode, Name, Arabic_Name) KEY (LevelCode) VALUES (114, 'L114', 'م114')");
+            var repo = Repo();
+            Assert.Equal((41070, (int?)null), (repo.GetSkippableMainTrack(44).Value, repo.GetSkippableMainTrack(45)));
+            Assert.True(repo.CheckIfExistTrackAllowSkipPenaltyReq(41071));
+            Assert.Equal((41070, 41071), (Assert.Single(repo.GetAppraisalTracksByRequestType(44)).TrackId.Value, Assert.Single(repo.GetAppraisalTracksPromotionByRequestType(44)).TrackId.Value));
+            Assert.True(Sql<bool>("SELECT IsBridge FROM WF_Track WHERE TrackId = @id", new { id = repo.GetBridgeTrackId() }));
+            Assert.Contains(repo.GetAllLevels(Languages.Arabic), l => l.LevelCode == 114 && l.LevelName == "م114");
         }
 
         [Theory]

@@ -1,6 +1,7 @@
 -- Shared rows of the BLL.Personal tests (tests/Personal): a location, division, department, two
--- sections and positions, three employees (30001 manages section 3000; 30003 has resigned), their
--- users and the settings the jobs read. Tests add their own rows with codes of their own range.
+-- sections, three positions, employees 30001-30003 and 30801 (30001 manages the division, the
+-- department, section 3000 and directly 30002 and 30003; 30003 is inactive), the users of 30001
+-- and 30002, and the settings the jobs read. Tests add their own rows with codes of their own range.
 INSERT INTO Location (LocationCode, Name, Arabic_Name) VALUES (30, 'Giza', 'الجيزة');
 INSERT INTO Divisions (DivisionCode, Name, Arabic_Name, ManagerCode) VALUES ('30', 'Ops', 'العمليات', 30001);
 INSERT INTO Departments (DepartmentCode, DivisionCode, Name, Arabic_Name, ManagerCode) VALUES ('300', '30', 'Plant', 'المصنع', 30001);
@@ -11,15 +12,16 @@ INSERT INTO Employees (EmployeeCode, Name, Arabic_Name, ShortName, EMail, Sex, H
     DepartmentCode, SectionCode, PositionCode, LevelCode, TotalSalary) VALUES
     (30001, 'Omar Adel', 'عمر عادل', 'Omar', 'omar@example.com', 1, '2010-01-01', 1, 30, 30, '30', '300', '3000', '30', 30, 5000),
     (30002, 'Nour Ali', 'نور علي', 'Nour', 'nour@example.com', 0, '2019-05-01', 1, 30, 30, '30', '300', '3000', '31', 31, 2000),
-    (30003, 'Sami Zaki', 'سامي زكي', NULL, NULL, 1, '2012-02-01', 0, 31, 30, '30', '300', '3001', '31', 31, 1500);
+    (30003, 'Sami Zaki', 'سامي زكي', NULL, NULL, 1, '2012-02-01', 0, 31, 30, '30', '300', '3001', '31', 31, 1500),
+    (30801, 'Hala Badr', 'هالة بدر', NULL, NULL, 0, '2021-01-01', 1, 30, 30, '30', '300', '3000', '31', 32, 2200);
 INSERT INTO EmployeesExtend (EmployeeExtendCode, ManagerCode) VALUES (30001, NULL), (30002, 30001), (30003, 30001);
 SET IDENTITY_INSERT SecurityUser ON;
 INSERT INTO SecurityUser (SecurityUserCode, SecurityGroupCode, UserName, Name, Arabic_Name, IsAdmin, IsActive, IsEditable, EmployeeCode, UserTypeCode) VALUES
     (30001, 2, 'omar', 'Omar Adel', 'عمر عادل', 0, 1, 1, 30001, 1), (30002, 2, 'nour', 'Nour Ali', 'نور علي', 0, 1, 1, 30002, 2);
 SET IDENTITY_INSERT SecurityUser OFF;
-INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode) VALUES ('MachineNumber', '7', 0), ('IsAddEmployeeToMoreThanOneGroup', 'false', 0);
-INSERT INTO ConfigParameter (ConfigKey, ConfigValue) SELECT k, v FROM (VALUES ('DisplayEmployeeTitle', 'false'), ('AttendDisplayResignationEmployee', 'false'),
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue) SELECT k, v FROM (VALUES ('MachineNumber', '7'), ('IsAddEmployeeToMoreThanOneGroup', 'false'),
+    ('DisplayEmployeeTitle', 'false'), ('AttendDisplayResignationEmployee', 'false'),
     ('DayOffIncludedInWorkingDays', 'false'), ('HolidayIncludedInWorkingDays', 'false'), ('WFDailyWorkingHours', '8'), ('WorkBySeason', 'false'),
     ('DisplayPaySlipAfterClosingMonth', 'false'), ('DisplayPaySlipAfterSendNotif', 'false'), ('DisplayPaySlipFromDayInMonth', '0'),
-    ('QualificationsRead', 'false'), ('WFShowAnnualBalance', 'true'), ('WFShowDayoffBalance', 'true'), ('WFShowHolidayBalance', 'true'),
+    ('QualificationsRead', '0'), ('WFShowAnnualBalance', 'true'), ('WFShowDayoffBalance', 'true'), ('WFShowHolidayBalance', 'true'),
     ('WFVacShowOtherBalance', 'true')) AS x (k, v) WHERE k NOT IN (SELECT ConfigKey FROM ConfigParameter);

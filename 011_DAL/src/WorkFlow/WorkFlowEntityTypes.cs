@@ -155,7 +155,6 @@ namespace DAL.WorkFlow
         public string FileName { get; set; }
     }
 
-    [Table("FingerArea")]
     public class FingerArea
     {
         [Key, DatabaseGenerated(DatabaseGeneratedOption.Identity)]
@@ -221,7 +220,6 @@ namespace DAL.WorkFlow
     /// <summary>
     /// A closed payroll period (month) of a year.
     /// </summary>
-    [Table("Closing")]
     public class Closing
     {
         [Key, Column(Order = 0), DatabaseGenerated(DatabaseGeneratedOption.None)]
