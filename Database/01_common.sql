@@ -1,38 +1,58 @@
--- Tables, columns and procedures of BLL.Common (002): the common dbo tables (employees, the
--- organisation, security users, reports, settings, attendance closing), what the print-data,
--- lookup and wipe jobs read, and the client and payroll databases' tables, which live here too.
+-- Tables and procedures of BLL.Common (002) and the dbo tables the parts share: employees, the
+-- organisation, security users, reports, settings, attendance closing, notifications, what the
+-- print-data and lookup jobs read, and the client and payroll databases' tables, which live here too.
 
 -- Organisation and employees
-CREATE TABLE Employees (EmployeeCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
-    EMail nvarchar(200) NULL, Sex bit NULL, EmployeeGuide nvarchar(100) NULL, HiringDate datetime NULL, Active tinyint NULL,
-    HRStatusCode tinyint NULL, LocationCode tinyint NULL, DivisionCode nvarchar(20) NULL, DepartmentCode nvarchar(20) NULL,
-    SectionCode nvarchar(20) NULL, PositionCode nvarchar(20) NULL, LevelCode tinyint NULL, CityCode int NULL,
-    TotalSalary float NULL, ProbationDate datetime NULL, ContractDate datetime NULL, ContractExpireDate datetime NULL,
-    ContractCode tinyint NULL, NationalityCode int NULL, ResignationDate datetime NULL, GeneralTypeCode tinyint NULL,
-    IdNumber nvarchar(50) NULL, IDpolice_station nvarchar(200) NULL, Mobile nvarchar(50) NULL, ArabicFullAddress nvarchar(500) NULL,
-    SpecialID nvarchar(50) NULL);
-CREATE TABLE EmployeesExtend (EmployeeExtendCode int NOT NULL PRIMARY KEY, SalaryPayWayCode tinyint NULL, ResidenceJob nvarchar(200) NULL);
+CREATE TABLE Employees (EmployeeCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, EMail nvarchar(200) NULL,
+    Sex bit NULL, EmployeeGuide nvarchar(100) NULL, HiringDate datetime NULL, Active tinyint NULL, HRStatusCode tinyint NULL,
+    LocationCode tinyint NULL, DivisionCode nvarchar(20) NULL, DepartmentCode nvarchar(20) NULL, SectionCode nvarchar(20) NULL,
+    PositionCode nvarchar(20) NULL, LevelCode tinyint NULL, CityCode int NULL, TotalSalary float NULL, ProbationDate datetime NULL,
+    ContractDate datetime NULL, ContractExpireDate datetime NULL, ContractCode tinyint NULL, NationalityCode int NULL, ResignationDate datetime NULL,
+    GeneralTypeCode tinyint NULL, IdNumber nvarchar(50) NULL, IDpolice_station nvarchar(200) NULL, Mobile nvarchar(50) NULL,
+    ArabicFullAddress nvarchar(500) NULL, SpecialID nvarchar(50) NULL, ShortName nvarchar(200) NULL, ShortNameAr nvarchar(200) NULL,
+    OutofattendanceMachine bit NULL, BirthDate datetime NULL, HiringDateHijri nvarchar(20) NULL, ContractExpireDateHijri nvarchar(20) NULL,
+    BankCode int NULL, CurrencyCode int NULL, CostCenter nvarchar(50) NULL, AttendWorkingHours float NULL, Org4Code int NULL, Org5Code int NULL,
+    Org6Code int NULL, Org7Code int NULL, Org8Code int NULL, Org9Code int NULL, ExperienceDate datetime NULL, ExperienceDateHijri nvarchar(20) NULL,
+    BirthDateHijri nvarchar(20) NULL, BirthCityCode int NULL, BirthDestination nvarchar(200) NULL, BirthDestinationArabic nvarchar(200) NULL,
+    LokerNumber nvarchar(50) NULL, IDTypeCode int NULL, IdIssueFrom nvarchar(200) NULL, IdIssueFromArabic nvarchar(200) NULL, IdCityCode int NULL,
+    IdIssueDate datetime NULL, IdExpireDate datetime NULL, Children_Number int NULL, InsuranceNumber nvarchar(50) NULL, InsuranceCode int NULL,
+    ReligionCode int NULL, ResignationCode int NULL, ResignationDateHijri nvarchar(20) NULL, ResignationPostingDate datetime NULL,
+    ResignationPostingDateHijri nvarchar(20) NULL, EngFullAddress nvarchar(400) NULL, OldFullAddress nvarchar(400) NULL,
+    Police_Station nvarchar(200) NULL, EngArea nvarchar(200) NULL, EngPolice_Station nvarchar(200) NULL, MotherName nvarchar(200) NULL,
+    Telephone nvarchar(50) NULL, CurrPercent float NULL, Hidden bit NULL, Transfer bit NULL, VacationCalcCode int NULL, DayRate float NULL,
+    WorkHoures float NULL, RoomNumber nvarchar(50) NULL, BasicSalary float NULL, StopSalaryReason nvarchar(200) NULL,
+    NotApplicableToTransportationAllowance bit NULL, StopSalary bit NULL, EmployeeType int NULL, ContractDateHijri nvarchar(20) NULL,
+    ProbationDateHijri nvarchar(20) NULL, LastWageHijri nvarchar(20) NULL, InsureDateHijri nvarchar(20) NULL, MaritalCode int NULL);
+CREATE TABLE EmployeesExtend (EmployeeExtendCode int NOT NULL PRIMARY KEY, SalaryPayWayCode tinyint NULL, ResidenceJob nvarchar(200) NULL,
+    ManagerCode int NULL, ResidenceNumber nvarchar(50) NULL, ResidenceExpireDate datetime NULL, ResidenceExpireDateHijri nvarchar(20) NULL,
+    LastStartDate datetime NULL, LastStartDateHijri nvarchar(20) NULL, StandardNet float NULL, TimeScheduleTypeCode int NULL,
+    ExtensionNumber nvarchar(20) NULL);
 CREATE TABLE GeneralTypes (GeneralTypeCode tinyint NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
-CREATE TABLE Location (LocationCode tinyint NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, ManagerCode int NULL);
+CREATE TABLE Location (LocationCode tinyint NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, ManagerCode int NULL,
+    IsMain bit NULL);
 CREATE TABLE Divisions (DivisionCode nvarchar(20) NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
-    MandatoryLocation tinyint NULL);
+    MandatoryLocation tinyint NULL, ManagerCode int NULL, PersonalManagerCode int NULL, HRManagerCode int NULL, ChiefAccountantCode int NULL,
+    FinancialControlerCode int NULL, GeneralManagerCode int NULL, GovernmentRelationsOfficer int NULL, DirectorOfHumanResourcesCode int NULL,
+    AccountantCode int NULL, FatherCode int NULL);
 CREATE TABLE Departments (DepartmentCode nvarchar(20) NOT NULL PRIMARY KEY, DivisionCode nvarchar(20) NULL,
     Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, ManagerCode int NULL);
-CREATE TABLE Sections (SectionCode nvarchar(20) NOT NULL PRIMARY KEY, DepartmentCode nvarchar(20) NULL,
-    Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, ManagerCode int NULL);
+CREATE TABLE Sections (SectionCode nvarchar(20) NOT NULL PRIMARY KEY, DepartmentCode nvarchar(20) NULL, Name nvarchar(200) NULL,
+    Arabic_Name nvarchar(200) NULL, ManagerCode int NULL, ManagerCode2 int NULL);
 CREATE TABLE Positions (PositionCode nvarchar(20) NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
-    MinimumSalary float NULL, MaximumSalary float NULL, Budget int NULL, Actual int NULL);
+    MinimumSalary float NULL, MaximumSalary float NULL, Budget int NULL, Actual int NULL, CentralCode nvarchar(20) NULL, LevelCode tinyint NULL,
+    PositionGroupCode int NULL, JobDescriptionFileName nvarchar(200) NULL);
 CREATE TABLE Levels (LevelCode tinyint NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
 CREATE TABLE Cities (CityCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
-CREATE TABLE HRStatus (HRStatusCode tinyint NOT NULL PRIMARY KEY, HRActive tinyint NOT NULL DEFAULT 1);
+CREATE TABLE HRStatus (HRStatusCode tinyint NOT NULL PRIMARY KEY, HRActive tinyint NOT NULL DEFAULT 1, Name nvarchar(200) NULL,
+    Arabic_Name nvarchar(200) NULL);
 CREATE TABLE Salary_Details (EmployeeCode int NOT NULL, BandCode int NOT NULL, Amount float NULL, PRIMARY KEY (EmployeeCode, BandCode));
-CREATE TABLE Basis (BandCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
-    SystemEffect int NULL, ShowInAssignmentRequest bit NULL);
+CREATE TABLE Basis (BandCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, SystemEffect int NULL,
+    ShowInAssignmentRequest bit NULL, Basic bit NULL);
 CREATE TABLE Contract (ContractCode tinyint NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
-    ShowInAssignmentRequest bit NOT NULL DEFAULT 0, ShowHomeInstitutionInNewHire bit NOT NULL DEFAULT 0,
-    ShowFacultyInNewHire bit NOT NULL DEFAULT 0, ShowDeanNameInNewHire bit NOT NULL DEFAULT 0,
-    ShowNumberOfMandateDayInNewHire bit NOT NULL DEFAULT 0);
-CREATE TABLE Establishments (EstablishmentCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
+    ShowInAssignmentRequest bit NOT NULL DEFAULT 0, ShowHomeInstitutionInNewHire bit NOT NULL DEFAULT 0, ShowFacultyInNewHire bit NOT NULL DEFAULT 0,
+    ShowDeanNameInNewHire bit NOT NULL DEFAULT 0, ShowNumberOfMandateDayInNewHire bit NOT NULL DEFAULT 0, ContractGroupCode int NULL);
+CREATE TABLE Establishments (EstablishmentCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
+    FoundationCode int NULL);
 CREATE TABLE HealthInsuranceTypes (HealthInsuranceTypeCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
 CREATE TABLE ResidenceTypes (ResidenceTypeCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
 CREATE TABLE Company (CompanyName nvarchar(200) NULL, CompanyArabicName nvarchar(200) NULL);
@@ -67,12 +87,12 @@ CREATE TABLE SecurityUserEmailNotification (SecurityUserCode int NOT NULL, Email
 CREATE TABLE SecurityUserFavoriteMenu (SecurityUserCode int NOT NULL, MenuCode int NOT NULL, PRIMARY KEY (SecurityUserCode, MenuCode));
 CREATE TABLE DefaultPagesForParentMenu (SecurityUserCode int NOT NULL, ParentMenuCode int NOT NULL, MenuCode int NOT NULL,
     PRIMARY KEY (SecurityUserCode, ParentMenuCode));
-CREATE TABLE UserType (UserTypeCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
+CREATE TABLE UserType (UserTypeCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, HaveEmployee bit NULL);
 CREATE TABLE MobileDevice (MobileDeviceCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, SecurityUserCode int NOT NULL);
-CREATE TABLE SecurityUserAuthority (SecurityUserCode int NOT NULL);
+CREATE TABLE SecurityUserAuthority (SecurityUserCode int NOT NULL, AuthorityCode int NULL);
 CREATE TABLE SecurityLoginLog (SecurityUserCode int NOT NULL);
 CREATE TABLE AuditAction (UserCode int NOT NULL);
-CREATE TABLE AC_SecurityUserExportAuthority (SecurityUserCode int NOT NULL);
+CREATE TABLE AC_SecurityUserExportAuthority (SecurityUserCode int NOT NULL, AuthorityCode int NULL);
 CREATE TABLE AC_SecurityUserTemplate (SecurityUserCode int NOT NULL);
 CREATE TABLE AC_SecurityUserLevel (SecurityUserCode int NOT NULL);
 CREATE TABLE AC_SecurityUserTransType (SecurityUserCode int NOT NULL);
@@ -91,29 +111,30 @@ CREATE TABLE CloseAttendanceDetail (CloseAttendanceCode int NOT NULL, EmployeeCo
 CREATE TABLE UserModifyAttendance (UserModifyAttendanceCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, SecurityUserCode int NOT NULL,
     CreatedBy int NOT NULL, CreationDate datetime NOT NULL, ModifiedBy int NULL, ModificationDate datetime NULL);
 CREATE TABLE PaySlipNotification (PYear smallint NOT NULL, Period tinyint NOT NULL, PRIMARY KEY (PYear, Period));
-CREATE TABLE Closing (PYear int NOT NULL, Period tinyint NOT NULL, PRIMARY KEY (PYear, Period));
+CREATE TABLE Closing (PYear int NOT NULL, Period tinyint NOT NULL, CloseDate datetime NULL, PRIMARY KEY (PYear, Period));
 CREATE TABLE MultiClose (PYear int NOT NULL, Period tinyint NOT NULL);
-CREATE TABLE HolidaysMap (DayDate datetime NOT NULL);
+CREATE TABLE HolidaysMap (DayDate datetime NOT NULL, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
 CREATE TABLE DayOffMap (EmployeeCode int NOT NULL, DayDate datetime NOT NULL);
 
 -- Vacation balances per employee and year, by month (01..12): balance, allowance, consumed, discounted.
 CREATE TABLE VacationDue (EmployeeCode int NOT NULL, PYear int NOT NULL, Open_Balanc float NULL, PYB2 float NULL, PYB3 float NULL, PYB4 float NULL,
+    AnnualBalance01 float NULL, AnnualBalance02 float NULL, AnnualBalance03 float NULL, AnnualBalance04 float NULL, AnnualBalance05 float NULL, AnnualBalance06 float NULL, AnnualBalance07 float NULL, AnnualBalance08 float NULL, AnnualBalance09 float NULL, AnnualBalance10 float NULL, AnnualBalance11 float NULL, AnnualBalance12 float NULL,
+    Annual01 float NULL, Annual02 float NULL, Annual03 float NULL, Annual04 float NULL, Annual05 float NULL, Annual06 float NULL, Annual07 float NULL, Annual08 float NULL, Annual09 float NULL, Annual10 float NULL, Annual11 float NULL, Annual12 float NULL,
+    ConsumeAnnual01 float NULL, ConsumeAnnual02 float NULL, ConsumeAnnual03 float NULL, ConsumeAnnual04 float NULL, ConsumeAnnual05 float NULL, ConsumeAnnual06 float NULL, ConsumeAnnual07 float NULL, ConsumeAnnual08 float NULL, ConsumeAnnual09 float NULL, ConsumeAnnual10 float NULL, ConsumeAnnual11 float NULL, ConsumeAnnual12 float NULL,
+    DiscountAnnual01 float NULL, DiscountAnnual02 float NULL, DiscountAnnual03 float NULL, DiscountAnnual04 float NULL, DiscountAnnual05 float NULL, DiscountAnnual06 float NULL, DiscountAnnual07 float NULL, DiscountAnnual08 float NULL, DiscountAnnual09 float NULL, DiscountAnnual10 float NULL, DiscountAnnual11 float NULL, DiscountAnnual12 float NULL,
+    DayoffBalance01 float NULL, DayoffBalance02 float NULL, DayoffBalance03 float NULL, DayoffBalance04 float NULL, DayoffBalance05 float NULL, DayoffBalance06 float NULL, DayoffBalance07 float NULL, DayoffBalance08 float NULL, DayoffBalance09 float NULL, DayoffBalance10 float NULL, DayoffBalance11 float NULL, DayoffBalance12 float NULL,
+    Dayoff01 float NULL, Dayoff02 float NULL, Dayoff03 float NULL, Dayoff04 float NULL, Dayoff05 float NULL, Dayoff06 float NULL, Dayoff07 float NULL, Dayoff08 float NULL, Dayoff09 float NULL, Dayoff10 float NULL, Dayoff11 float NULL, Dayoff12 float NULL,
+    ConsumeDayoff01 float NULL, ConsumeDayoff02 float NULL, ConsumeDayoff03 float NULL, ConsumeDayoff04 float NULL, ConsumeDayoff05 float NULL, ConsumeDayoff06 float NULL, ConsumeDayoff07 float NULL, ConsumeDayoff08 float NULL, ConsumeDayoff09 float NULL, ConsumeDayoff10 float NULL, ConsumeDayoff11 float NULL, ConsumeDayoff12 float NULL,
+    DiscountDayoff01 float NULL, DiscountDayoff02 float NULL, DiscountDayoff03 float NULL, DiscountDayoff04 float NULL, DiscountDayoff05 float NULL, DiscountDayoff06 float NULL, DiscountDayoff07 float NULL, DiscountDayoff08 float NULL, DiscountDayoff09 float NULL, DiscountDayoff10 float NULL, DiscountDayoff11 float NULL, DiscountDayoff12 float NULL,
+    HolidayBalance01 float NULL, HolidayBalance02 float NULL, HolidayBalance03 float NULL, HolidayBalance04 float NULL, HolidayBalance05 float NULL, HolidayBalance06 float NULL, HolidayBalance07 float NULL, HolidayBalance08 float NULL, HolidayBalance09 float NULL, HolidayBalance10 float NULL, HolidayBalance11 float NULL, HolidayBalance12 float NULL,
+    FourthBalance01 float NULL, FourthBalance02 float NULL, FourthBalance03 float NULL, FourthBalance04 float NULL, FourthBalance05 float NULL, FourthBalance06 float NULL, FourthBalance07 float NULL, FourthBalance08 float NULL, FourthBalance09 float NULL, FourthBalance10 float NULL, FourthBalance11 float NULL, FourthBalance12 float NULL,
+    ConsumeFourth01 float NULL, ConsumeFourth02 float NULL, ConsumeFourth03 float NULL, ConsumeFourth04 float NULL, ConsumeFourth05 float NULL, ConsumeFourth06 float NULL, ConsumeFourth07 float NULL, ConsumeFourth08 float NULL, ConsumeFourth09 float NULL, ConsumeFourth10 float NULL, ConsumeFourth11 float NULL, ConsumeFourth12 float NULL,
+    DiscountFourth01 float NULL, DiscountFourth02 float NULL, DiscountFourth03 float NULL, DiscountFourth04 float NULL, DiscountFourth05 float NULL, DiscountFourth06 float NULL, DiscountFourth07 float NULL, DiscountFourth08 float NULL, DiscountFourth09 float NULL, DiscountFourth10 float NULL, DiscountFourth11 float NULL, DiscountFourth12 float NULL,
+    Holiday01 float NULL, Holiday02 float NULL, Holiday03 float NULL, Holiday04 float NULL, Holiday05 float NULL, Holiday06 float NULL, Holiday07 float NULL, Holiday08 float NULL, Holiday09 float NULL, Holiday10 float NULL, Holiday11 float NULL, Holiday12 float NULL,
+    ConsumeHoliday01 float NULL, ConsumeHoliday02 float NULL, ConsumeHoliday03 float NULL, ConsumeHoliday04 float NULL, ConsumeHoliday05 float NULL, ConsumeHoliday06 float NULL, ConsumeHoliday07 float NULL, ConsumeHoliday08 float NULL, ConsumeHoliday09 float NULL, ConsumeHoliday10 float NULL, ConsumeHoliday11 float NULL, ConsumeHoliday12 float NULL,
+    DiscountHoliday01 float NULL, DiscountHoliday02 float NULL, DiscountHoliday03 float NULL, DiscountHoliday04 float NULL, DiscountHoliday05 float NULL, DiscountHoliday06 float NULL, DiscountHoliday07 float NULL, DiscountHoliday08 float NULL, DiscountHoliday09 float NULL, DiscountHoliday10 float NULL, DiscountHoliday11 float NULL, DiscountHoliday12 float NULL,
+    Fourth01 float NULL, Fourth02 float NULL, Fourth03 float NULL, Fourth04 float NULL, Fourth05 float NULL, Fourth06 float NULL, Fourth07 float NULL, Fourth08 float NULL, Fourth09 float NULL, Fourth10 float NULL, Fourth11 float NULL, Fourth12 float NULL,
     PRIMARY KEY (EmployeeCode, PYear));
-CREATE ALIAS VacationDueMonthColumns AS $$
-void add(java.sql.Connection c) throws java.sql.SQLException
-{
-    String[] kinds = {"AnnualBalance", "Annual", "ConsumeAnnual", "DiscountAnnual", "DayoffBalance", "Dayoff", "ConsumeDayoff",
-        "DiscountDayoff", "HolidayBalance", "FourthBalance", "ConsumeFourth", "DiscountFourth"};
-    try (java.sql.Statement s = c.createStatement())
-    {
-        for (String k : kinds)
-            for (int m = 1; m <= 12; m++)
-                s.execute("ALTER TABLE VacationDue ADD COLUMN IF NOT EXISTS " + k + (m < 10 ? "0" : "") + m + " float NULL");
-    }
-}
-$$;
-CALL VacationDueMonthColumns();
-DROP ALIAS VacationDueMonthColumns;
 -- One row per employee and month: opening (P), total (T) and monthly due of each kind.
 CREATE TABLE VacationsBalances (EmployeeCode int NOT NULL, PYear int NOT NULL, Period int NOT NULL,
     PAnnual float NULL, TAnnual float NULL, DueAnnual float NULL, PDayOff float NULL, TDayOff float NULL, DueDayOff float NULL,
@@ -150,7 +171,9 @@ CREATE TABLE EmployeeFiltering (EmployeeFiltersId int IDENTITY(1,1) NOT NULL PRI
     IsActive bit NOT NULL DEFAULT 0);
 -- The owners of saved filters (EmployeeFilteringRepository.UpdateEmployeeConditions).
 CREATE TABLE NotificationTemplateType (NotificationTemplateTypeCode int NOT NULL PRIMARY KEY, NotificationTypeCondition nvarchar(max) NULL);
-CREATE TABLE FingerArea (FingerAreaCode int NOT NULL PRIMARY KEY, AreaConditions nvarchar(max) NULL);
+CREATE TABLE FingerArea (FingerAreaCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, AreaConditions nvarchar(max) NULL, Name nvarchar(200) NULL,
+    Arabic_Name nvarchar(200) NULL, ShortName nvarchar(100) NULL, AreaCode nvarchar(50) NULL, IsVisible bit NOT NULL DEFAULT 0,
+    SerialNo int NOT NULL DEFAULT 0, CreatedBy int NULL, CreationDate datetime NULL);
 CREATE TABLE CircularsDecision (CircularsDecisionCode int NOT NULL PRIMARY KEY, EmployeeFilter nvarchar(max) NULL);
 CREATE TABLE CircularsDecisionEmployee (CircularsDecisionCode int NOT NULL, EmployeeCode int NOT NULL, IsRead bit NULL,
     IsActive bit NULL, IsSent bit NULL);
@@ -160,6 +183,8 @@ CREATE TABLE MobileNotificationType (MobileNotificationTypeCode int NOT NULL PRI
 CREATE TABLE MobileNotificationTemplate (MobileNotificationTemplateCode int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     MobileNotificationTypeCode int NOT NULL, RequestTypeCode int NULL);
 CREATE TABLE EmailTemplateType (EmailTemplateTypeCode int NOT NULL PRIMARY KEY, AppModuleCode int NOT NULL);
+CREATE TABLE EmailTemplate (EmailTemplateCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, EmailTemplateTypeCode int NOT NULL, Subject nvarchar(500) NULL,
+    Body nvarchar(max) NULL);
 CREATE TABLE Notification (NotificationCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, NotificationTypeCode int NOT NULL,
     EntityCode int NULL, Subject nvarchar(500) NULL, Body nvarchar(max) NULL, NotificationUrl nvarchar(500) NULL,
     CreatedBy int NULL, CreationDate datetime NULL);
@@ -195,127 +220,22 @@ CREATE TABLE ReportSortTable (ReportSortTableCode int NOT NULL PRIMARY KEY);
 CREATE TABLE ReportGroupTable (ReportGroupTableCode int NOT NULL PRIMARY KEY);
 CREATE TABLE ReportGroupColumn (ReportGroupColumnCode int NOT NULL PRIMARY KEY);
 
--- Inventory, vendors and customers
+-- Inventory
 CREATE TABLE INV_Stores (StoreCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL);
 CREATE TABLE INV_ItemUnits (UnitCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL);
 CREATE TABLE INV_Items (ItemCode int NOT NULL PRIMARY KEY, UnitCode int NULL, Name nvarchar(200) NULL);
 CREATE TABLE INV_StoreItemsData (StoreCode int NOT NULL, ItemCode int NOT NULL, ActualBalance float NULL, PRIMARY KEY (StoreCode, ItemCode));
-CREATE TABLE WF_Vendor (VendorCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL);
-CREATE TABLE WF_Customer (CustomerCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL);
 
--- Workflow: request types, statuses, tracks and the request tables the print-data and wipe jobs use
-CREATE TABLE WF_RequestType (RequestTypeId int NOT NULL PRIMARY KEY, RequestTypeName nvarchar(200) NULL, RequestTypeNameEn nvarchar(200) NULL,
-    EmployeeFilter nvarchar(max) NULL, DisplayUserName tinyint NULL);
-CREATE TABLE WF_RequestStatus (RequestStatusId int NOT NULL PRIMARY KEY, RequestStatusName nvarchar(200) NULL, RequestStatusNameEn nvarchar(200) NULL);
-CREATE TABLE WF_Track (TrackId int NOT NULL PRIMARY KEY, TrackName nvarchar(200) NULL, TrackNameEn nvarchar(200) NULL, EmployeeFilter nvarchar(max) NULL);
-CREATE TABLE WF_TrackDetail (TrackDetailId int IDENTITY(1,1) NOT NULL PRIMARY KEY, TrackId int NULL, UserId int NULL);
-CREATE TABLE WF_EmployeeTrack (EmployeeCode int NOT NULL, TrackId int NULL);
-CREATE TABLE WF_OtherEmployeeTrack (EmployeeCode int NOT NULL, TrackId int NULL);
-CREATE TABLE WF_MasterRequests (MasterRequestCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, RequestTypeId int NULL);
-CREATE TABLE WF_MasterRequestsSignature (MasterRequestCode int NOT NULL, UserId int NULL);
-CREATE TABLE WF_TargetRequest (TargetRequestCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, MasterRequestCode int NOT NULL,
-    MeasureSettingAssignationCode int NULL);
-CREATE TABLE WF_LoanRequest (LoanRequestId bigint NOT NULL PRIMARY KEY, TrackCode int NULL, EmployeeId int NOT NULL,
-    RequestDate datetime NOT NULL, RequestDateHijri nvarchar(20) NULL, NumberOfInstallments int NOT NULL DEFAULT 0,
-    LoanAmount float NOT NULL DEFAULT 0, RequestReason nvarchar(max) NULL, RecordAddBy int NULL, RecordAddDate datetime NULL,
-    HRApprovalComment nvarchar(max) NULL, DepartmentApproval int NULL, HRApproval int NULL, Closed bit NULL,
-    GuarantorCode int NULL, LoanTypeCode int NULL);
-CREATE TABLE WF_LoanRequestSignature (LoanRequestSignatureId int IDENTITY(1,1) NOT NULL PRIMARY KEY, LoanRequestId bigint NOT NULL,
-    UserId int NOT NULL, UserTypeCode int NULL, Approved int NULL, SignatureDate datetime NULL, SignatureDateHijri nvarchar(20) NULL,
-    SignatureTime nvarchar(20) NULL, SignatureComment nvarchar(max) NULL);
-CREATE TABLE WF_LoanTypeDetials (LoanTypeCode int NOT NULL, GuarantorApprovalRequired bit NOT NULL DEFAULT 0);
+-- Lookups of the requests: penalties, time permissions, promotion and resignation reasons, vacation types
 CREATE TABLE PenaltiesList (PenaltyCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
     AmountValue float NULL, Amount1 float NULL, Amount2 float NULL, Amount3 float NULL, Amount4 float NULL);
-CREATE TABLE WF_PenaltyRequest (PenaltyRequestCode int NOT NULL PRIMARY KEY, EmployeeCode int NOT NULL, PenaltyDate datetime NULL,
-    PenaltyDateHijri nvarchar(20) NULL, PenaltyCode int NOT NULL, Comment nvarchar(max) NULL, Closed bit NULL, TrackCode int NULL,
-    CreatedBy int NULL, CreationDate datetime NULL, CreationDateHijri nvarchar(20) NULL, DepartmentApproval int NULL, HRApproval int NULL,
-    HRApprovalUserCode int NULL, HRApprovalDate datetime NULL, HRApprovalDateHijri nvarchar(20) NULL, HRApprovalComment nvarchar(max) NULL,
-    PenaltyRepeat int NULL, DiscountByDay decimal(18,3) NULL, DiscountByValue decimal(18,3) NULL, MovePenaltyToNextMonth bit NULL,
-    DiscountByDayNextMonth decimal(18,3) NULL, DiscountByValueNextMonth decimal(18,3) NULL);
-CREATE TABLE WF_PenaltyRequestSignature (PenaltyRequestSignatureCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, PenaltyRequestCode int NOT NULL,
-    UserCode int NOT NULL, UserTypeCode int NULL, SignatureDate datetime NULL, SignatureTime nvarchar(20) NULL);
-CREATE TABLE TimePermissionsTypes (TimePermissionCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
+CREATE TABLE TimePermissionsTypes (TimePermissionCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
+    TimePermissionsSystemTypeCode int NULL, DepartmentInterfaceAvailable bit NULL, Closed bit NULL, ReasonRequired bit NULL,
+    EffectInAppraisal bit NULL, HaveOverTime bit NULL, HaveDifferentTrack bit NULL, ShowInVacationsRequest bit NOT NULL DEFAULT 0,
+    IncludeWorkingHour bit NULL, HiringFromMonths int NULL);
 CREATE TABLE TimePermissionsKinds (ComeLateOrOutEarly int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
-CREATE TABLE WF_MissionPlace (MissionPlaceCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
-CREATE TABLE WF_MissionPlaceLevel (MissionPlaceCode int NOT NULL, LevelCode tinyint NOT NULL, Amount float NULL);
-CREATE TABLE WF_PermissionRequest (PermissionRequestId bigint NOT NULL PRIMARY KEY, EmployeeId int NOT NULL, TimePermissionCode int NULL,
-    ComeLateOrOutEarly int NULL, MissionPlaceCode int NULL, PermissionsDate datetime NULL, PermissionsDateHijri nvarchar(20) NULL,
-    TimeFrom nvarchar(20) NULL, TimeTo nvarchar(20) NULL, TotalMinutes int NULL, Reason nvarchar(max) NULL, AddDate datetime NULL,
-    TrackCode int NULL, Closed bit NULL, DepartmentApproval int NULL);
-CREATE TABLE WF_PermissionRequestSignature (PermissionRequestSignatureId int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    PermissionRequestId bigint NOT NULL, UserId int NOT NULL, UserTypeCode int NULL, SignatureDate datetime NULL, SignatureTime nvarchar(20) NULL);
-
-CREATE TABLE WF_NewHireRequest (NewHireRequestCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, EmployeeCode int NULL, Name nvarchar(200) NULL,
-    Arabic_Name nvarchar(200) NULL, CreationDate datetime NOT NULL, ContractDate datetime NULL, TrackCode int NULL, Closed bit NULL,
-    TotalSalary float NULL, LocationCode tinyint NULL, DivisionCode nvarchar(20) NULL, DepartmentCode nvarchar(20) NULL,
-    SectionCode nvarchar(20) NULL, PositionCode nvarchar(20) NULL, EmployeeImage nvarchar(max) NULL, DepartmentApproval int NULL);
-CREATE TABLE WF_NewHireRequestSignature (NewHireRequestSignatureCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, NewHireRequestCode int NOT NULL,
-    UserCode int NOT NULL, UserTypeCode int NULL, SignatureDate datetime NULL, SignatureTime nvarchar(20) NULL);
 CREATE TABLE PromotionReasons (PromotionReasonCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
-CREATE TABLE WF_PromotionRequest (PromotionRequestCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, EmployeeCode int NOT NULL,
-    PromotionReasonCode int NULL, DepartmentCode nvarchar(20) NULL, SectionCode nvarchar(20) NULL, PositionCode nvarchar(20) NULL,
-    CurrentPositionCode nvarchar(20) NULL, LevelCode tinyint NULL, OldLevelCode tinyint NULL, Comment nvarchar(max) NULL,
-    CreationDate datetime NOT NULL, EffectDate datetime NULL, TrackCode int NULL, Closed bit NULL, DepartmentApproval int NULL);
-CREATE TABLE WF_PromotionRequestDetail (PromotionRequestCode int NOT NULL, BandCode int NOT NULL, OldAmount float NOT NULL DEFAULT 0,
-    NewAmount float NOT NULL DEFAULT 0);
-CREATE TABLE WF_PromotionRequestSignature (PromotionRequestSignatureCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, PromotionRequestCode int NOT NULL,
-    UserCode int NOT NULL, UserTypeCode int NULL, SignatureDate datetime NULL);
-
 CREATE TABLE ResignationReasons (ResignationCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
-CREATE TABLE WF_ResignationRequest (ResignationRequestCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, EmployeeCode int NOT NULL,
-    PostingDate datetime NULL, ResignationDate datetime NULL, ResignationCode int NULL, Comment nvarchar(max) NULL, Closed bit NULL,
-    TrackCode int NULL, DisclaimerTrackCode int NULL, DepartmentApproval int NULL);
-CREATE TABLE WF_ResignationRequestSignature (ResignationRequestSignatureCode int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    ResignationRequestCode int NOT NULL, UserCode int NOT NULL, UserTypeCode int NULL, Approved tinyint NULL, SignatureDate datetime NULL,
-    SignatureComment nvarchar(max) NULL);
-
 CREATE TABLE VacationType (VacationCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL,
     Abbreviation nvarchar(20) NULL, VacationCollectCode tinyint NULL, MYColor int NULL, DisplayInMovementVacations bit NULL,
     IncludeWorkingHour bit NULL);
-CREATE TABLE WF_VacationRequest (VacationRequestId bigint NULL, UnitNumber float NOT NULL DEFAULT 0, EmployeeId int NOT NULL DEFAULT 0,
-    VacationTypeId tinyint NULL, MainType tinyint NOT NULL DEFAULT 0, DaysCount int NOT NULL DEFAULT 0, FromDate datetime NULL,
-    FromDateHijri nvarchar(20) NULL, ToDate datetime NULL, ToDateHijri nvarchar(20) NULL, ReplacementEmployeeCode int NULL,
-    MissionPlaceCode int NULL, Comment nvarchar(max) NULL, AddBy int NULL, AddDate datetime NULL, AddDateHijri nvarchar(20) NULL,
-    TrackCode int NOT NULL DEFAULT 0, DepartmentApproval tinyint NOT NULL DEFAULT 0, Canceled bit NOT NULL DEFAULT 0,
-    IsHaveDisclaimer bit NOT NULL DEFAULT 0);
-CREATE TABLE WF_VacationRequestSignature (VacationRequestSignatureId bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    VacationRequestId bigint NOT NULL DEFAULT 0, UserId int NOT NULL DEFAULT 0, UserTypeCode int NULL, Approved tinyint NOT NULL DEFAULT 0,
-    SignatureDate datetime NULL, SignatureTime nvarchar(20) NULL);
-
-CREATE TABLE WF_DisclaimerRequestSignature (DisclaimerRequestSignatureId int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    RequestCode int NOT NULL DEFAULT 0, RequestTypeId int NOT NULL DEFAULT 0, UserCode int NOT NULL DEFAULT 0, UserTypeCode int NULL,
-    StepNumber int NOT NULL DEFAULT 0, Turn tinyint NOT NULL DEFAULT 0, Approved tinyint NOT NULL DEFAULT 0, SignatureDate datetime NULL,
-    SignatureDateHijri nvarchar(20) NULL, SignatureTime nvarchar(20) NULL, SignatureComment nvarchar(max) NULL,
-    SignatureCommentInverse nvarchar(max) NULL, AmountRemaining float NULL);
-
--- The other request tables the workflow wipe clears (without an existence check)
-CREATE TABLE WF_PromotionRequestCondition (Id int NULL);
-CREATE TABLE WF_VacationRequestDetail (Id int NULL);
-CREATE TABLE WF_CasualRequestSignature (Id int NULL);
-CREATE TABLE WF_CasualRequest (Id int NULL);
-CREATE TABLE WF_CasualRequestSection (Id int NULL);
-CREATE TABLE WF_ChangeDayoffRequestSignature (Id int NULL);
-CREATE TABLE WF_ChangeDayoffRequest (Id int NULL);
-CREATE TABLE WF_Keeping (Id int NULL);
-CREATE TABLE WF_EmployeesExperiences (Id int NULL);
-CREATE TABLE WF_SalaryDetail (Id int NULL);
-CREATE TABLE WF_NewHireRequestFiles (Id int NULL);
-CREATE TABLE WF_NewHireRequestCondition (Id int NULL);
-CREATE TABLE WF_OverTimeRequestSignature (Id int NULL);
-CREATE TABLE WF_OverTimeRequestFinalSignature (Id int NULL);
-CREATE TABLE WF_OverTimeRequestDetails (Id int NULL);
-CREATE TABLE WF_OverTimeRequest (Id int NULL);
-CREATE TABLE WF_AirTicketOfferFile (Id int NULL);
-CREATE TABLE WF_AirTicketOffer (Id int NULL);
-CREATE TABLE WF_AirTicketRequestSignature (Id int NULL);
-CREATE TABLE WF_AirTicketRequest (Id int NULL);
-CREATE TABLE WF_FingerPrintRequestSignature (Id int NULL);
-CREATE TABLE WF_FingerPrintRequest (Id int NULL);
-CREATE TABLE WF_StaffReplacement (Id int NULL);
-CREATE TABLE WF_NewEmployeesRequestSignature (Id int NULL);
-CREATE TABLE WF_NewEmployeesRequest (Id int NULL);
-CREATE TABLE WF_OverTimeSymphonyRequestSignature (Id int NULL);
-CREATE TABLE WF_OverTimeSymphonyRequest (Id int NULL);
-CREATE TABLE WF_CompensationRequestForADayOfRestSignature (Id int NULL);
-CREATE TABLE WF_CompensationRequestFinalDayRestSignature (Id int NULL);
-CREATE TABLE WF_CompensationRequestForADayOfRest (Id int NULL);

@@ -1,6 +1,6 @@
--- Tables, columns and functions of the appraisal jobs (NotificationService: AppraisalRepositry,
--- EvaluationRepositry) in the appraisal and PMS schemas, plus what they need of shared dbo tables
--- (created here only if an earlier file hasn't; missing columns are added).
+-- Tables and functions of the appraisal jobs (NotificationService: AppraisalRepositry,
+-- EvaluationRepositry) in the appraisal and PMS schemas; the shared dbo tables they read are in
+-- 01_common.sql.
 
 -- dbo.f_split(list, sep): one row per non-empty item, column val.
 CREATE ALIAS IF NOT EXISTS dbo.f_split AS $$
@@ -17,94 +17,8 @@ java.sql.ResultSet split(java.sql.Connection conn, String list, String sep) thro
 }
 $$;
 
--- Shared dbo tables (with the columns the entity framework model of DAL.Common reads from them)
-CREATE TABLE IF NOT EXISTS Employees (EmployeeCode int NOT NULL PRIMARY KEY);
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS Name nvarchar(200) NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS Arabic_Name nvarchar(200) NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS EMail nvarchar(200) NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS Active tinyint NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS Sex bit NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS EmployeeGuide nvarchar(50) NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS HRStatusCode tinyint NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS NationalityCode smallint NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS LocationCode tinyint NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS DivisionCode nvarchar(20) NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS DepartmentCode nvarchar(20) NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS SectionCode nvarchar(20) NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS PositionCode nvarchar(20) NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS LevelCode tinyint NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS HiringDate datetime NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS ContractDate datetime NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS ProbationDate datetime NULL;
-ALTER TABLE Employees ADD COLUMN IF NOT EXISTS ResignationDate datetime NULL;
-
-CREATE TABLE IF NOT EXISTS EmployeesExtend (EmployeeExtendCode int NOT NULL PRIMARY KEY);
-ALTER TABLE EmployeesExtend ADD COLUMN IF NOT EXISTS ManagerCode int NULL;
-
-CREATE TABLE IF NOT EXISTS Location (LocationCode tinyint NOT NULL PRIMARY KEY);
-ALTER TABLE Location ADD COLUMN IF NOT EXISTS ManagerCode int NULL;
-CREATE TABLE IF NOT EXISTS Divisions (DivisionCode nvarchar(20) NOT NULL PRIMARY KEY);
-ALTER TABLE Divisions ADD COLUMN IF NOT EXISTS ManagerCode int NULL;
-CREATE TABLE IF NOT EXISTS Departments (DepartmentCode nvarchar(20) NOT NULL PRIMARY KEY);
-ALTER TABLE Departments ADD COLUMN IF NOT EXISTS ManagerCode int NULL;
-CREATE TABLE IF NOT EXISTS Sections (SectionCode nvarchar(20) NOT NULL PRIMARY KEY);
-ALTER TABLE Sections ADD COLUMN IF NOT EXISTS DepartmentCode nvarchar(20) NULL;
-ALTER TABLE Sections ADD COLUMN IF NOT EXISTS ManagerCode int NULL;
-
-CREATE TABLE IF NOT EXISTS SecurityUser (
-    SecurityUserCode int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    SecurityGroupCode int NOT NULL DEFAULT 0,
-    UserName nvarchar(100) NULL,
-    Password nvarchar(200) NULL,
-    Name nvarchar(200) NULL,
-    Arabic_Name nvarchar(200) NULL,
-    IsAdmin bit NOT NULL DEFAULT 0,
-    IsActive bit NOT NULL DEFAULT 1,
-    IsEditable bit NOT NULL DEFAULT 1,
-    IsGeneral bit NOT NULL DEFAULT 0,
-    IsHr bit NOT NULL DEFAULT 0,
-    IsFirstLogin bit NOT NULL DEFAULT 0,
-    RecruitResponsibleInterview bit NOT NULL DEFAULT 0,
-    EmployeeCode int NULL,
-    UserTypeCode int NULL,
-    Email nvarchar(200) NULL,
-    RecieveEmailNotifications bit NOT NULL DEFAULT 0,
-    RecieveWhatsAppNotifications bit NOT NULL DEFAULT 0,
-    Mobile nvarchar(50) NULL,
-    Lang nvarchar(10) NULL,
-    MobileLang nvarchar(10) NULL,
-    Skin nvarchar(50) NULL,
-    SecurityLevel int NOT NULL DEFAULT 0,
-    UserImage nvarchar(max) NULL,
-    SignaturePhoto nvarchar(max) NULL,
-    RandomPasswordStatus int NOT NULL DEFAULT 0,
-    ClientUserCode int NULL);
-CREATE TABLE IF NOT EXISTS SecurityGroup (SecurityGroupCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
-CREATE TABLE IF NOT EXISTS UserType (UserTypeCode int NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL, HaveEmployee bit NULL);
-CREATE TABLE IF NOT EXISTS SecurityGroupDetail (SecurityGroupID int NOT NULL, PrivilegeID int NOT NULL, PRIMARY KEY (SecurityGroupID, PrivilegeID));
-CREATE TABLE IF NOT EXISTS SecurityUserDetail (SecurityUserID int NOT NULL, PrivilegeID int NOT NULL, PRIMARY KEY (SecurityUserID, PrivilegeID));
-CREATE TABLE IF NOT EXISTS SecurityUserEmployee (SecurityUserCode int NOT NULL, EmployeeCode int NOT NULL, LocationCode tinyint NOT NULL,
-    PRIMARY KEY (SecurityUserCode, EmployeeCode, LocationCode));
-
-CREATE TABLE IF NOT EXISTS ConfigParameter (ConfigKey nvarchar(100) NOT NULL PRIMARY KEY, ConfigValue nvarchar(max) NULL, ConfigCategoryCode int NOT NULL);
-
-CREATE TABLE IF NOT EXISTS EmailTemplate (EmailTemplateCode int IDENTITY(1,1) NOT NULL PRIMARY KEY);
-ALTER TABLE EmailTemplate ADD COLUMN IF NOT EXISTS EmailTemplateTypeCode int NOT NULL;
-ALTER TABLE EmailTemplate ADD COLUMN IF NOT EXISTS Subject nvarchar(500) NULL;
-ALTER TABLE EmailTemplate ADD COLUMN IF NOT EXISTS Body nvarchar(max) NULL;
-
-CREATE TABLE IF NOT EXISTS Notification (NotificationCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, NotificationTypeCode int NOT NULL);
-ALTER TABLE Notification ADD COLUMN IF NOT EXISTS EntityCode int NULL;
-ALTER TABLE Notification ADD COLUMN IF NOT EXISTS Subject nvarchar(500) NULL;
-ALTER TABLE Notification ADD COLUMN IF NOT EXISTS Body nvarchar(max) NULL;
-ALTER TABLE Notification ADD COLUMN IF NOT EXISTS NotificationUrl nvarchar(500) NULL;
-ALTER TABLE Notification ADD COLUMN IF NOT EXISTS CreatedBy int NULL;
-ALTER TABLE Notification ADD COLUMN IF NOT EXISTS CreationDate datetime NULL;
-CREATE TABLE IF NOT EXISTS NotificationUser (NotificationCode int NOT NULL, UserCode int NOT NULL, PRIMARY KEY (NotificationCode, UserCode));
-ALTER TABLE NotificationUser ADD COLUMN IF NOT EXISTS IsReaded bit NOT NULL DEFAULT 0;
-
 -- Yearly attendance deduction points per employee and month (Period).
-CREATE TABLE IF NOT EXISTS TimeAttendanceEvaluationYealy (
+CREATE TABLE TimeAttendanceEvaluationYealy (
     EmployeeCode int NOT NULL, PYear int NOT NULL, Period int NOT NULL, Points float NULL, Exemption bit NOT NULL DEFAULT 0);
 
 -- PMS: KPI appraisal settings and the employees' review periods
