@@ -405,10 +405,10 @@ namespace BLL.Personal
                 using (IDbConnection db = new SqlConnection(CommonFunctions.GetConnectionStringByConfig()))
                 {
                     var builder = GetEmpTimeAttend(tabelName);
-                    // LanguageId is supplied alongside the employee filter.
+                    // langCode is supplied alongside the employee filter.
                     builder.AppendLine("where timeAtt.EmployeeCode=@EmployeeCode");
                    
-                    return db.Query<TimeAttendanceModel>(builder.ToString(), new { LanguageId =(int) LanguageId, EmployeeCode = employeeCode }, buffered: true).ToList();
+                    return db.Query<TimeAttendanceModel>(builder.ToString(), new { langCode = (int)LanguageId, EmployeeCode = employeeCode }, buffered: true).ToList();
                 }
             }
             catch (Exception)
@@ -480,7 +480,7 @@ namespace BLL.Personal
                         return new List<TimeAttendanceModel>();
 
 
-                    return db.Query<TimeAttendanceModel>(builder.ToString(), new { LanguageId = (int)LanguageId, Dates = dateList }, buffered: true).ToList();
+                    return db.Query<TimeAttendanceModel>(builder.ToString(), new { langCode = (int)LanguageId, Dates = dateList }, buffered: true).ToList();
                 }
             }
             catch (Exception)
@@ -504,7 +504,7 @@ namespace BLL.Personal
                     var builder = GetEmpTimeAttend(tabelName);
                      builder.AppendLine("where timeAtt.EmployeeCode In (" + strEmpCodes + ")");
                   
-                    return db.Query<TimeAttendanceModel>(builder.ToString(), new { LanguageId = (int)LanguageId }, buffered: true).ToList();
+                    return db.Query<TimeAttendanceModel>(builder.ToString(), new { langCode = (int)LanguageId }, buffered: true).ToList();
                 }
             }
             catch (Exception)

@@ -25,6 +25,7 @@ final class Session implements Runnable
     final Socket socket;
     final Out o = new Out();
     final Map<String, Savepoint> savepoints = new HashMap<>();
+    final Set<String> declared = new HashSet<>(); // the variables the current batch DECLAREs
     Connection db;
     DataInputStream in;
     OutputStream out;
@@ -194,7 +195,8 @@ final class Session implements Runnable
         int mark = o.size();
         try
         {
-            List<List<String>> stmts = TSql.split(TSql.tokens(sql));
+            declared.clear();
+            List<List<String>> stmts = TSql.split(TSql.tokens(sql), declared);
             for (int k = 0; k < stmts.size(); k++, mark = o.size())
                 exec(stmts.get(k), params, rpc ? DONEINPROC : DONE, rpc || k + 1 < stmts.size() ? MORE : 0);
             if (stmts.isEmpty() && !rpc)
@@ -241,7 +243,7 @@ final class Session implements Runnable
             t = TSql.exec(t);
         else if (w.equals("SELECT") && w2.startsWith("@") && !w2.startsWith("@@") && TSql.word(t, 2).equals("="))
             t = TSql.selectInto(t);
-        TSql.Sql q = TSql.rewrite(t, params, rowCount, tranDepth > 0);
+        TSql.Sql q = TSql.rewrite(t, params, declared, rowCount, tranDepth > 0);
         try (PreparedStatement st = db.prepareStatement(q.text.toString()))
         {
             for (int i = 0; i < q.args.size(); i++)
@@ -271,7 +273,7 @@ final class Session implements Runnable
         List<String> test = new ArrayList<>(TSql.tokens("SELECT CASE WHEN "));
         test.addAll(parts.get(0));
         test.addAll(TSql.tokens(" THEN 1 ELSE 0 END"));
-        TSql.Sql q = TSql.rewrite(test, params, rowCount, tranDepth > 0);
+        TSql.Sql q = TSql.rewrite(test, params, declared, rowCount, tranDepth > 0);
         boolean yes;
         try (PreparedStatement st = db.prepareStatement(q.text.toString()))
         {
@@ -282,7 +284,7 @@ final class Session implements Runnable
                 yes = r.next() && r.getInt(1) == 1;
             }
         }
-        List<List<String>> body = TSql.split(parts.get(yes ? 1 : 2));
+        List<List<String>> body = TSql.split(parts.get(yes ? 1 : 2), declared);
         for (int k = 0; k < body.size(); k++)
             exec(body.get(k), params, token, k + 1 < body.size() ? more | MORE : more);
         if (body.isEmpty())

@@ -181,9 +181,10 @@ final class TSql
 
     /**
      * Splits a batch at ';', at GO lines and where T-SQL starts a new statement without a separator
-     * (e.g. "INSERT ... VALUES (...) SELECT ...", "DELETE ... \n DELETE ..."). DECLAREs become SETs.
+     * (e.g. "INSERT ... VALUES (...) SELECT ...", "DELETE ... \n DELETE ..."). DECLAREs become SETs,
+     * their variables (upper case) go into declared.
      */
-    static List<List<String>> split(List<String> toks)
+    static List<List<String>> split(List<String> toks, Set<String> declared)
     {
         List<List<String>> out = new ArrayList<>();
         List<String> cur = new ArrayList<>();
@@ -205,7 +206,7 @@ final class TSql
             boolean sep = depth == 0 && (t.equals(";") || (u.equals("GO") && lineStart)) && !(inIf && ifOpen);
             if (sep || (depth == 0 && first != null && (inIf ? !ifOpen && !u.equals("ELSE") : starts(u, first, prev, values, main))))
             {
-                flush(out, cur);
+                flush(out, cur, declared);
                 cur = new ArrayList<>();
                 first = null;
                 if (sep)
@@ -233,7 +234,7 @@ final class TSql
             prev = u;
             lineStart = false;
         }
-        flush(out, cur);
+        flush(out, cur, declared);
         return out;
     }
 
@@ -546,17 +547,17 @@ final class TSql
         return t;
     }
 
-    static void flush(List<List<String>> out, List<String> cur)
+    static void flush(List<List<String>> out, List<String> cur, Set<String> declared)
     {
         String w = word(cur, 0);
         if (w.equals("DECLARE"))
-            declare(out, cur);
+            declare(out, cur, declared);
         else if (!w.isEmpty())
             out.add(cur);
     }
 
     /** DECLARE @a type [= value], ... becomes SET @a = CAST(value AS type) per variable (H2 session variables). */
-    static void declare(List<List<String>> out, List<String> t)
+    static void declare(List<List<String>> out, List<String> t, Set<String> declared)
     {
         int i = next(t, -1) + 1;
         while (i < t.size())
@@ -580,6 +581,7 @@ final class TSql
             if (up(type).matches("(SMALL)?DATE(TIME2?)?") && eq >= 0)
                 value = "REPLACE(" + value + ", '/', '-')"; // SQL Server reads yyyy/MM/dd text as a date
             out.add(tokens("SET " + t.get(v) + " = CAST(" + value + " AS " + type + ")"));
+            declared.add(up(t.get(v)));
             i = end + 1;
         }
     }
@@ -587,8 +589,10 @@ final class TSql
     /**
      * One statement to H2: INSERT without INTO, @@ROWCOUNT and friends, parameters (as typed '?'),
      * schema names in any case, database-qualified names (db.schema.table), COUNT and SUM typed as SQL Server types them.
+     * A variable that is neither a parameter nor declared fails, as on SQL Server.
      */
-    static Sql rewrite(List<String> t, Map<String, Session.Param> params, long rowCount, boolean inTran)
+    static Sql rewrite(List<String> t, Map<String, Session.Param> params, Set<String> declared, long rowCount, boolean inTran)
+        throws SQLException
     {
         Sql q = new Sql();
         t = bits(styles(dates(apply(flatten(t, false)))));
@@ -613,6 +617,8 @@ final class TSql
             }
             else if (x.matches("'(1[89]|[2-9]\\d)\\d\\d/\\d\\d/\\d\\d( [0-9:.]+)?'"))
                 x = x.replace('/', '-'); // a Gregorian date written yyyy/MM/dd, as SQL Server reads it
+            else if (x.startsWith("@") && x.length() > 1 && !declared.contains(u))
+                throw new SQLException("Must declare the scalar variable \"" + x + "\".", "42000", 137);
             else if (x.startsWith("@") && x.length() > 1)
                 x = "@\"" + u.substring(1) + "\""; // a variable: quoted, as its name may be an H2 keyword (@from)
             else if (u.equals("SUM") && nx.equals("("))
