@@ -39,8 +39,6 @@ namespace BLL.Common
             RequestEmployeeDataReportModel rr = GetRequestEmployeeInfo(reportpenalty.EmployeeCode);
             
            
-            // PositionNameEn is not selected by the employee query, so this is presumably left at
-            // its default.
             reportpenalty.Position = rr.PositionNameEn;
             reportpenalty.PositionAR = rr.PositionNameAr;
             reportpenalty.locationEn = rr.LocationName;
@@ -330,7 +328,7 @@ namespace BLL.Common
                 StringBuilder parameter = new StringBuilder();
                 parameter.AppendLine(" SELECT");
                 parameter.AppendLine(" employee.LocationCode,employee.Arabic_Name ,employee.Name,loc.Name AS LocationName, loc.Arabic_Name  As LocationNameAr ,");
-                parameter.AppendLine(" employee.PositionCode, pos.Arabic_Name AS PositionNameAr,");
+                parameter.AppendLine(" employee.PositionCode, pos.Arabic_Name AS PositionNameAr, pos.Name AS PositionNameEn,");
                 parameter.AppendLine(" City.Name AS CityName,City.Arabic_Name AS CityNameAr ");
                 parameter.AppendLine(" FROM Employees employee");
                 parameter.AppendLine(" LEFT JOIN Location loc ON loc.LocationCode = employee.LocationCode");

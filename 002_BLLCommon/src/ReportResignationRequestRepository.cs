@@ -190,7 +190,7 @@ namespace BLL.Common
                 query.AppendLine("E.CityCode, ");
                 query.AppendLine("R.TrackCode, ");
                 query.AppendLine("E.IdNumber, ");
-                query.AppendLine("CASE WHEN @Language = 1 THEN RR.Name ELSE RR.Arabic_Name END AS ResignationReason, ");
+                query.AppendLine("CASE WHEN @Language = 1 THEN RR.Arabic_Name ELSE RR.Name END AS ResignationReason, ");
                 query.AppendLine("R.EmployeeCode, ");
                 query.AppendLine("R.Comment, ");
                 query.AppendLine("E.IDpolice_station, ");

@@ -460,6 +460,8 @@ final class TSql
                     && col < t.size() && cols.containsKey(name(t.get(col)).toLowerCase(Locale.ROOT)))
                 {
                     b.append("(SELECT TOP (1) ").append(cols.get(name(t.get(col)).toLowerCase(Locale.ROOT))).append(' ').append(rest).append(')');
+                    if (selectItem(t, j, col))
+                        b.append(" AS ").append(t.get(col)); // keeps the column's name, as SQL Server does
                     j = col;
                 }
                 else
@@ -468,6 +470,24 @@ final class TSql
             return apply(tokens(b.toString()));
         }
         return t;
+    }
+
+    /** Whether t[i..j] is a whole item of a SELECT list, with no alias of its own. */
+    static boolean selectItem(List<String> t, int i, int j)
+    {
+        int p = i - 1, n = next(t, j);
+        while (p >= 0 && blank(t.get(p))) p--;
+        if (p < 0 || !Set.of(",", "SELECT", "DISTINCT").contains(up(t.get(p))) || (n < t.size() && !Set.of(",", "FROM", ";").contains(up(t.get(n)))))
+            return false;
+        for (int k = p, depth = 0; k >= 0; k--)
+        {
+            String u = up(t.get(k));
+            if (u.equals(")")) depth++;
+            else if (u.equals("(") && depth-- == 0) return false;
+            else if (depth == 0 && u.equals("SELECT")) return true;
+            else if (depth == 0 && Set.of("FROM", "WHERE", "BY", "ON", "HAVING", "SET", "VALUES").contains(u)) return false;
+        }
+        return false;
     }
 
     /**

@@ -63,7 +63,7 @@ namespace Tests.Common
                 + " VALUES (6901, 6001, @Day, 69, @repeat, 6002, @Day, 1, 1);"
                 + "INSERT INTO WF_PenaltyRequestSignature (PenaltyRequestCode, UserCode, SignatureDate) VALUES (6901, 6002, @Day)", new { fixedValue, repeat, Day });
             var penalty = new ReportPenaltyRequestRepository(Cs, Languages.English).GetReportDetails(6901);
-            Assert.Equal(("Ann Lee", "Late", "Bob Ray", "كاتب", "Cairo", "Giza"), (penalty.EmployeeName, penalty.PenaltyName, penalty.CreatorName, penalty.PositionAR, penalty.locationEn, penalty.Citiy));
+            Assert.Equal(("Ann Lee", "Late", "Bob Ray", "كاتب", "Clerk", "Cairo", "Giza"), (penalty.EmployeeName, penalty.PenaltyName, penalty.CreatorName, penalty.PositionAR, penalty.Position, penalty.locationEn, penalty.Citiy));
             Assert.Equal(((decimal?)byDay, (decimal?)byValue), (penalty.DiscountByDay, penalty.DiscountByValue));
             AssertSigner(penalty.Sig1, penalty.SigDate1, penalty.UserNameSig1, penalty.UserTypeNameSig1);
             Assert.Equal("بوب راي", penalty.UserNameArSig1);
@@ -139,7 +139,7 @@ namespace Tests.Common
             var rows = new ReportResignationRequestRepository(Cs, Languages.English).GetResignationRequestReportDetails(6901, 1);
             Sql("UPDATE Sections SET ManagerCode = NULL WHERE SectionCode = '100'; UPDATE Departments SET ManagerCode = NULL WHERE DepartmentCode = '10'");
             var report = Assert.Single(rows);
-            Assert.Equal(("Ann Lee", "سفر", "Exit track", "التجزئة", "بوب راي", "01/03/2015"), (report.EmployeeName, report.ResignationReason, report.TrackName, report.DepartmentName, report.SectionManager, report.HiringDateStr));
+            Assert.Equal(("Ann Lee", "Travel", "Exit track", "التجزئة", "بوب راي", "01/03/2015", (DateTime?)Day), (report.EmployeeName, report.ResignationReason, report.TrackName, report.DepartmentName, report.SectionManager, report.HiringDateStr, report.SignatureDate));
             Assert.Equal(("ok", "Bob Ray", "مسار", (byte)1), (report.SignatureComment, report.SignatureName, report.TrackTypeNameAr, report.Approved));
             Assert.Equal(("بوب راي", "Rejected", "سيد مو"), (report.DepartmentManager, report.DeptManagerSig1, report.FinancialManager)); // the managers' clearance
             AssertSigner(report.Sig1, report.SigDate1, report.UserNameSig1, report.UserTypeNameSig1);
