@@ -15,7 +15,7 @@ namespace BLL.WorkFlow
             cfg.CreateMap<FingerAreaPoint, FingerAreaPointModel>().ReverseMap();
             cfg.CreateMap<FingerAreaProjectDetail, FingerAreaProjectDetailModel>().ReverseMap();
             cfg.CreateMap<FingerAreaEmployeeModel, FingerAreaEmployee>();
-            cfg.CreateMap<WF_LoanRequest, LoanRequestModel>().ReverseMap();
+            cfg.CreateMap<WF_LoanRequest, LoanRequestModel>().ForMember(p => p.LoanRequestSplitDetail, o => o.MapFrom(s => s.WF_LoanRequestSplitDetail)).ReverseMap();
             cfg.CreateMap<WF_LoanRequestSplitDetail, LoanRequestSplitDetailModel>().ReverseMap();
             cfg.CreateMap<WF_RequestsFile, RequestsFileModel>().ReverseMap();
             cfg.CreateMap<WF_OvertimeType, OvertimeTypeModel>().ReverseMap();

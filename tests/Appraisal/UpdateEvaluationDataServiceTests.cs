@@ -75,7 +75,7 @@ namespace Tests.Appraisal
         public void Save_WritesEveryEvaluationOfTheList()
         {
             Evaluation(95001, 9502);
-            Evaluation(95002, 9502);
+            Sql<int>("UPDATE appraisal.EmployeeEvaluation SET CreatedBy = NULL, CreationDate = NULL WHERE EmployeeEvaluationCode = @e", new { e = Evaluation(95002, 9502) });
             using (var s = new AppraisalServices(cs))
             {
                 var list = s.EvaluationData.GetUpdateEvaluationData(new PositionsAppraisalElementSrch { EvaluationTypeCode = 9502 }, Languages.English).ToList();
@@ -83,6 +83,7 @@ namespace Tests.Appraisal
                 Assert.Equal(2, s.EvaluationData.Save(list));
             }
             Assert.Equal(2, Count("WHERE EvaluationTypeCode = 9502 AND Percentage = 87.5 AND Status = 2 AND NotEvaluated = 1", null));
+            Assert.Equal(1, Count("WHERE EvaluationTypeCode = 9502 AND CreatedBy IS NULL AND CreationDate IS NULL", null));
         }
 
         [Fact]

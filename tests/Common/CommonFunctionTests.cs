@@ -62,16 +62,16 @@ namespace Tests.Common
         [Fact]
         public void InventoryLookups_StoresItemsUnits()
         {
-            Sql("INSERT INTO INV_Stores (StoreCode) VALUES (6301); INSERT INTO INV_ItemUnits (UnitCode) VALUES (6301), (6302);"
-                + "INSERT INTO INV_Items (ItemCode, UnitCode) VALUES (6301, 6302), (6302, 6301); INSERT INTO INV_StoreItemsData (StoreCode, ItemCode, ActualBalance) VALUES (6301, 6301, 4)");
+            Sql("INSERT INTO INV_Stores (StoreCode, Name) VALUES (6301, 'Main'); INSERT INTO INV_ItemUnits (UnitCode, Name) VALUES (6301, 'Box'), (6302, 'Kg');"
+                + "INSERT INTO INV_Items (ItemCode, UnitCode, Name) VALUES (6301, 6302, 'Rice'), (6302, 6301, 'Tea'); INSERT INTO INV_StoreItemsData (StoreCode, ItemCode, ActualBalance) VALUES (6301, 6301, 4)");
             var repo = Repo();
-            Assert.Equal(6301, repo.GetStoreById(6301).StoreCode);
+            Assert.Equal("Main", repo.GetStoreById(6301).Name);
             Assert.Null(repo.GetStoreById(-1));
             Assert.Contains(repo.GetStores(), s => s.StoreCode == 6301);
-            Assert.Equal(new[] { 6301 }, repo.GetItemsByStoreCode(6301).Select(i => i.ItemCode));
+            Assert.Equal(new[] { (6301, "Rice") }, repo.GetItemsByStoreCode(6301).Select(i => (i.ItemCode, i.Name)));
             Assert.Contains(repo.GetItemsByStoreCode(), i => i.ItemCode == 6301);
             Assert.Equal(6302, repo.GetItem(6302).ItemCode);
-            Assert.Equal(new[] { 6302 }, repo.GetUnits(6301).Select(u => u.UnitCode));
+            Assert.Equal(new[] { (6302, "Kg") }, repo.GetUnits(6301).Select(u => (u.UnitCode, u.Name)));
             Assert.True(repo.GetUnits(null).Count >= 2);
             Assert.Equal(6302, repo.GetAllUnits(6302).UnitCode);
         }
@@ -88,21 +88,21 @@ namespace Tests.Common
         [Fact]
         public void VendorAndCustomerLookups()
         {
-            Sql("INSERT INTO WF_Vendor (VendorCode) VALUES (6301); INSERT INTO WF_Customer (CustomerCode) VALUES (6302)");
+            Sql("INSERT INTO WF_Vendor (VendorCode, Name) VALUES (6301, 'Acme'); INSERT INTO WF_Customer (CustomerCode, Name) VALUES (6302, 'Zed')");
             Assert.Contains(Repo().GetVendors(), v => v.VendorCode == 6301);
-            Assert.Equal(6301, Repo().GetVendorsById(6301).VendorCode);
-            Assert.Contains(Repo().GetCustomers(), c => c.CustomerCode == 6302);
+            Assert.Equal("Acme", Repo().GetVendorsById(6301).Name);
+            Assert.Contains(Repo().GetCustomers(), c => c.CustomerCode == 6302 && c.Name == "Zed");
         }
 
         [Fact]
         public void HrReferenceLookups_EstablishmentsInsuranceResidence()
         {
             Sql("INSERT INTO Establishments (EstablishmentCode, Name, Arabic_Name) VALUES (6301, 'HQ', 'المقر');"
-                + "INSERT INTO HealthInsuranceTypes (HealthInsuranceTypeCode, Name) VALUES (6301, 'Gold'); INSERT INTO ResidenceTypes (ResidenceTypeCode) VALUES (6301)");
+                + "INSERT INTO HealthInsuranceTypes (HealthInsuranceTypeCode, Name) VALUES (6301, 'Gold'); INSERT INTO ResidenceTypes (ResidenceTypeCode, Name) VALUES (6301, 'Family')");
             var est = Repo().GetEstablishment().Single(e => e.LookUpCode == 6301);
             Assert.Equal(("HQ", "المقر"), (est.Name, est.Arabic_Name));
             Assert.Equal("Gold", Repo().GetHealthInsuranceTypes().Single(h => h.HealthInsuranceTypeCode == 6301).Name);
-            Assert.NotEmpty(Repo().GetResidenceTypes(Cs));
+            Assert.Equal("Family", Repo().GetResidenceTypes(Cs).Single(r => r.ResidenceTypeCode == 6301).Name);
         }
     }
 }

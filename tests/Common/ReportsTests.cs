@@ -32,7 +32,13 @@ namespace Tests.Common
             Catalogues();
             {
                 var repo = new ReportsRepository(Cs, Languages.English);
-                int id = repo.Add(Report("Staff list 65", 6501));
+                var first = Report("Staff list 65", 6501);
+                first.ReportsClients.AddRange(new[] { new ReportsClientModel { ClientCode = 1 }, new ReportsClientModel { ClientCode = 2 } });
+                first.ReportsExceptCountries.Add(new ReportsExceptCountryModel { ReportCountryCode = 6501 });
+                first.ReportsFormulas.Add(new ReportsFormulaModel { ReportVariableFormulaCode = 6501 });
+                int id = repo.Add(first);
+                var added = new ReportsRepository(Cs, Languages.English).GetById(id);
+                Assert.Equal((3, 6501, 6501), (added.ReportsClients.Sum(c => c.ClientCode), added.ReportsExceptCountries.Single().ReportCountryCode, added.ReportsFormulas.Single().ReportVariableFormulaCode));
                 Assert.Equal(-1, repo.CheckValidate(Report("Staff list 65")));
                 var same = Report("Staff list 65");
                 same.ReportCode = id;

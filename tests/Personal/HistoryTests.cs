@@ -88,7 +88,7 @@ namespace Tests.Personal
                     "DiscountAnnual", "DiscountDayoff", "DiscountHoliday", "DiscountFourth", "AnnualBalance", "DayoffBalance", "HolidayBalance", "FourthBalance" }
                     .SelectMany(k => Enumerable.Range(1, 12).Select(m => $"{k}{m:00} = " + (m > 1 ? 0 : k == "Annual" ? 5 : k == "Dayoff" ? 4 : 0)))) + " WHERE EmployeeCode = 30003");
             var due = Employees().GetEmployeeBalanceCheck(30003, 2048);
-            Assert.Equal((5.0, 4.0), (due.Annual01.Value, due.Dayoff01.Value));
+            Assert.Equal((5.0, 4.0, 0.0, 5.0, 9.0), (due.Annual01.Value, due.Dayoff01.Value, due.Holiday01.Value, due.Total_Annual.Value, due.Due_Total_1.Value));
             Assert.Null(Employees().GetEmployeeBalanceCheck(30003, 2049));
         }
 

@@ -38,8 +38,9 @@ namespace Tests.WorkFlow
             var editor = Repo();
             editor.Edit(loan);
             Assert.Equal(1, Math.Sign(editor.OperationResult));
-            Assert.Equal(2, Repo().GetLoanRequestSplitDetail(id).Count);
-            Assert.Equal((900.0, 0), (Repo().GetByIdForlogData(id).LoanAmount, Sql<int>("SELECT COUNT(*) FROM WF_RequestsFile WHERE RequestId = @id", new { id })));
+            Assert.Equal((2, 2), (Repo().GetLoanRequestSplitDetail(id).Count, Repo().GetById(id).LoanRequestSplitDetail.Count));
+            var logged = Repo().GetByIdForlogData(id);
+            Assert.Equal((900.0, 2, 0), (logged.LoanAmount, logged.LoanRequestSplitDetail.Count, Sql<int>("SELECT COUNT(*) FROM WF_RequestsFile WHERE RequestId = @id", new { id })));
             Repo().Delete(id);
             Assert.Equal(0, Sql<int>("SELECT COUNT(*) FROM WF_LoanRequest WHERE LoanRequestId = @id", new { id }));
         }

@@ -97,8 +97,8 @@ namespace Models.Appraisal
         public byte Status { get; set; }
         public double Percentage { get; set; }
         public bool NotEvaluated { get; set; }
-        public int CreatedBy { get; set; }
-        public DateTime CreationDate { get; set; }
+        public int? CreatedBy { get; set; }
+        public DateTime? CreationDate { get; set; }
         public string CreationDateHijri { get; set; }
         public string PositionName { get; set; }
         public string DepartmentName { get; set; }

@@ -130,6 +130,9 @@ namespace Models.Common
 
     public class ResidenceTypeFromPayrollModel
     {
+        public int ResidenceTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 
     public class HealthInsuranceTypeModel

@@ -30,16 +30,19 @@ namespace Models.Common
     public class ReportsClientModel
     {
         public int ReportCode { get; set; }
+        public int ClientCode { get; set; }
     }
 
     public class ReportsExceptCountryModel
     {
         public int ReportCode { get; set; }
+        public int ReportCountryCode { get; set; }
     }
 
     public class ReportsFormulaModel
     {
         public int ReportCode { get; set; }
+        public int ReportVariableFormulaCode { get; set; }
     }
 
     public class ReportsGroupModel

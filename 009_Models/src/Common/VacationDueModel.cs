@@ -3,7 +3,8 @@ namespace Models.Common
     /// <summary>
     /// One employee's row of dbo.VacationDue for a year: opening balances (Open_Balanc and PYB2 to
     /// PYB4) and, per month 01 to 12, the accrual, consumption, discount and closing balance of the
-    /// annual, day-off, holiday and fourth (other) vacations.
+    /// annual, day-off, holiday and fourth (other) vacations; and the yearly and monthly totals
+    /// that EmployeeRepository.GetEmployeeBalanceCheck adds.
     /// </summary>
     public class VacationDueModel
     {
@@ -157,5 +158,113 @@ namespace Models.Common
         public double? DiscountFourth10 { get; set; }
         public double? DiscountFourth11 { get; set; }
         public double? DiscountFourth12 { get; set; }
+        public double? Holiday01 { get; set; }
+        public double? Holiday02 { get; set; }
+        public double? Holiday03 { get; set; }
+        public double? Holiday04 { get; set; }
+        public double? Holiday05 { get; set; }
+        public double? Holiday06 { get; set; }
+        public double? Holiday07 { get; set; }
+        public double? Holiday08 { get; set; }
+        public double? Holiday09 { get; set; }
+        public double? Holiday10 { get; set; }
+        public double? Holiday11 { get; set; }
+        public double? Holiday12 { get; set; }
+        public double? ConsumeHoliday01 { get; set; }
+        public double? ConsumeHoliday02 { get; set; }
+        public double? ConsumeHoliday03 { get; set; }
+        public double? ConsumeHoliday04 { get; set; }
+        public double? ConsumeHoliday05 { get; set; }
+        public double? ConsumeHoliday06 { get; set; }
+        public double? ConsumeHoliday07 { get; set; }
+        public double? ConsumeHoliday08 { get; set; }
+        public double? ConsumeHoliday09 { get; set; }
+        public double? ConsumeHoliday10 { get; set; }
+        public double? ConsumeHoliday11 { get; set; }
+        public double? ConsumeHoliday12 { get; set; }
+        public double? DiscountHoliday01 { get; set; }
+        public double? DiscountHoliday02 { get; set; }
+        public double? DiscountHoliday03 { get; set; }
+        public double? DiscountHoliday04 { get; set; }
+        public double? DiscountHoliday05 { get; set; }
+        public double? DiscountHoliday06 { get; set; }
+        public double? DiscountHoliday07 { get; set; }
+        public double? DiscountHoliday08 { get; set; }
+        public double? DiscountHoliday09 { get; set; }
+        public double? DiscountHoliday10 { get; set; }
+        public double? DiscountHoliday11 { get; set; }
+        public double? DiscountHoliday12 { get; set; }
+        public double? Fourth01 { get; set; }
+        public double? Fourth02 { get; set; }
+        public double? Fourth03 { get; set; }
+        public double? Fourth04 { get; set; }
+        public double? Fourth05 { get; set; }
+        public double? Fourth06 { get; set; }
+        public double? Fourth07 { get; set; }
+        public double? Fourth08 { get; set; }
+        public double? Fourth09 { get; set; }
+        public double? Fourth10 { get; set; }
+        public double? Fourth11 { get; set; }
+        public double? Fourth12 { get; set; }
+        public double? Total_Annual { get; set; }
+        public double? Total_DiscountAnnual { get; set; }
+        public double? Total_ConsumeAnnual { get; set; }
+        public double? Total_Dayoff { get; set; }
+        public double? Total_DiscountDayoff { get; set; }
+        public double? Total_ConsumeDayoff { get; set; }
+        public double? Total_Holiday { get; set; }
+        public double? Total_Fourth { get; set; }
+        public double? Total_DiscountHoliday { get; set; }
+        public double? Total_DiscountFourth { get; set; }
+        public double? Total_ConsumeHoliday { get; set; }
+        public double? Total_ConsumeFourth { get; set; }
+        public double? Due_Total_1 { get; set; }
+        public double? Due_Total_2 { get; set; }
+        public double? Due_Total_3 { get; set; }
+        public double? Due_Total_4 { get; set; }
+        public double? Due_Total_5 { get; set; }
+        public double? Due_Total_6 { get; set; }
+        public double? Due_Total_7 { get; set; }
+        public double? Due_Total_8 { get; set; }
+        public double? Due_Total_9 { get; set; }
+        public double? Due_Total_10 { get; set; }
+        public double? Due_Total_11 { get; set; }
+        public double? Due_Total_12 { get; set; }
+        public double? Consume_Total_1 { get; set; }
+        public double? Consume_Total_2 { get; set; }
+        public double? Consume_Total_3 { get; set; }
+        public double? Consume_Total_4 { get; set; }
+        public double? Consume_Total_5 { get; set; }
+        public double? Consume_Total_6 { get; set; }
+        public double? Consume_Total_7 { get; set; }
+        public double? Consume_Total_8 { get; set; }
+        public double? Consume_Total_9 { get; set; }
+        public double? Consume_Total_10 { get; set; }
+        public double? Consume_Total_11 { get; set; }
+        public double? Consume_Total_12 { get; set; }
+        public double? Discount_Total_1 { get; set; }
+        public double? Discount_Total_2 { get; set; }
+        public double? Discount_Total_3 { get; set; }
+        public double? Discount_Total_4 { get; set; }
+        public double? Discount_Total_5 { get; set; }
+        public double? Discount_Total_6 { get; set; }
+        public double? Discount_Total_7 { get; set; }
+        public double? Discount_Total_8 { get; set; }
+        public double? Discount_Total_9 { get; set; }
+        public double? Discount_Total_10 { get; set; }
+        public double? Discount_Total_11 { get; set; }
+        public double? Discount_Total_12 { get; set; }
+        public double? Total_Balance_1 { get; set; }
+        public double? Total_Balance_2 { get; set; }
+        public double? Total_Balance_3 { get; set; }
+        public double? Total_Balance_4 { get; set; }
+        public double? Total_Balance_5 { get; set; }
+        public double? Total_Balance_6 { get; set; }
+        public double? Total_Balance_7 { get; set; }
+        public double? Total_Balance_8 { get; set; }
+        public double? Total_Balance_9 { get; set; }
+        public double? Total_Balance_10 { get; set; }
+        public double? Total_Balance_11 { get; set; }
+        public double? Total_Balance_12 { get; set; }
     }
 }

@@ -21,6 +21,7 @@ namespace DAL.WorkFlow
     public class INV_Stores
     {
         public int StoreCode { get; set; }
+        public string Name { get; set; }
     }
 
     public class INV_StoreItemsData
@@ -32,20 +33,24 @@ namespace DAL.WorkFlow
     public class INV_Items
     {
         public int ItemCode { get; set; }
+        public string Name { get; set; }
     }
 
     public class INV_ItemUnits
     {
         public int UnitCode { get; set; }
+        public string Name { get; set; }
     }
 
     public class WF_Vendor
     {
         public int VendorCode { get; set; }
+        public string Name { get; set; }
     }
 
     public class WF_Customer
     {
         public int CustomerCode { get; set; }
+        public string Name { get; set; }
     }
 }
