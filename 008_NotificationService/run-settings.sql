@@ -1,6 +1,6 @@
 -- Extra rows for running the service by hand (README, "Starting the service"): the mail server
--- settings the jobs read from ConfigParameter, pointing at the local debugging SMTP server
--- (python3 -m smtpd -n -c DebuggingServer 127.0.0.1:2525), and the attendance-points switch.
+-- settings the jobs read from ConfigParameter, pointing at the SMTP stand-in that run.sh starts
+-- (stubs/Smtp, 127.0.0.1:2525), and the attendance-points switch.
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode) VALUES
     ('MailHost', '127.0.0.1', 1),
     ('MailPort', '2525', 1),
