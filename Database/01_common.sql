@@ -60,6 +60,22 @@ CREATE TABLE Company (CompanyName nvarchar(200) NULL, CompanyArabicName nvarchar
 -- Settings
 CREATE TABLE ConfigParameter (ConfigKey nvarchar(100) NOT NULL PRIMARY KEY, ConfigValue nvarchar(max) NULL,
     ConfigCategoryCode int NOT NULL DEFAULT 0, ModifiedBy int NULL);
+-- A default for each setting that a job reads with Single, or whose value it reads unchecked; the
+-- mail server (category 1, as BalanceCalcPeriod) is set per installation.
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode) VALUES ('LocationManadatory', 'false', 0),
+    ('Rec_WorkByCentralRecruitment', 'false', 0), ('WFStartPeriodTransaction', '1', 0), ('WFMonthOfEndYear', '12', 0),
+    ('Wf_DisplayVacationsBalanceDependsOnStartEndPeriod', 'false', 0), ('VacIgnorePlacementVacationBalance', 'false', 0),
+    ('VacBalanceCalcPeriod', '0', 0), ('VacDayoffBalanceCalcPeriod', '0', 0), ('VacHolidayBalanceCalcPeriod', '0', 0),
+    ('VacOtherBalanceCalcPeriod', '0', 0), ('BalanceCalcPeriod', '0', 1), ('WFDiscountDayOffAndHolidayFromAnuual', 'false', 0),
+    ('RemoveDecimalPointVacation', 'false', 0), ('MachineNumber', '0', 0), ('AttendDisplayResignationEmployee', 'false', 0),
+    ('QualificationsRead', '0', 0), ('DisplayEmployeeTitle', 'false', 0), ('DisplayPaySlipAfterSendNotif', 'false', 0),
+    ('DisplayPaySlipAfterClosingMonth', 'false', 0), ('DisplayPaySlipFromDayInMonth', '0', 0), ('WFShowAnnualBalance', 'true', 0),
+    ('WFShowDayoffBalance', 'true', 0), ('WFShowHolidayBalance', 'true', 0), ('WFVacShowOtherBalance', 'true', 0),
+    ('WorkBySeason', 'false', 0), ('IsAddEmployeeToMoreThanOneGroup', 'false', 0), ('HolidayIncludedInWorkingDays', 'false', 0),
+    ('DayOffIncludedInWorkingDays', 'false', 0), ('WFDailyWorkingHours', '8', 0), ('WFDeleteSignatureAndAddInRequestModified', 'false', 0),
+    ('WFAllowDoMultiSignatureForSameRequest', 'false', 0), ('WFAllUserMustApprove', 'true', 0), ('WFMethodOFCalculateOvertime', '1', 0),
+    ('AppCalculationAttendancePoints', 'false', 0), ('MailHost', 'localhost', 1), ('MailPort', '25', 1),
+    ('MailUserName', 'noreply@localhost', 1), ('MailPassword', '', 1), ('MailSenderName', 'HR', 1);
 
 -- Security
 CREATE TABLE SecurityUser (SecurityUserCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, SecurityGroupCode int NOT NULL DEFAULT 0,

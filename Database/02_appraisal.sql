@@ -25,6 +25,7 @@ CREATE TABLE TimeAttendanceEvaluationYealy (
 CREATE TABLE PMS.Evaluations (EvaluationCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
 CREATE TABLE PMS.AppraisalSettings (AppraisalSettingCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, EvaluationCode int NOT NULL,
     PYear int NOT NULL, ResponsibleKPIUserId int NULL);
+CREATE TABLE PMS.AppraisalSettingDetails (AppraisalSettingDetailCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, EmployeeFilter nvarchar(max) NULL);
 CREATE TABLE PMS.AppraisalSettingPeriods (AppraisalSettingPeriodCode int IDENTITY(1,1) NOT NULL PRIMARY KEY, AppraisalSettingCode int NULL,
     Name nvarchar(200) NULL, Arabic_Name nvarchar(200) NULL);
 CREATE TABLE PMS.AppraisalSettingPeriodDetails (AppraisalSettingPeriodDetailCode int IDENTITY(1,1) NOT NULL PRIMARY KEY,

@@ -55,12 +55,15 @@ namespace Tests.Common
         [Fact]
         public void UpdateEmployeeConditions_StoresTheFilterOnItsOwner_AndCircularsGetTheirEmployees()
         {
-            Sql("INSERT INTO WF_RequestType (RequestTypeId) VALUES (6401); INSERT INTO CircularsDecision (CircularsDecisionCode) VALUES (6402)");
+            Sql("INSERT INTO WF_RequestType (RequestTypeId) VALUES (6401); INSERT INTO CircularsDecision (CircularsDecisionCode) VALUES (6402);"
+                + "SET IDENTITY_INSERT PMS.AppraisalSettingDetails ON; INSERT INTO PMS.AppraisalSettingDetails (AppraisalSettingDetailCode) VALUES (6403)");
             var filter = Repo().GetEmployeesSearch(new EmployeeFilteringModel { LocationCodes = "2" }) + " and EmployeeCode BETWEEN 6001 AND 6003";
             Repo().UpdateEmployeeConditions(6401, filter, 1);
             Repo().UpdateEmployeeConditions(6402, filter, 5);
+            Repo().UpdateEmployeeConditions(6403, filter, 4);
             Assert.Equal(filter, Sql<string>("SELECT EmployeeFilter FROM WF_RequestType WHERE RequestTypeId = 6401"));
             Assert.Equal(filter, Sql<string>("SELECT EmployeeFilter FROM CircularsDecision WHERE CircularsDecisionCode = 6402"));
+            Assert.Equal(filter, Sql<string>("SELECT EmployeeFilter FROM PMS.AppraisalSettingDetails WHERE AppraisalSettingDetailCode = 6403"));
             Assert.Equal(new[] { 6002 }, Rows<int>("SELECT EmployeeCode FROM CircularsDecisionEmployee WHERE CircularsDecisionCode = 6402"));
         }
     }

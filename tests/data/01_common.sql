@@ -25,7 +25,5 @@ SET IDENTITY_INSERT SecurityUser OFF;
 INSERT INTO SecurityUserLocation (SecurityUserCode, LocationCode) VALUES (6001, 1), (6002, 2);
 INSERT INTO WF_RequestStatus (RequestStatusId, RequestStatusName, RequestStatusNameEn) VALUES (1, 'موافق', 'Approved'), (2, 'مرفوض', 'Rejected');
 INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn) VALUES (1, 'إجازة', 'Vacation'), (9, 'سلفة', 'Loan'), (13, 'جزاء', 'Penalty');
-INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode) VALUES ('WFUseSignatureReports', 'true', 0),
-    ('LocationManadatory', 'true', 0), ('Rec_WorkByCentralRecruitment', 'false', 0), ('WFStartPeriodTransaction', '1', 0),
-    ('Wf_DisplayVacationsBalanceDependsOnStartEndPeriod', 'false', 0), ('VacIgnorePlacementVacationBalance', 'false', 0),
-    ('WFMonthOfEndYear', '12', 0), ('ReadTimeAttandancePayRoll', 'false', 0);
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode) VALUES ('WFUseSignatureReports', 'true', 0), ('ReadTimeAttandancePayRoll', 'false', 0);
+UPDATE ConfigParameter SET ConfigValue = 'true' WHERE ConfigKey = 'LocationManadatory';

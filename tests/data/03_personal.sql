@@ -19,9 +19,4 @@ SET IDENTITY_INSERT SecurityUser ON;
 INSERT INTO SecurityUser (SecurityUserCode, SecurityGroupCode, UserName, Name, Arabic_Name, IsAdmin, IsActive, IsEditable, EmployeeCode, UserTypeCode) VALUES
     (30001, 2, 'omar', 'Omar Adel', 'عمر عادل', 0, 1, 1, 30001, 1), (30002, 2, 'nour', 'Nour Ali', 'نور علي', 0, 1, 1, 30002, 2);
 SET IDENTITY_INSERT SecurityUser OFF;
-INSERT INTO ConfigParameter (ConfigKey, ConfigValue) SELECT k, v FROM (VALUES ('MachineNumber', '7'), ('IsAddEmployeeToMoreThanOneGroup', 'false'),
-    ('DisplayEmployeeTitle', 'false'), ('AttendDisplayResignationEmployee', 'false'),
-    ('DayOffIncludedInWorkingDays', 'false'), ('HolidayIncludedInWorkingDays', 'false'), ('WFDailyWorkingHours', '8'), ('WorkBySeason', 'false'),
-    ('DisplayPaySlipAfterClosingMonth', 'false'), ('DisplayPaySlipAfterSendNotif', 'false'), ('DisplayPaySlipFromDayInMonth', '0'),
-    ('QualificationsRead', '0'), ('WFShowAnnualBalance', 'true'), ('WFShowDayoffBalance', 'true'), ('WFShowHolidayBalance', 'true'),
-    ('WFVacShowOtherBalance', 'true')) AS x (k, v) WHERE k NOT IN (SELECT ConfigKey FROM ConfigParameter);
+UPDATE ConfigParameter SET ConfigValue = '7' WHERE ConfigKey = 'MachineNumber';

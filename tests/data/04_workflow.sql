@@ -16,5 +16,3 @@ INSERT INTO WF_OvertimeType (OvertimeTypeCode, Name, Arabic_Name, FromTime, ToTi
     (1, 'Working day', 'يوم عمل', NULL, NULL, 1.5, 0), (2, 'Day off', 'عطلة', NULL, NULL, 2, 0), (3, 'Holiday', 'عيد', NULL, NULL, 2.5, 0),
     (4, 'Morning', 'صباحي', '00:00', '07:59', 1.5, 1), (5, 'Evening', 'مسائي', '16:00', '19:59', 1.25, 0),
     (6, 'Night', 'ليلي', '20:00', '23:59', 2, 0), (7, 'Composite', 'مركب', NULL, NULL, NULL, NULL);
-INSERT INTO ConfigParameter (ConfigKey, ConfigValue) VALUES ('WFDeleteSignatureAndAddInRequestModified', 'false'),
-    ('WFAllowDoMultiSignatureForSameRequest', 'false'), ('WFAllUserMustApprove', 'true');
