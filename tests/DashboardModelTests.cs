@@ -63,11 +63,11 @@ namespace Tests
         }
 
         [Fact]
-        public void Chart_ResourceTexts_SplitKeysAndFailOnMissingClass()
+        public void Chart_ResourceTexts_ReadTheKeysOfTheResourceClass()
         {
             var chart = new DashboardChartModel { ResourceKeys = "Charts.Title,Charts.Other" };
             Assert.Equal(new[] { "Charts.Title", "Charts.Other" }, chart.ResourceKeysArray);
-            Assert.Throws<ArgumentNullException>(() => chart.ResourcesArray);
+            Assert.Equal(new[] { "Chart", null }, chart.ResourcesArray);
             Assert.Null(new DashboardChartModel().ResourcesArray);
         }
     }
