@@ -199,10 +199,6 @@ namespace BLL.Common
                 model.UserModifyAttendanceCode = userModifyAttendance.UserModifyAttendanceCode;
                 model.CreationDate = userModifyAttendance.CreationDate;
                 model.CreatedBy = userModifyAttendance.CreatedBy;
-                // Modification fields are set to the creation values, so an update leaves the
-                // original creator and date in both pairs.
-                model.ModificationDate = model.CreationDate;
-                model.ModifiedBy = model.CreatedBy;
                 dbContext.Entry(userModifyAttendance).CurrentValues.SetValues(model);
                 dbContext.Entry(userModifyAttendance).State = System.Data.Entity.EntityState.Modified;
                 dbContext.ChangeTracker.DetectChanges();

@@ -130,10 +130,9 @@ namespace BLL.Common
             var q = new StringBuilder();
             q.AppendLine("DECLARE @from datetime=@FromDate, @to datetime=@ToDate ;");
             q.AppendLine("SELECT  *   FROM  [DALTATO.ERP_Client].dbo.BackgroundEvent");
-            // Overlap is found only when a stored start or end falls inside the new range; a
-            // stored range that fully contains the new one has neither and is not reported, e.g.
-            // stored 1–31 with new 10–20.
-            q.AppendLine(string.Format("WHERE (([DateFtom] >= @from and [DateFtom] <= @to)  or ([DateTo] >= @from and [DateTo] <= @to)) and  Code!={0}",code));
+            // Two ranges overlap when each starts before the other ends, so a stored range that
+            // contains the new one clashes too.
+            q.AppendLine(string.Format("WHERE ([DateFtom] <= @to and [DateTo] >= @from) and  Code!={0}",code));
 
             var parameters = new Dictionary<string, object> { { "FromDate", fromDate }, { "ToDate", toDate } };
             var result = DapperDataLayer.Query(_appConnectionString, q.ToString(), parameters).Count();

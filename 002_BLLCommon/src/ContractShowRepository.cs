@@ -119,9 +119,8 @@ namespace BLL.Common
                     dbContext.Entry(entity).State = EntityState.Modified;
                 }
                 OperationResult = dbContext.SaveChanges();
-                // Needs more than one saved row to count as success. With exactly one contract in
-                // the table, the result is false even after a successful save.
-                result = OperationResult > 1;
+                // One saved row or more counts as success.
+                result = OperationResult >= 1;
             }
             catch (Exception)
             {

@@ -148,9 +148,8 @@ namespace BLL.Common
                 "WF_PromotionRequestCondition",
                 "WF_PromotionRequestDetail",
                 "WF_PromotionRequestSignature",
+                "WF_PromotionRequest",
             };
-            // This list has no parent promotion request table, so only the child rows are removed
-            // here.
             ExecuteQuery(listRequestType, tableNams, (int)DAL.WorkFlow.RequestTypes.PromotionRequest);
 
             tableNams = new List<string>

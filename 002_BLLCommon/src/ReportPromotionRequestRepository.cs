@@ -235,8 +235,8 @@ namespace BLL.Common
             details.ForEach(x => x.CurrentPositionCode = promotionRequest.CurrentPositionCode);
             details.ForEach(x => x.MinimumSalary = promotionRequest.MinimumSalary);
             details.ForEach(x => x.MaximumSalary = promotionRequest.MaximumSalary);
-            details.ForEach(x => x.LevelName = promotionRequest.LevelName);
-            details.ForEach(x => x.OldLevelName = promotionRequest.OldLevelName);
+            details.ForEach(x => x.LevelName = promotionRequest.NewLevel);
+            details.ForEach(x => x.OldLevelName = promotionRequest.OldLevel);
             details.ForEach(x => x.HiringDate = promotionRequest.HiringDate);
             details.ForEach(x => x.Closed = promotionRequest.Closed);
 

@@ -129,9 +129,9 @@ namespace BLL.Common
                 OperationResult = 1;
         }
         /// <summary>
-        /// Single throws when no report has this code. Parameters, modules, clients and excluded
-        /// countries are removed by ReportCode before the report row, and all of it is saved in one
-        /// SaveChanges; ReportsFormulas are not removed in this method.
+        /// Single throws when no report has this code. Parameters, modules, clients, excluded
+        /// countries and formulas are removed by ReportCode before the report row, and all of it is
+        /// saved in one SaveChanges.
         /// </summary>
         public void Delete(int id)
         {
@@ -140,6 +140,7 @@ namespace BLL.Common
             _dbContext.ReportsAppModules.RemoveRange(_dbContext.ReportsAppModules.Where(p => p.ReportCode == id));
             _dbContext.ReportsClients.RemoveRange(_dbContext.ReportsClients.Where(p => p.ReportCode == id));
             _dbContext.ReportsExceptCountries.RemoveRange(_dbContext.ReportsExceptCountries.Where(p => p.ReportCode == id));
+            _dbContext.ReportsFormulas.RemoveRange(_dbContext.ReportsFormulas.Where(p => p.ReportCode == id));
             _dbContext.Reports.Remove(data);
             OperationResult = _dbContext.SaveChanges();
         }

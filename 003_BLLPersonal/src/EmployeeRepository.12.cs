@@ -32,9 +32,9 @@ namespace BLL.Personal
                 "TimePermissionsTypesLateCome.Name as PermLateComeNameEn, TimePermissionLateCome.TotalMinutes PermLateComeTotalMinutes," +
                 " TimePermissionsTypesEarlyLeave.Arabic_Name as PermEarlyLeaveNameAr, TimePermissionsTypesEarlyLeave.Name as PermEarlyLeaveNameEn, " +
                 "TimePermissionEarlyLeave.TotalMinutes PermEarlyLeaveTotalMinutes, OverMinutes,VacationType.MYColor,");
-            // Days whose vacation code is 3 are meant to show the holiday name from HolidaysMap;
+            // Days whose vacation code is 3 show the holiday name from HolidaysMap;
             // otherwise the vacation type's name is used, in Arabic when @langCode is 1.
-            selectCm.AppendLine("case when timeAtt.DVacationCode=3 and HolidaysMap.Arabic_Name!=null then case when @langCode = 1 then HolidaysMap.Arabic_Name else HolidaysMap.Name end ");
+            selectCm.AppendLine("case when timeAtt.DVacationCode=3 and HolidaysMap.Arabic_Name is not null then case when @langCode = 1 then HolidaysMap.Arabic_Name else HolidaysMap.Name end ");
             selectCm.AppendLine("else   case when   @langCode = 1 then VacationType.Arabic_Name else VacationType.Name end end as VacationTypeName");
             selectCm.AppendLine(",TimePermissionEarlyLeave.TimePermissionCode as EarlyLeaveTimePermissionCode");
             selectCm.AppendLine(",TimePermissionLateCome.TimePermissionCode as LateComeTimePermissionCode,");

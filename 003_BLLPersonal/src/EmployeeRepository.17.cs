@@ -57,7 +57,7 @@ namespace BLL.Personal
                 EmployeeCode = s.EmployeeCode,
                 Name = s.EmployeeCode + " - " + s.Name,
                 Arabic_Name = s.EmployeeCode + " - " + s.Arabic_Name,
-                UserFullName = LanguageId == Languages.English ? s.EmployeeCode + " - " + s.Arabic_Name : s.EmployeeCode + " - " + s.Name
+                UserFullName = LanguageId == Languages.Arabic ? s.EmployeeCode + " - " + s.Arabic_Name : s.EmployeeCode + " - " + s.Name
             }).ToList();
             return employeeList;
         }
@@ -77,7 +77,7 @@ namespace BLL.Personal
                 EmployeeCode = p.EmployeeCode,
                 Name = p.EmployeeCode + " - " + p.Name,
                 Arabic_Name = p.EmployeeCode + " - " + p.Arabic_Name,
-                UserFullName = LanguageId == Languages.English ? (p.EmployeeCode + " - " + p.Arabic_Name) : (p.EmployeeCode + " - " + p.Name),
+                UserFullName = LanguageId == Languages.Arabic ? (p.EmployeeCode + " - " + p.Arabic_Name) : (p.EmployeeCode + " - " + p.Name),
                 Mobile = p.Mobile,
                 EMail = p.EMail,
                 PositionCode = p.PositionCode,
@@ -91,7 +91,7 @@ namespace BLL.Personal
             {
                 // Each member is matched to the position row with the same code from the list just
                 // loaded.
-                p.PositionName = LanguageId == Languages.English ? listPositions.FirstOrDefault(x => x.PositionCode == p.PositionCode).Arabic_Name : listPositions.FirstOrDefault(x => x.PositionCode == p.PositionCode).Name;
+                p.PositionName = LanguageId == Languages.Arabic ? listPositions.FirstOrDefault(x => x.PositionCode == p.PositionCode).Arabic_Name : listPositions.FirstOrDefault(x => x.PositionCode == p.PositionCode).Name;
             });
 
             return teamWork;
@@ -120,7 +120,7 @@ namespace BLL.Personal
             var Holidays = DapperDataLayer.Query<HolidaysMapModel>(CommonFunctions.GetConnectionStringByConfig(), "SELECT * FROM HolidaysMap");
             events.AddRange(Holidays.Select(p => new EventModel()
             {
-                Title = LanguageId == Languages.English ? p.Arabic_Name : p.Name,
+                Title = LanguageId == Languages.Arabic ? p.Arabic_Name : p.Name,
                 Start = p.DayDate.GetValueOrDefault(),
                 End = p.DayDate.GetValueOrDefault(),
                 IsAllDay = true,

@@ -200,10 +200,8 @@ namespace BLL.Personal
                 sbSql.AppendLine("update EmailPaySlipLog set");
                 sbSql.AppendLine("[ToUser]=@ToUser,[EmployeeCode]=@EmployeeCode,[Status]=@Status ,[ErrorMessage]=@ErrorMessage,");
                 sbSql.AppendLine("[Month]=@Month,[Year]=@Year ,[CreationDate]=GETDATE(),[CreatedBy]=@CreatedBy,Net=@Net");
-                // Rows are matched on EmployeeCode alone, so every log row of that employee is
-                // rewritten, for every month and year, and each gets the new Month, Year and
-                // CreationDate.
-                sbSql.AppendLine("where EmployeeCode=@EmployeeCode");
+                // Only the employee's row of that month and year is rewritten.
+                sbSql.AppendLine("where EmployeeCode=@EmployeeCode and [Month]=@Month and [Year]=@Year");
                 using (IDbConnection db = new SqlConnection(ConnectionString))
                 {
                     var response = db.Execute(sbSql.ToString(), new

@@ -63,9 +63,9 @@ namespace BLL.Personal
                 query.AppendLine(" empUser.SecurityUserCode AS UserId,");
                 query.AppendLine(" CASE WHEN @LanguageId = 1 THEN foundation.Arabic_Name ELSE foundation.Name END AS FoundationName,");
                 // When @Country is 'EG', the status text comes from the Active flag as fixed
-                // strings. For any other country, including null, it comes from HRStatus, and an
-                // employee with no HRStatus row gets an empty string.
-                query.AppendLine(" CASE  WHEN @Country = 'EG' THEN   CASE   WHEN e.Active = 1 THEN CASE WHEN 1 = 1 THEN N'نشط' ELSE 'Active' END ELSE  CASE WHEN 1 = 1 THEN N'غير نشط' ELSE 'Inactive' END END ELSE  CASE WHEN 1 = 1  THEN COALESCE(HRSt.Arabic_Name, '') ELSE COALESCE(HRSt.Name, '') END END AS StatusEmp");
+                // strings, in Arabic when @LanguageId is 1. For any other country, including null,
+                // it comes from HRStatus, and an employee with no HRStatus row gets an empty string.
+                query.AppendLine(" CASE  WHEN @Country = 'EG' THEN   CASE   WHEN e.Active = 1 THEN CASE WHEN @LanguageId = 1 THEN N'نشط' ELSE 'Active' END ELSE  CASE WHEN @LanguageId = 1 THEN N'غير نشط' ELSE 'Inactive' END END ELSE  CASE WHEN @LanguageId = 1  THEN COALESCE(HRSt.Arabic_Name, '') ELSE COALESCE(HRSt.Name, '') END END AS StatusEmp");
                 query.AppendLine(" FROM Employees e");
                 query.AppendLine(" LEFT JOIN EmployeesExtend ee ON e.EmployeeCode = ee.EmployeeExtendCode");
                 query.AppendLine(" LEFT JOIN Divisions div ON e.DivisionCode = div.DivisionCode");

@@ -410,8 +410,8 @@ namespace BLL.WorkFlow
                 // Re-enters SaveSignature for the next step when it went back to the same signer,
                 // so consecutive steps held by one user are signed in one action. Each call moves
                 // one step further; the chain stops once the next step's user differs or
-                // multi-signature is enabled.
-                this.SaveSignature(nodeViewModel, out nextSignId);
+                // multi-signature is enabled. The last call's list names the next signer.
+                notificationViewModel = this.SaveSignature(nodeViewModel, out nextSignId);
             }
             _dbContext.ChangeTracker.DetectChanges();
             OperationResult += _dbContext.SaveChanges();

@@ -62,6 +62,7 @@ namespace Tests.Appraisal
         [InlineData(9524, "FromLevelCode = 120, ToLevelCode = 120, LevelCodes = '122,125'", 95022)]
         [InlineData(9525, "FromLevelCode = 121, ToLevelCode = 122, FromHiringDate = '1931-06-02'", 95022)]
         [InlineData(9526, "FromLevelCode = 121, ToLevelCode = 122, ToHiringDate = '1931-06-30'", 95021)]
+        [InlineData(9527, "LevelCodes = '122'", 95022)]
         public void UpdateEmployeeEvaluation_FilterTypesPickEmployeesInRangeOrListAndNotResigned(int type, string filter, params int[] expected)
         {
             Type(type, filter);

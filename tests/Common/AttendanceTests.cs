@@ -76,13 +76,13 @@ namespace Tests.Common
             using (var repo = Repo())
             {
                 repo.SaveUserModifyAttendance(new UserModifyAttendanceModel { SecurityUserCode = 6102, CreatedBy = 1, CreationDate = new DateTime(2031, 1, 1) });
-                repo.SaveUserModifyAttendance(new UserModifyAttendanceModel { SecurityUserCode = 6102, CreatedBy = 6001, CreationDate = new DateTime(2031, 2, 2) });
+                repo.SaveUserModifyAttendance(new UserModifyAttendanceModel { SecurityUserCode = 6102, CreatedBy = 6001, CreationDate = new DateTime(2031, 2, 2), ModifiedBy = 7101, ModificationDate = new DateTime(2031, 2, 3) });
                 Assert.Equal(1, repo.OperationResult);
             }
             using (var repo = Repo())
             {
                 var row = repo.GetUserModifyAttendance(6102);
-                Assert.Equal((1, new DateTime(2031, 1, 1), (int?)1), (row.CreatedBy, row.CreationDate, row.ModifiedBy));
+                Assert.Equal((1, new DateTime(2031, 1, 1), (int?)7101, (DateTime?)new DateTime(2031, 2, 3)), (row.CreatedBy, row.CreationDate, row.ModifiedBy, row.ModificationDate));
                 Assert.Single(repo.GetUserModifyAttendance(new List<int> { 6102, 6103 }));
                 Assert.Null(repo.GetUserModifyAttendance(6103));
             }

@@ -117,7 +117,8 @@ namespace Tests.Common
                 + "INSERT INTO WF_PromotionRequestSignature (PromotionRequestCode, UserCode, UserTypeCode, SignatureDate) VALUES (6901, 6002, 2, @Day)", new { Day });
             var repo = new ReportPromotionRequestRepository(Cs, Languages.English);
             var lines = repo.GetPromotionReportSalaryDetails(6901);
-            Assert.Equal(new[] { ("Basic", 1200d, "Ann Lee"), ("Housing", 550d, "Ann Lee") }, lines.OrderBy(l => l.BandCode).Select(l => (l.BandName, l.NewAmount, l.EmployeeName)));
+            Assert.Equal(new[] { ("Basic", 1200d, "Ann Lee", "Senior", "Junior"), ("Housing", 550d, "Ann Lee", "Senior", "Junior") },
+                lines.OrderBy(l => l.BandCode).Select(l => (l.BandName, l.NewAmount, l.EmployeeName, l.LevelName, l.OldLevelName)));
             AssertSigner(lines[0].Sig1, lines[0].SigDate1, lines[0].UserNameSig1, lines[0].UserTypeNameSig1);
             var total = repo.GetPromotionReportDetails(6901).Single();
             Assert.Equal((1500d, 1750d, 16.667, "Senior", "Junior", "Retail"), (total.OldAmount, total.NewAmount, total.IncPercent, total.NewLevel, total.OldLevel, total.DepartmentName));

@@ -47,16 +47,18 @@ namespace Tests.Common
                 edit.ReportCode = id;
                 edit.ParameterReports.ForEach(p => p.ReportCode = id);
                 edit.ReportsAppModules.ForEach(p => p.ReportCode = id);
+                edit.ReportsFormulas.Add(new ReportsFormulaModel { ReportCode = id, ReportVariableFormulaCode = 6502 });
                 repo.Edit(edit);
             }
             int code = Sql<int>("SELECT ReportCode FROM Reports WHERE ReportName = 'Staff list 65b'");
             {
                 var repo = new ReportsRepository(Cs, Languages.English);
                 var saved = repo.GetById(code);
-                Assert.Equal(6502, saved.ParameterReports.Single().ParameterCode);
+                Assert.Equal((6502, 6502), (saved.ParameterReports.Single().ParameterCode, saved.ReportsFormulas.Single().ReportVariableFormulaCode));
                 Assert.Contains(repo.GetAll(), r => r.ReportCode == code);
-                repo.Delete(code);
+                new ReportsRepository(Cs, Languages.English).Delete(code); // a context that has not loaded the children
                 Assert.Null(repo.GetReportById(code));
+                Assert.Equal(0, Sql<int>("SELECT COUNT(*) FROM ReportsFormula WHERE ReportCode = @code", new { code }));
             }
         }
 

@@ -25,7 +25,7 @@ namespace Tests.Common
             var repo = new BackgroundEventRepository(Cs, Languages.English);
             int id = repo.Add(Event(1, 10));
             Assert.True(id > 0);
-            Assert.Equal(-2, repo.Add(Event(5, 15)));
+            Assert.Equal((-2, -2), (repo.Add(Event(5, 15)), repo.Add(Event(3, 4)))); // a range inside the stored one clashes too
             repo.Edit(Event(2, 9, id));
             Assert.Equal(id, repo.OperationResult);
             var saved = repo.GetById(id);
@@ -124,6 +124,8 @@ namespace Tests.Common
                 Assert.Equal("دائم", again.GetById(1).ArabicName);
                 Assert.Null(again.GetById(9));
             }
+            Sql("DELETE FROM Contract WHERE ContractCode = 2");
+            Assert.True(new ContractShowRepository(Cs, Languages.English).Edit(again.GetAll())); // one contract, one saved row
         }
 
         [Fact]

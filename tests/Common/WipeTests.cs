@@ -20,6 +20,7 @@ namespace Tests.Common
 
         void Requests() => Sql("INSERT INTO WF_VacationRequest (VacationRequestId) VALUES (6601); INSERT INTO WF_LoanRequest (LoanRequestId, EmployeeId, RequestDate) VALUES (6601, 6001, '2031-01-01');"
             + "INSERT INTO WF_MasterRequests (RequestTypeId) VALUES (6601); INSERT INTO WF_EmployeeTrack (EmployeeCode) VALUES (6601);"
+            + "INSERT INTO WF_PromotionRequest (EmployeeCode, CreationDate) VALUES (6601, '2031-01-01');"
             + "DELETE FROM EmailTemplateType WHERE EmailTemplateTypeCode > 6600; INSERT INTO EmailTemplateType (EmailTemplateTypeCode, AppModuleCode) VALUES (6601, 1), (6602, 3);"
             + "SET IDENTITY_INSERT Notification ON; INSERT INTO Notification (NotificationCode, NotificationTypeCode) VALUES (6601, 6601), (6602, 6602);"
             + "INSERT INTO NotificationUser (NotificationCode, UserCode) VALUES (6601, 1), (6602, 1)");
@@ -37,7 +38,7 @@ namespace Tests.Common
                 Assert.Equal(new[] { 6602 }, Rows<int>("SELECT NotificationCode FROM NotificationUser WHERE NotificationCode > 6600"));
             });
             Assert.Equal((1, (string)null), (repo.OperationResult, message));
-            Assert.All(new[] { "WF_VacationRequest", "WF_LoanRequest", "WF_MasterRequests", "WF_EmployeeTrack" }, t => Assert.Equal(0, after[t]));
+            Assert.All(new[] { "WF_VacationRequest", "WF_LoanRequest", "WF_MasterRequests", "WF_EmployeeTrack", "WF_PromotionRequest" }, t => Assert.Equal(0, after[t]));
         }
 
         [Fact]

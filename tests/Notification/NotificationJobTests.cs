@@ -31,14 +31,18 @@ namespace Tests.Notification
         [Fact]
         public void KpiPeriodReminder_NotifiesManagerAndResponsibleUser_MarksPeriodSent()
         {
-            Exec("INSERT INTO PMS.AppraisalEmployeeperiods (AppraisalEmployeeperiodCode, AppraisalperiodCode, AppraisalSettingCode, IsSentToEmployee) VALUES (5100, 5100, 5100, 1);"
-                + "INSERT INTO PMS.AppraisalEmployeeSubEvaluations (AppraisalEmployeeperiodCode, EmployeeCode) VALUES (5100, 5101)");
+            // Sent period 5101 holds a KPI element for user type 5100; user 5102 has the manager's employee code as user code.
+            Exec("INSERT INTO PMS.AppraisalEmployeeperiods (AppraisalEmployeeperiodCode, AppraisalperiodCode, AppraisalSettingCode, IsSentToEmployee, Status) VALUES (5100, 5100, 5100, 1, NULL), (5101, 5100, 5100, 1, 1);"
+                + "INSERT INTO PMS.AppraisalEmployeeSubEvaluations (AppraisalEmployeeSubEvaluationCode, AppraisalEmployeeperiodCode, EmployeeCode) VALUES (5100, 5100, 5101), (5101, 5101, 5101);"
+                + "INSERT INTO PMS.AppraisalEmployeeKPIs (AppraisalEmployeeSubEvaluationCode, KPIElementCode) VALUES (5101, 5100);"
+                + "INSERT INTO PMS.KPIElementUserType (KPIElementCode, UserTypeCode) VALUES (5100, 5100);"
+                + "INSERT INTO SecurityUser (SecurityUserCode, UserName, UserTypeCode) VALUES (5102, 'stranger', NULL), (5104, 'kpitype', 5100)");
 
             Appraisal.SendNotificationToEmployeesBeforKPIPeriodStarted();
 
             Assert.Equal(1, Query<int>("SELECT Status FROM PMS.AppraisalEmployeeperiods WHERE AppraisalEmployeeperiodCode = 5100").Single());
             var body = "Yearly Q1 2026: 2026-01-01 to 2099-12-31";
-            Assert.Equal(new[] { (1, body, 5101), (1, body, 5103) }, Notifications(5100));
+            Assert.Equal(new[] { (1, body, 5101), (1, body, 5103), (1, body, 5104) }, Notifications(5100));
             Assert.Contains("STARTTLS", SmtpCommands); // the mail client requires TLS; its error is dropped
         }
 
@@ -111,7 +115,7 @@ namespace Tests.Notification
             Assert.Equal(1, Status(5500));
         }
 
-        /// <summary>5601 rated his subordinate 5602 (twice, counted once): half his 40 incentive target.</summary>
+        /// <summary>5601 rated his subordinate 5602 (twice, counted once): half his 40 incentive target, on every run.</summary>
         [Fact]
         public void StaffIncentiveScoring_CreditsEvaluatorOfSubordinates()
         {
@@ -121,6 +125,7 @@ namespace Tests.Notification
                 + "INSERT INTO appraisal.EmployeeEvaluationItem (EmployeeEvaluationCategoryCode, EvaluatedByEmpCode) VALUES (5602, 5601), (5602, 5601)");
 
             Evaluation.CalcStaffIncentiveEvaluation(new DateTime(1998, 3, 1));
+            Evaluation.CalcStaffIncentiveEvaluation(new DateTime(1998, 3, 1)); // the next tick gives the same result
 
             Assert.Equal((20.0, 20.0), Scores(5601));
         }

@@ -37,6 +37,10 @@ namespace Tests.Personal
             Assert.Equal(4, repo.GetEmployeeAttendanceBySectionAndDate(2046, 3, null, new List<string> { "3000" }).Count);
             Assert.Empty(repo.GetEmployeeAttendanceBySectionAndDate(2046, 3, null, null));
             Assert.Empty(repo.GetEmployeeAttendance(30002, 2046, 2));
+            Sql("INSERT INTO TimeAttend204603 (EmployeeCode, Date, ShiftCode, VacationCode, DVacationCode) VALUES (30002, '2046-03-05', 30601, 3, 3);"
+                + "INSERT INTO HolidaysMap (DayDate, Name, Arabic_Name) VALUES ('2046-03-05', 'Eid', 'عيد')");
+            Assert.Equal("Eid", repo.GetEmployeeAttendance(30002, 2046, 3).Single(d => d.Date.Day == 5).VacationTypeName);
+            Sql("DELETE FROM HolidaysMap WHERE DayDate = '2046-03-05'");
         }
 
         [Fact]

@@ -17,9 +17,10 @@ namespace Tests.Personal
         {
             Sql("UPDATE HRStatus SET Name = 'Working', Arabic_Name = 'يعمل' WHERE HRStatusCode = 30");
             var info = Employees().GetEmployeeInfo(30002, "SA");
-            Assert.Equal(("Nour Ali", "Line A", "Worker", "Omar Adel", "Giza", 30002, "يعمل"),
+            Assert.Equal(("Nour Ali", "Line A", "Worker", "Omar Adel", "Giza", 30002, "Working"),
                 (info.Name, info.SectionName, info.PositionName, info.DirectManagerName, info.LocationName, info.UserId, info.StatusEmp));
-            Assert.Equal("نشط", Employees(Languages.Arabic).GetEmployeeInfo(30002, "EG").StatusEmp);
+            Assert.Equal(("نشط", "Active", "يعمل"), (Employees(Languages.Arabic).GetEmployeeInfo(30002, "EG").StatusEmp,
+                Employees().GetEmployeeInfo(30002, "EG").StatusEmp, Employees(Languages.Arabic).GetEmployeeInfo(30002, "SA").StatusEmp));
             var h = Employees().GetHirarchyEmployeeInfo(30002);
             Assert.Equal(("Giza", 30002, false), (h.LocationName, h.UserId, h.OutofattendanceMachine));
             Assert.Null(Employees().GetHirarchyEmployeeInfo(30399));

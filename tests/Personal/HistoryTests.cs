@@ -20,12 +20,12 @@ namespace Tests.Personal
             var repo = Employees();
             var team = repo.GetTeamWork(30001);
             Assert.Equal(new[] { 30002, 30003 }, team.Select(e => e.EmployeeCode).OrderBy(c => c));
-            Assert.Equal("عامل", team.First().PositionName); // English reads the Arabic names, and the reverse
+            Assert.Equal(("Worker", "30002 - Nour Ali"), (team.First().PositionName, team.First().UserFullName));
             var events = repo.GetTeamWorkEvents(30001);
             Assert.Contains(events, e => e.Color == "Green" && e.Start == new DateTime(DateTime.Today.Year, 6, 15));
-            Assert.Contains(events, e => e.Color == "Holiday" && e.Title == "عيد");
+            Assert.Contains(events, e => e.Color == "Holiday" && e.Title == "Feast");
             var codes = new List<int> { 30001, 30002, 30003 };
-            Assert.Equal(new[] { 30002 }, repo.GetEmployeesHaveTasks(codes, "SA", true, "", "", false, new DateTime(2048, 1, 2)).Select(e => e.EmployeeCode));
+            Assert.Equal(new[] { (30002, "30002 - Nour Ali") }, repo.GetEmployeesHaveTasks(codes, "SA", true, "", "", false, new DateTime(2048, 1, 2)).Select(e => (e.EmployeeCode, e.UserFullName)));
             Assert.Equal(new[] { 30003 }, repo.GetEmployeesHaveTasks(codes, "SA", false, "300", "3001", true, null).Select(e => e.EmployeeCode));
             Assert.False(repo.IsHrManger(30002));
             Sql("UPDATE SecurityUser SET UserTypeCode = 4 WHERE SecurityUserCode = 30002"); // an HR user

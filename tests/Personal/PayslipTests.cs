@@ -28,8 +28,10 @@ namespace Tests.Personal
             Assert.Equal(new[] { (30001, 4800.0, "Omar"), (30002, 1900.0, "Nour") }, all.OrderBy(n => n.EmployeeCode).Select(n => (n.EmployeeCode, n.Net, n.ShortNameEnglish)));
             repo.SaveEmailPaySlipLog(Log(30001, true));
             repo.SaveEmailPaySlipLog(Log(30002, false));
+            repo.SaveEmailPaySlipLog(Log(30002, false, 2));
             Assert.Equal(new[] { 30002 }, repo.GetEmployeeNetSalaryNotSendMail(2049, 1, 30001).Select(n => n.EmployeeCode));
             repo.UpdateEmailPaySlipLog(Log(30002, true));
+            Assert.False(repo.GetEmployeeFromEmailPaySlipLog(2049, 2).Single().Status); // the other month's row stays
             Assert.Empty(repo.GetEmployeeNetSalaryNotSendMail(2049, 1, 30001));
             Assert.Equal(2, repo.GetEmployeeFromEmailPaySlipLog(2049, 1).Count(l => l.Status));
             Assert.Null(repo.GetEmployeeNetSalaryNotSendMail(2050, 1, 30001)); // no ResultNet2050 table

@@ -102,6 +102,19 @@ namespace Tests.WorkFlow
             Assert.True(Sql<bool>("SELECT Canceled FROM WF_VacationRequest WHERE VacationRequestId = 46011"));
         }
 
+        [Fact]
+        public void SaveSignature_SignsConsecutiveStepsOfOneSignerAndNotifiesTheNextOne()
+        {
+            Track(46110, 1, true, 40002, 40002, 40003);
+            Vacation(46110, 46110, 46110, Day);
+            long first = Signature(46110, 40002, 1, 0);
+            Signature(46110, 40002, 2, 2);
+            long third = Signature(46110, 40003, 3, 2);
+            var next = Repo().SaveSignature(Sign(first, 40002, 1, ApprovalStatus.Approved, 46110), out long nextSign);
+            Assert.Equal((40003, third), (Assert.Single(next), nextSign));
+            Assert.Equal(new[] { (40002, 1, 1), (40002, 2, 1), (40003, 3, 0) }, Chain(46110));
+        }
+
         [Theory]
         [InlineData("true", 0)]
         [InlineData("false", 1)]

@@ -313,9 +313,9 @@ namespace BLL.Appraisal.AppServices
         /// <summary>
         /// This builds one filter group per organisation level. Each group is "(inside the From/To
         /// range) OR (in the comma list)". The list clause is appended only when that list is
-        /// non-null. A null bound makes its half of the range true, so with both bounds null the
-        /// range part lets every row through. For example, DepartmentCodes "4,7" with no department
-        /// bounds selects every department.
+        /// non-null. A null bound makes its half of the range true; with both bounds null the range
+        /// part lets every row through only when there is no list, so DepartmentCodes "4,7" with no
+        /// department bounds selects departments 4 and 7.
         /// </summary>
         private List<EvaluationTypeEmployeeModel> GetNotSpecificEmployeesDetails(EvaluationEmployeeSrch search, string connection)
         {
@@ -325,7 +325,7 @@ namespace BLL.Appraisal.AppServices
                 StringBuilder sql2 = new StringBuilder();
                 sql2.AppendLine("Select EmployeeCode,DepartmentCode,SectionCode,DivisionCode ");
                 sql2.AppendLine("from Employees as emp ");
-                sql2.AppendLine("where (((@FromLocationCode is null or  LocationCode >= @FromLocationCode) ");
+                sql2.AppendLine("where (((@FromLocationCode is not null or @ToLocationCode is not null or @LocationCodes is null) and (@FromLocationCode is null or  LocationCode >= @FromLocationCode) ");
                 sql2.AppendLine("and (@ToLocationCode is null or  LocationCode <= @ToLocationCode))");
                 if (search.LocationCodes != null)
                 {
@@ -339,14 +339,14 @@ namespace BLL.Appraisal.AppServices
                 // range comparison, so they are compared as numbers. A code that cannot convert
                 // makes SQL Server raise an error, which the caller's catch turns into false.
                 // Location and level are compared without a cast.
-                sql2.AppendLine("and (((@FromDivisionCode is null or  CAST(DivisionCode AS int) >= @FromDivisionCode) ");
+                sql2.AppendLine("and (((@FromDivisionCode is not null or @ToDivisionCode is not null or @DivisionCodes is null) and (@FromDivisionCode is null or  CAST(DivisionCode AS int) >= @FromDivisionCode) ");
                 sql2.AppendLine("and (@ToDivisionCode is null or  CAST(DivisionCode AS int) <= @ToDivisionCode))");
                 if (search.DivisionCodes != null)
                 {
                     sql2.AppendLine("or (@DivisionCodes is null   or  DivisionCode  IN(SELECT val FROM dbo.f_split(@DivisionCodes, ',')))");
                 }
                 sql2.AppendLine(")");
-                sql2.AppendLine("and (((@FromDepartmentCode is null or  CAST(DepartmentCode AS int) >= @FromDepartmentCode) ");
+                sql2.AppendLine("and (((@FromDepartmentCode is not null or @ToDepartmentCode is not null or @DepartmentCodes is null) and (@FromDepartmentCode is null or  CAST(DepartmentCode AS int) >= @FromDepartmentCode) ");
                 sql2.AppendLine("and (@ToDepartmentCode is null or  CAST(DepartmentCode AS int) <= @ToDepartmentCode))");
                 if (search.DepartmentCodes != null)
                 {
@@ -354,14 +354,14 @@ namespace BLL.Appraisal.AppServices
                 }
 
                 sql2.AppendLine(")");
-                sql2.AppendLine("and (((@FromSectionCode is null or  CAST(SectionCode AS int) >= @FromSectionCode) ");
+                sql2.AppendLine("and (((@FromSectionCode is not null or @ToSectionCode is not null or @SectionCodes is null) and (@FromSectionCode is null or  CAST(SectionCode AS int) >= @FromSectionCode) ");
                 sql2.AppendLine("and (@ToSectionCode is null or  CAST(SectionCode AS int) <= @ToSectionCode))");
                 if (search.SectionCodes != null)
                 {
                     sql2.AppendLine("or (@SectionCodes is null   or  SectionCode  IN(SELECT val FROM dbo.f_split(@SectionCodes, ',')))");
                 }
                 sql2.AppendLine(")");
-                sql2.AppendLine("and (((@FromPositionCode is null or  CAST(PositionCode AS int) >= @FromPositionCode) ");
+                sql2.AppendLine("and (((@FromPositionCode is not null or @ToPositionCode is not null or @PositionCodes is null) and (@FromPositionCode is null or  CAST(PositionCode AS int) >= @FromPositionCode) ");
                 sql2.AppendLine("and (@ToPositionCode is null or  CAST(PositionCode AS int) <= @ToPositionCode))");
                 if (search.PositionCodes != null)
                 {
@@ -369,7 +369,7 @@ namespace BLL.Appraisal.AppServices
                 }
 
                 sql2.AppendLine(")");
-                sql2.AppendLine("and (((@FromLevelCode is null or  LevelCode  >= @FromLevelCode) ");
+                sql2.AppendLine("and (((@FromLevelCode is not null or @ToLevelCode is not null or @LevelCodes is null) and (@FromLevelCode is null or  LevelCode  >= @FromLevelCode) ");
                 sql2.AppendLine("and (@ToLevelCode is null or  LevelCode  <= @ToLevelCode))");
                 if (search.LevelCodes != null)
                 {

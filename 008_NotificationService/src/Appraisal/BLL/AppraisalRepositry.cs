@@ -134,9 +134,7 @@ namespace NotificationService.Appraisal.BLL
 
                         if (userTpesToRreceiveEmailList != null && userTpesToRreceiveEmailList.Count > 0)
                         {
-                            // When any matching user-type row exists, the users are fetched by the
-                            // manager codes, so a user can appear in userList more than once.
-                            var usersToReceiveEmail = user.GetUsersByIds(employeeManagerList);
+                            var usersToReceiveEmail = user.GetUsersByIds(userTpesToRreceiveEmailList);
                             userList.AddRange(usersToReceiveEmail);
 
                         }

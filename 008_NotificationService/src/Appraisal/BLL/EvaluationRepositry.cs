@@ -1784,8 +1784,8 @@ namespace NotificationService.Appraisal.BLL
                         double colleaguesOfSameDepartmentPercentage = evaluationTypeSetup.ColleaguesOfSameDepartmentPercentage;
                         actualPercentage += colleaguesOfSameDepartmentPercentage * targetPercentage / 100;
                     }
-                    // This write is additive to the stored value; callers must reset the category
-                    // beforehand or the credit accumulates across runs.
+                    // This write adds to the stored value; both callers reset the category to 0
+                    // beforehand.
                     db.Execute("update appraisal.EmployeeEvaluationCategory set ActualPercentage=@actualPercentage where EmployeeEvaluationCategoryCode=@employeeEvaluationCategoryCode", new { actualPercentage = actualPercentage, employeeEvaluationCategoryCode = model.EmployeeEvaluationCategoryCode });
                 }
             }
@@ -1860,6 +1860,10 @@ namespace NotificationService.Appraisal.BLL
                             // then ends the whole run.
                             using (TransactionScope ts = new TransactionScope(TransactionScopeOption.Required))
                             {
+                                // The period's staff-incentive scores are reset to 0 first, because
+                                // the shares below are added to ActualPercentage on every run.
+                                db.Execute(@"update appraisal.EmployeeEvaluationCategory set ActualPercentage=0 where AppraisalCategoryCode=@appraisalCategoryCode and EmployeeEvaluationCode IN (SELECT EmployeeEvaluationCode from appraisal.EmployeeEvaluation where EvaluationTypeCode=@evaluationTypeCode and EvaluationPeriodCode=@evaluationPeriodCode)",
+                                    new { appraisalCategoryCode = categoryCodeStaffIncentive, evaluationTypeCode = item.EvaluationTypeCode, evaluationPeriodCode = item.EvaluationPeriodCode });
                                 string empEvaluationcategoryCodes = string.Join(",", categoryCodeEmpEvaluationLst);
                                 EvaluationTypeSetupModel evaluationTypeSetup = db.Query<EvaluationTypeSetupModel>(@"SELECT * from appraisal.EvaluationTypeSetup where EvaluationTypeCode=@evaluationTypeCode ", new { evaluationTypeCode = item.EvaluationTypeCode }).FirstOrDefault();
                                 CalcForDepartmentManger(db, item, empEvaluationcategoryCodes, categoryCodeStaffIncentive, evaluationTypeSetup);
