@@ -78,8 +78,8 @@ namespace BLL.Common
                 // later turned into readable names.
                 List<int> listRequestType = new List<int>();
                 List<string> erorrCollectionMasage = new List<string>();
-                // Only the track-table and notification steps feed this value, since
-                // DeleteMasterRequests gets it by value and cannot report back through it.
+                // The track-table and notification steps feed this value directly. DeleteMasterRequests
+                // gets it by value, so its failures are read from the message list instead.
                 int error = 0;
 
                 // Detail and signature tables are cleared first. If they still held rows, deleting
@@ -90,6 +90,7 @@ namespace BLL.Common
                 // Gets a new list through ref, because the method replaces whatever list it is
                 // given.
                 DeleteMasterRequests(erorrCollectionMasage, ref masterRequestTypes, error);
+                if (erorrCollectionMasage.Count > 0) error = 1;
                 if (masterRequestTypes.Count > 0) listRequestType.AddRange(masterRequestTypes);
 
                 // Each step returns the error flag it was given, or 1 on failure, so a failure
