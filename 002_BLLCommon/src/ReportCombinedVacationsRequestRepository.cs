@@ -102,11 +102,10 @@ namespace BLL.Common
                     item.DepartmentName = (this.LanguageId == Models.Base.Languages.AR) ? item.DepartmentAR : item.Department;
 
                     var section = DapperDataLayer.Query<dynamic>(this.ConnectionString, "select Arabic_Name, Name from Sections  where SectionCode = @SectionCode", new Dictionary<string, object> { { "SectionCode", item.SectionCode } }).FirstOrDefault();
-                    // There is no null check here, unlike the lookups above. A missing section row
-                    // throws before the balance and signature steps, and this happens outside the
-                    // later try block.
-                    item.SectionEN = section.Name;
-                    item.SectionAR = section.Arabic_Name;
+                    // As with the lookups above, a missing section row leaves the section names
+                    // null.
+                    item.SectionEN = section?.Name;
+                    item.SectionAR = section?.Arabic_Name;
                     item.SectionName = (this.LanguageId == Models.Base.Languages.AR) ? item.SectionAR : item.SectionEN;
 
                     if (item.ReplacementEmployeeCode > 0)
@@ -191,7 +190,7 @@ namespace BLL.Common
                     // The condition is true for every value except 3, since a value cannot equal
                     // both 1 and 2; so isVacationCollectCodeValid is set to false whenever the
                     // collect code is anything other than 3.
-                    if (!((VacationCollectCodeOption == 1) && (VacationCollectCodeOption == 2)) || VacationCollectCodeOption != 3)
+                    if (!((VacationCollectCodeOption == 1) && (VacationCollectCodeOption == 2)) && VacationCollectCodeOption != 3)
                     {
                         item.isVacationCollectCodeValid = false;
                     }
