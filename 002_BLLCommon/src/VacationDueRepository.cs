@@ -446,16 +446,15 @@ namespace BLL.Common
         /// </summary>
         private double GetHolidayByMonthByStartAndEndPeriod(DateTime vacationToDate)
         {
-            // Here the period starts on the current month's start day only when the date is
-            // strictly after it. A date falling exactly on the start day counts from the previous
-            // month's start day.
+            // Here the period starts on the current month's start day when the date is on or
+            // after it. An earlier date counts from the previous month's start day.
             DateTime startDate = new DateTime();
 
             // Start day of the transaction period, read from branch config. The DateTime
             // constructor throws if that day does not exist in the chosen month.
             int StartPeriodTransactionDay = Convert.ToInt32(Helper.AppBranchProperties.GetConfigParameter("WFStartPeriodTransaction").ConfigValue);
 
-            if (vacationToDate.Day > StartPeriodTransactionDay)
+            if (vacationToDate.Day >= StartPeriodTransactionDay)
             {
                 startDate = new DateTime(vacationToDate.Year, vacationToDate.Month, StartPeriodTransactionDay);
             }
@@ -1447,8 +1446,8 @@ namespace BLL.Common
             vacBalanceCalcPeriod = GetcBalanceCalcPeriod(1);
 
             GetCalcVacationMonthYear(vacationDateFrom, vacationDateFromHijri, vacationDateTo, vacationDateToHijri, vacBalanceCalcPeriod, ref year, ref month, ref days, ref balanceDate, ref currentMonth);
-            // vD may be null when no row matches. The property reads below assume a row exists.
-            vD = GetEmpVacationsBalance(vacationsBalances, monthOfEndYear, year, currentMonth);
+            // vD may be null when no row matches; an empty model then makes the reads below give 0.
+            vD = GetEmpVacationsBalance(vacationsBalances, monthOfEndYear, year, currentMonth) ?? new VacationsBalancesModel();
             if (currentMonth == 0)
             {
                 Annual = vD.PAnnual.GetValueOrDefault();
@@ -1468,7 +1467,7 @@ namespace BLL.Common
             vacBalanceCalcPeriod = GetcBalanceCalcPeriod(2);
 
             GetCalcVacationMonthYear(vacationDateFrom, vacationDateFromHijri, vacationDateTo, vacationDateToHijri, vacBalanceCalcPeriod, ref year, ref month, ref days, ref balanceDate, ref currentMonth);
-            vD = GetEmpVacationsBalance(vacationsBalances, monthOfEndYear, year, currentMonth);
+            vD = GetEmpVacationsBalance(vacationsBalances, monthOfEndYear, year, currentMonth) ?? new VacationsBalancesModel();
             if (currentMonth == 0)
             {
                 DayOff = vD.PDayOff.GetValueOrDefault();
@@ -1504,7 +1503,7 @@ namespace BLL.Common
             vacBalanceCalcPeriod = GetcBalanceCalcPeriod(8);
 
             GetCalcVacationMonthYear(vacationDateFrom, vacationDateFromHijri, vacationDateTo, vacationDateToHijri, vacBalanceCalcPeriod, ref year, ref month, ref days, ref balanceDate, ref currentMonth);
-            vD = GetEmpVacationsBalance(vacationsBalances, monthOfEndYear, year, currentMonth);
+            vD = GetEmpVacationsBalance(vacationsBalances, monthOfEndYear, year, currentMonth) ?? new VacationsBalancesModel();
             if (currentMonth == 0)
             {
                 Other = vD.POther.GetValueOrDefault();
