@@ -358,8 +358,8 @@ namespace BLL.Personal
                                                    Arabic_Name = a.DelegatorEmployee.Arabic_Name,
                                                    LevelCode = a.DelegatorEmployee.LevelCode,
                                                    DelegationId = a.DelegationId,
-                                                   Mobile = a.Employee.Mobile,
-                                                   Active = a.Employee.Active
+                                                   Mobile = a.DelegatorEmployee.Mobile,
+                                                   Active = a.DelegatorEmployee.Active
                                                }).SingleOrDefault();
             if (delegatorEmployee == null)
             {

@@ -70,8 +70,9 @@ namespace Tests.Personal
             Assert.False(Repo().CheckDelegationFound(Delegation(2043, true, null, 9)));
 
             var at = new DateTime(2043, 1, 15);
+            Sql("UPDATE Employees SET Mobile = '0100' WHERE EmployeeCode = 30002");
             var @delegate = Repo().GetDelegatorId(at, 30001, RequestType.Request, 30002);
-            Assert.Equal((30002, 30002), (@delegate.EmployeeCode, @delegate.UserId));
+            Assert.Equal((30002, 30002, "0100"), (@delegate.EmployeeCode, @delegate.UserId, @delegate.Mobile));
             Assert.Null(Repo().GetDelegatorId(at, 30001, RequestType.Request, 30003));
             Assert.Null(Repo().GetDelegatorId(at.AddMonths(1), 30001, RequestType.Request, null));
         }
