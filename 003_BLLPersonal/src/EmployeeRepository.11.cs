@@ -104,7 +104,7 @@ namespace BLL.Personal
                         {
 
                             subItem.BandValue = subItem.BandValue + (item.LE_Share != null ? item.LineValue.Value : 0);
-                            subItem.BandLocalValue = subItem.BandLocalValue + item.LE_Share.Value;
+                            subItem.BandLocalValue = subItem.BandLocalValue + (item.LE_Share != null ? item.LE_Share.Value : 0);
 
                             if (roundSalaryDetailsToInteger)
                             {
