@@ -68,8 +68,8 @@ namespace BLL.Personal
 
             .WhereIf(employeeSearch.UserEmployeesFullOption != null, p => employeeSearch.UserEmployeesFullOption.Contains(p.EmployeeCode))
              .WhereIf(!(AttendDisplayResignationEmployee && year != 0 && month != 0), p => country == "EG" ? p.Active == 1 : statusList.Contains(p.HRStatusCode.Value))
-             .WhereIf(AttendDisplayResignationEmployee && year > 0 && month > 0, p => p.ResignationDate >= beginDate)
-             .WhereIf(!AttendDisplayResignationEmployee && year > 0 && month > 0, p => p.ResignationDate > endDate)
+             .WhereIf(AttendDisplayResignationEmployee && year > 0 && month > 0, p => p.ResignationDate == null || p.ResignationDate >= beginDate)
+             .WhereIf(!AttendDisplayResignationEmployee && year > 0 && month > 0, p => p.ResignationDate == null || p.ResignationDate > endDate)
               .Where(p => _isLocationMandatory ? employeeSearch.LocationCode == null || p.LocationCode == employeeSearch.LocationCode : p.LocationCode != null)
             .Where(p => string.IsNullOrEmpty(filter) || (p.EmployeeCode + " - " + p.Arabic_Name).ToLower().Contains(filter.ToLower())
              || (p.EmployeeCode + " - " + p.Name).Contains(filter.ToLower()))
@@ -278,10 +278,10 @@ namespace BLL.Personal
             }
             else
             {
-                // Requires exactly one active security user for the employee. SingleOrDefault
-                // throws on duplicates, and dereferencing the result fails when none exists.
+                // Allows at most one active security user for the employee. SingleOrDefault
+                // throws on duplicates; when none exists no locations are returned.
                 var securityUserCode = dbContext.SecurityUsers.SingleOrDefault(p => p.IsActive
-                                                                      && p.EmployeeCode == empCode).SecurityUserCode;
+                                                                      && p.EmployeeCode == empCode)?.SecurityUserCode;
 
                 var securityLocations = dbContext.SecurityUserLocations
                                                 .Where(p => p.SecurityUserCode == securityUserCode)
