@@ -194,12 +194,12 @@ namespace BLL.Personal
         /// </summary>
         public bool CheckIsOverloadBudget(string positionCode, double totalSalary, out int status)
         {
-            // FirstOrDefault gives null for an unknown position code, and the bound checks below
-            // read pos without testing it.
+            // FirstOrDefault gives null for an unknown position code, which is treated like a
+            // position with no bounds.
             Position pos = _dbContext.Positions.FirstOrDefault(p => p.PositionCode == positionCode);
 
             status = 0;
-            if (pos.MinimumSalary == null && pos.MaximumSalary == null)
+            if (pos == null || (pos.MinimumSalary == null && pos.MaximumSalary == null))
             {
                 return false;
             }
