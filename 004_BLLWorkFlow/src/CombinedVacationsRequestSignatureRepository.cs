@@ -257,44 +257,47 @@ namespace BLL.WorkFlow
                             p => p.StepNumber == (vacationRequestSignature.StepNumber + 1)
                                  && p.VacationRequestId == vacationRequestSignature.VacationRequestId);
 
-                    // FirstOrDefault can return null when this is the last step, and this line
-                    // would then throw.
-                    userId = nextNodeSignature.UserId;
-
-                    int? employeeId =
-                        _dbContext.SecurityUsers.First(p => p.SecurityUserCode == userId).EmployeeCode;
-
-                    // The delegation type this code checks for combined leave requests.
-                    int requestType = 11;
-                    // Only delegations whose RowStatusCode is nonzero count, and the signature
-                    // date is truncated to compare against the FromDate..ToDate range.
-                    // SingleOrDefault throws if two such delegations overlap for the employee.
-                    var delegator = _dbContext.Emp_Delegation.Where(p => p.RowStatusCode != 0).SingleOrDefault(w => w.EmployeeId == employeeId
-                            && DbFunctions.TruncateTime(model.SignatureDate) >= w.FromDate && DbFunctions.TruncateTime(model.SignatureDate) <= w.ToDate
-                            && w.Emp_DelegationDetail.Any(p => p.DelegationTypeId == requestType));
-
-                    if (delegator != null)
+                    // FirstOrDefault returns null when this is the last step, and nothing further
+                    // is routed then.
+                    if (nextNodeSignature != null)
                     {
-                        var user = _dbContext.SecurityUsers.SingleOrDefault(p => p.EmployeeCode ==
-                                                                                 delegator.DelegatorId);
-                        if (user != null)
+                        userId = nextNodeSignature.UserId;
+
+                        int? employeeId =
+                            _dbContext.SecurityUsers.First(p => p.SecurityUserCode == userId).EmployeeCode;
+
+                        // The delegation type this code checks for combined leave requests.
+                        int requestType = 11;
+                        // Only delegations whose RowStatusCode is nonzero count, and the signature
+                        // date is truncated to compare against the FromDate..ToDate range.
+                        // SingleOrDefault throws if two such delegations overlap for the employee.
+                        var delegator = _dbContext.Emp_Delegation.Where(p => p.RowStatusCode != 0).SingleOrDefault(w => w.EmployeeId == employeeId
+                                && DbFunctions.TruncateTime(model.SignatureDate) >= w.FromDate && DbFunctions.TruncateTime(model.SignatureDate) <= w.ToDate
+                                && w.Emp_DelegationDetail.Any(p => p.DelegationTypeId == requestType));
+
+                        if (delegator != null)
                         {
-                            userId = user.SecurityUserCode;
+                            var user = _dbContext.SecurityUsers.SingleOrDefault(p => p.EmployeeCode ==
+                                                                                     delegator.DelegatorId);
+                            if (user != null)
+                            {
+                                userId = user.SecurityUserCode;
+                            }
                         }
+
+                        nextNodeSignature.Turn = 0;
+                        nextNodeSignature.Approved = (byte)ApprovalStatus.NA;
+                        nextNodeSignature.UserId = userId;
+
+                        _dbContext.Entry(nextNodeSignature).State = System.Data.Entity.EntityState.Modified;
+
+                        nextSignId = nextNodeSignature.VacationRequestSignatureId;
+                        // Only a user id above 0 is returned for notification. A delegate's id
+                        // replaces the assigned user's, and the signature is reassigned to the
+                        // delegate.
+                        if (userId > 0)
+                            notificationViewModel.Add(userId);
                     }
-
-                    nextNodeSignature.Turn = 0;
-                    nextNodeSignature.Approved = (byte)ApprovalStatus.NA;
-                    nextNodeSignature.UserId = userId;
-
-                    _dbContext.Entry(nextNodeSignature).State = System.Data.Entity.EntityState.Modified;
-
-                    nextSignId = nextNodeSignature.VacationRequestSignatureId;
-                    // Only a user id above 0 is returned for notification. A delegate's id
-                    // replaces the assigned user's, and the signature is reassigned to the
-                    // delegate.
-                    if (userId > 0)
-                        notificationViewModel.Add(userId);
 
                     #endregion
                 }
@@ -315,9 +318,9 @@ namespace BLL.WorkFlow
                         int? employeeId =
                             _dbContext.SecurityUsers.First(p => p.SecurityUserCode == userId).EmployeeCode;
 
-                        // Unlike the ordered branch, the match here uses the request's AddDate and
-                        // does not filter on RowStatusCode.
-                        var delegator = _dbContext.Emp_Delegation
+                        // Unlike the ordered branch, the match here uses the request's AddDate.
+                        // Only delegations whose RowStatusCode is nonzero count.
+                        var delegator = _dbContext.Emp_Delegation.Where(p => p.RowStatusCode != 0)
                             .SingleOrDefault(w => w.EmployeeId == employeeId
                             && vacationRequest.AddDate >= w.FromDate && vacationRequest.AddDate <= w.ToDate
                             && w.Emp_DelegationDetail.Any(p => p.DelegationTypeId == requestType));
