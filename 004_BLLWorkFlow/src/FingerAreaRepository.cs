@@ -499,15 +499,19 @@ namespace BLL.WorkFlow
                     return new List<EmployeeFingerAreaModel>();
             }
             else if (employeeSearch.SrchFingerAreaStatus > 0 && employeeSearch.SchFingerArea.HasValue)
+            {
                 employeeIds = _dbContext.FingerAreaEmployees
                                             .Where(p => p.FingerAreaCode == employeeSearch.SchFingerArea.Value)
                                             .Select(p => p.EmployeeCode).ToList();
+                if (employeeIds.Count == 0)
+                    return new List<EmployeeFingerAreaModel>();
+            }
             else
                 employeeIds = _dbContext.FingerAreaEmployees
                                         .Select(p => p.EmployeeCode).ToList();
 
 
-            // When employeeIds is empty, for example when the chosen area has no employees, the id
+            // When employeeIds is empty, which happens only when no employee has any area, the id
             // filter is skipped and all employees matching the other criteria are returned.
             var employees = _dbContext.Employees
                 .WhereIf(employeeIds.Count != 0, p => employeeIds.Contains(p.EmployeeCode))

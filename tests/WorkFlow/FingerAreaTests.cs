@@ -96,6 +96,7 @@ namespace Tests.WorkFlow
                 new FingerAreaEmployeeModel { FingerAreaCode = 43030, EmployeeCode = 40002 } });
             Assert.Equal(new[] { 40001, 40002 }, repo.GetEmployeesFiltere(43030).Select(e => e.EmployeeCode).OrderBy(c => c));
             Assert.Contains(repo.GetAllActiveAreabyEmployeecode(40001), a => a.FingerAreaCode == 43030);
+            Assert.Empty(repo.GetEmployeesFilteresForEdit(new EmployeeSearchModel { SrchFingerAreaStatus = 1, SchFingerArea = 43031 }));
             repo.EditFingerAreaForEmployeeLst(new List<FingerAreaEmployeesPostModel> { new FingerAreaEmployeesPostModel { EmployeeCode = 40001, FingerAreaCodes = new List<int> { 43031 } } });
             Assert.Equal(40002, Assert.Single(Repo().GetEmployeesIdZInAreaByFingerAreaId(43030)).EmployeeCode);
             var forEdit = Assert.Single(Repo().GetEmployeesFilteresForEdit(new EmployeeSearchModel { EmpCode = 40001 }));
