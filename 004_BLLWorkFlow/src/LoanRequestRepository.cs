@@ -297,7 +297,7 @@ namespace BLL.WorkFlow
         public int GetEmployeeLoanAnnualRequestPerYear(LoanRequestModel loanRequest)
         {
             var dtFromDate = new DateTime(loanRequest.RequestDate.Year, 1, 1);
-            // Unlike the other limit checks, this count does not skip closed requests or non-Add
+            // Like the other limit checks, this count skips closed requests and non-Add
             // main types. Comparing with a null LoanRequestId turns into an SQL comparison that
             // may match no rows, depending on null handling.
             var dtToDate = new DateTime(loanRequest.RequestDate.AddYears(1).Year, 1, 1);
@@ -306,6 +306,8 @@ namespace BLL.WorkFlow
                 .Where(p => p.EmployeeId == loanRequest.EmployeeId)
                 .Where(p => p.LoanRequestId != loanRequest.LoanRequestId)
                 .Where(p => p.LoanTypeCode == (int)LoanTypeEnum.Cumulative)
+                .Where(p => p.Closed != true)
+                .Where(p => p.MainType == (int)LoanMainTypeEnum.Add)
                 .Where(p => DbFunctions.TruncateTime(p.RequestDate) >= dtFromDate)
                 .Where(p => DbFunctions.TruncateTime(p.RequestDate) < dtToDate).Count();
             return result;

@@ -77,8 +77,8 @@ namespace Tests.WorkFlow
             Loan(42031, 42030, "2031-05-02", 2);
             Loan(42032, 42030, "2032-01-02", 2);
             var repo = Repo();
-            Assert.Equal(2, repo.GetEmployeeLoanAnnualRequestPerYear(new LoanRequestModel { EmployeeId = 42030, RequestDate = new DateTime(2031, 6, 1) }));
-            Assert.Equal(1, repo.GetEmployeeLoanAnnualRequestPerYear(new LoanRequestModel { EmployeeId = 42030, LoanRequestId = 42031, RequestDate = new DateTime(2031, 6, 1) }));
+            Assert.Equal(1, repo.GetEmployeeLoanAnnualRequestPerYear(new LoanRequestModel { EmployeeId = 42030, RequestDate = new DateTime(2031, 6, 1) }));
+            Assert.Equal(0, repo.GetEmployeeLoanAnnualRequestPerYear(new LoanRequestModel { EmployeeId = 42030, LoanRequestId = 42031, RequestDate = new DateTime(2031, 6, 1) }));
         }
 
         [Theory]
