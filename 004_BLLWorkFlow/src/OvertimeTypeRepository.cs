@@ -485,7 +485,7 @@ namespace BLL.WorkFlow
                 // The EveningTime2 match overwrites the span and totals taken from the EveningTime
                 // band. When both bands match, only the EveningTime2 portion takes part in the
                 // composite average below.
-                timeEvening = holidayType.ToTime - timeTo;
+                timeEvening = timeTo - holidayType.FromTime;
                 totaltoEvening = timeEvening.Value.TotalMinutes * holidayType.Factor;
 
                 if (holidayType.BalanceFactor > 0)
