@@ -234,13 +234,13 @@ namespace BLL.WorkFlow
         public int Add(TrackModel model)
         {
             // This branch covers a default track with no sub-code. Here model.VacationCode is
-            // null, so the filter only clears defaults that also have no vacation code and no
-            // general type code.
+            // null, so the filter only clears defaults that also have no vacation code, no
+            // general type code and no time permission code.
             if (model.IsDefault && model.GeneralRequestTypeCode == null && model.VacationCode == null && model.TimePermissionCode == null)
             {
                 // The cleared tracks are saved in the same SaveChanges as the new track, so the
                 // demotion and the insert commit together.
-                var VacationDefaultTracks = dbContext.WF_Track.Where(p => p.RequestTypeId == model.RequestTypeId).Where(p => p.IsDefault && p.GeneralRequestTypeCode == null && p.VacationCode == model.VacationCode);
+                var VacationDefaultTracks = dbContext.WF_Track.Where(p => p.RequestTypeId == model.RequestTypeId).Where(p => p.IsDefault && p.GeneralRequestTypeCode == null && p.VacationCode == model.VacationCode && p.TimePermissionCode == null);
 
                 foreach (var item in VacationDefaultTracks)
                 {
@@ -323,7 +323,7 @@ namespace BLL.WorkFlow
             var tracksQuery = dbContext.WF_Track.Where(p => (p.IsDefault || p.IsBridge) && p.RequestTypeId == model.RequestTypeId && p.TrackId != model.TrackId);
             if (model.IsDefault && model.GeneralRequestTypeCode == null && model.VacationCode == null && model.TimePermissionCode == null)
             {
-                var VacationDefaultTracks = tracksQuery.Where(p => p.IsDefault && p.GeneralRequestTypeCode == null && p.VacationCode == model.VacationCode);
+                var VacationDefaultTracks = tracksQuery.Where(p => p.IsDefault && p.GeneralRequestTypeCode == null && p.VacationCode == model.VacationCode && p.TimePermissionCode == null);
 
                 foreach (var item in VacationDefaultTracks)
                 {
