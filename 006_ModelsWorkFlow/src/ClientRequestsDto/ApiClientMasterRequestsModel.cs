@@ -156,7 +156,7 @@ namespace Models.WorkFlow.ClientRequestsDto
                 if (WfMasterRequestsSignatures != null && RequestTypeCodeNavigation != null &&
                     RequestTypeCodeNavigation.DisplayUserName == 0)
                 {
-                    return WfMasterRequestsSignatures.FirstOrDefault(w => w.Turn == 0 && w.Approved == 0)?.UserCodeNavigation?.EmployeeCodeNavigation.Name;
+                    return WfMasterRequestsSignatures.FirstOrDefault(w => w.Turn == 0 && w.Approved == 0)?.UserCodeNavigation?.EmployeeCodeNavigation?.Name;
                 }
                 else if (WfMasterRequestsSignatures != null && WfMasterRequestsSignatures.Count > 0)
                 {
@@ -182,7 +182,7 @@ namespace Models.WorkFlow.ClientRequestsDto
                 if (WfMasterRequestsSignatures != null && RequestTypeCodeNavigation != null &&
                     RequestTypeCodeNavigation.DisplayUserName == 0)
                 {
-                    return WfMasterRequestsSignatures.FirstOrDefault(w => w.Turn == 0 && w.Approved == 0)?.UserCodeNavigation?.EmployeeCodeNavigation.Arabic_Name;
+                    return WfMasterRequestsSignatures.FirstOrDefault(w => w.Turn == 0 && w.Approved == 0)?.UserCodeNavigation?.EmployeeCodeNavigation?.Arabic_Name;
                 }
                 else if (WfMasterRequestsSignatures != null && WfMasterRequestsSignatures.Count > 0)
                 {
