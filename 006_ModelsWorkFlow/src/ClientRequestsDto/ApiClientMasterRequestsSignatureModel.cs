@@ -107,7 +107,7 @@ namespace Models.WorkFlow.ClientRequestsDto
        : DateTime.Now;
         /// <summary>
         /// Format is "account - name", for example "jdoe - John Doe". When the master request's
-        /// type has DisplayUserName 0, the name comes from the linked employee.
+        /// type has DisplayUserName 0, the name comes from the linked employee when one is loaded.
         /// </summary>
         public string UserName
         {
@@ -116,7 +116,8 @@ namespace Models.WorkFlow.ClientRequestsDto
                 if (UserCodeNavigation != null)
                 {
                     if (MasterRequestCodeNavigation != null && MasterRequestCodeNavigation.RequestTypeCodeNavigation != null &&
-                        MasterRequestCodeNavigation.RequestTypeCodeNavigation.DisplayUserName == 0)
+                        MasterRequestCodeNavigation.RequestTypeCodeNavigation.DisplayUserName == 0 &&
+                        UserCodeNavigation.EmployeeCodeNavigation != null)
                     {
                         return UserCodeNavigation.UserName + " - " + UserCodeNavigation.EmployeeCodeNavigation.Name;
                     }
@@ -140,7 +141,8 @@ namespace Models.WorkFlow.ClientRequestsDto
                 if (UserCodeNavigation != null)
                 {
                     if (MasterRequestCodeNavigation != null && MasterRequestCodeNavigation.RequestTypeCodeNavigation != null &&
-                        MasterRequestCodeNavigation.RequestTypeCodeNavigation.DisplayUserName == 0)
+                        MasterRequestCodeNavigation.RequestTypeCodeNavigation.DisplayUserName == 0 &&
+                        UserCodeNavigation.EmployeeCodeNavigation != null)
                     {
                         return UserCodeNavigation.UserName + " - " + UserCodeNavigation.EmployeeCodeNavigation.Arabic_Name;
                     }
