@@ -129,5 +129,20 @@ namespace Tests.Notification
 
             Assert.Equal((20.0, 20.0), Scores(5601));
         }
+
+        /// <summary>Rescoring only 5652's evaluation leaves the incentive score of department manager 5651 as stored.</summary>
+        [Fact]
+        public void StaffIncentiveScoringOfGivenEvaluations_KeepsOtherManagersScores()
+        {
+            Exec("INSERT INTO appraisal.EvaluationPeriod (EvaluationPeriodCode, EvaluationTypeCode, Status) VALUES (5650, 5600, 2);"
+                + "INSERT INTO Departments (DepartmentCode, ManagerCode) VALUES ('5650', 5651);"
+                + "INSERT INTO appraisal.EmployeeEvaluation (EmployeeEvaluationCode, EmployeeCode, EvaluationTypeCode, EvaluationPeriodCode) VALUES (5651, 5651, 5600, 5650), (5652, 5652, 5600, 5650);"
+                + "INSERT INTO appraisal.EmployeeEvaluationCategory (EmployeeEvaluationCategoryCode, EmployeeEvaluationCode, AppraisalCategoryCode, TargetPercentage, ActualPercentage) VALUES (5651, 5651, 5600, 40, 5), (5652, 5651, 5601, 60, 0), (5653, 5652, 5600, 40, 0)");
+
+            Evaluation.CalcStaffIncentiveByEvaluationPeriodCode(new List<int> { 5652 }, 5600, 5650);
+            Evaluation.CalcStaffIncentiveByEvaluationPeriodCode(new List<int> { 5652 }, 5600, 5650);
+
+            Assert.Equal(5.0, Query<double>("SELECT ActualPercentage FROM appraisal.EmployeeEvaluationCategory WHERE EmployeeEvaluationCategoryCode = 5651").Single());
+        }
     }
 }

@@ -1566,7 +1566,11 @@ namespace NotificationService.Appraisal.BLL
                                 string empEvaluationcategoryCodes = string.Join(",", categoryCodeEmpEvaluationLst);
                                 // Department managers are credited first, from their own category
                                 // rows, before the per-evaluator loop adds shares.
+                                // Rows outside the given evaluations keep their stored incentive score.
+                                List<EmployeeEvaluationCategoryModel> otherIncentiveRows = db.Query<EmployeeEvaluationCategoryModel>(@"SELECT Categories.* from appraisal.EmployeeEvaluationCategory as Categories inner join appraisal.EmployeeEvaluation as empEvaluation on empEvaluation.EmployeeEvaluationCode=Categories.EmployeeEvaluationCode where Categories.AppraisalCategoryCode=@appraisalCategoryCode and empEvaluation.EvaluationTypeCode=@evaluationTypeCode and empEvaluation.EvaluationPeriodCode=@evaluationPeriodCode and Categories.EmployeeEvaluationCode NOT IN(SELECT val FROM dbo.f_split(@employeeEvaluationCodeLst, ','))",
+                                    new { appraisalCategoryCode = categoryCodeStaffIncentive, evaluationTypeCode = item.EvaluationTypeCode, evaluationPeriodCode = item.EvaluationPeriodCode, employeeEvaluationCodeLst = employeeEvaluationCodeLst }).ToList();
                                 CalcForDepartmentManger(db, item, empEvaluationcategoryCodes, categoryCodeStaffIncentive, evaluationTypeSetup);
+                                db.Execute("update appraisal.EmployeeEvaluationCategory set ActualPercentage=@ActualPercentage where EmployeeEvaluationCategoryCode=@EmployeeEvaluationCategoryCode", otherIncentiveRows);
                                 StringBuilder sqlCommand = new StringBuilder();
                                 // One row per evaluator and category, grouped so each evaluator
                                 // counts once per category regardless of how many items they
@@ -1784,8 +1788,8 @@ namespace NotificationService.Appraisal.BLL
                         double colleaguesOfSameDepartmentPercentage = evaluationTypeSetup.ColleaguesOfSameDepartmentPercentage;
                         actualPercentage += colleaguesOfSameDepartmentPercentage * targetPercentage / 100;
                     }
-                    // This write adds to the stored value; both callers reset the category to 0
-                    // beforehand.
+                    // This write adds to the stored value; both callers reset the rows they
+                    // rescore to 0 beforehand, and the per-list caller puts back the others.
                     db.Execute("update appraisal.EmployeeEvaluationCategory set ActualPercentage=@actualPercentage where EmployeeEvaluationCategoryCode=@employeeEvaluationCategoryCode", new { actualPercentage = actualPercentage, employeeEvaluationCategoryCode = model.EmployeeEvaluationCategoryCode });
                 }
             }
