@@ -83,8 +83,8 @@ namespace BLL.Personal
             var results = _dbContext.Employees
                 .Where(p => employeeSearch.SectionCode.Contains(p.SectionCode) && employeeSearch.UserEmployees.Contains(p.EmployeeCode) || p.EmployeeCode == employeeSearch.EmpCode)
                 .WhereIf(!(DisplayResignationEmployee && year != 0) || month == 0, p => (country == "EG") ? p.Active == 1 : statusList.Contains((int)p.HRStatusCode))
-                .WhereIf(DisplayResignationEmployee && year > 0 && month > 0, p => p.ResignationDate >= beginDate)
-                .WhereIf(!DisplayResignationEmployee && year > 0 && month > 0, p => p.ResignationDate > endDate)
+                .WhereIf(DisplayResignationEmployee && year > 0 && month > 0, p => p.ResignationDate == null || p.ResignationDate >= beginDate)
+                .WhereIf(!DisplayResignationEmployee && year > 0 && month > 0, p => p.ResignationDate == null || p.ResignationDate > endDate)
                 .Where(p => _isLocationMandatory ? (employeeSearch.LocationCode == null || p.LocationCode == (int)employeeSearch.LocationCode.Value) : employeeSearch.SrchUserLocations.Contains((byte)p.LocationCode))
                 .WhereIf(employeeSearch.SrchGeneralTypeCode != null, p => p.GeneralTypeCode == employeeSearch.SrchGeneralTypeCode)
                 .Where(p => string.IsNullOrEmpty(employeeSearch.SrchDivisionCode) || p.DivisionCode == employeeSearch.SrchDivisionCode)

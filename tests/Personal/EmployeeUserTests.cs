@@ -99,11 +99,13 @@ namespace Tests.Personal
         [Theory]
         [InlineData(true, 30)]   // a resignation after the month's end keeps the employee listed
         [InlineData(false, 1)]
-        public void Employees_OfAMonth_KeepThoseResignedAfterIt(bool kept, int day)
+        [InlineData(true, null)] // never resigned
+        public void Employees_OfAMonth_KeepThoseResignedAfterIt(bool kept, int? day)
         {
-            Sql("UPDATE Employees SET ResignationDate = @d WHERE EmployeeCode = 30002", new { d = new System.DateTime(2046, 4, day) });
+            Sql("UPDATE Employees SET ResignationDate = @d WHERE EmployeeCode = 30002", new { d = day == null ? (System.DateTime?)null : new System.DateTime(2046, 4, day.Value) });
             var codes = Employees().GetEmployees(Search(), "EG", null, "", 2046, 3).Select(e => e.EmployeeCode);
             Assert.Equal(kept, codes.Contains(30002));
+            Assert.Equal(kept, Employees().GetEmployeesBySearch(Search(), "EG", "", 2046, 3).Any(e => e.EmployeeCode == 30002));
             Sql("UPDATE Employees SET ResignationDate = NULL WHERE EmployeeCode = 30002");
         }
 
