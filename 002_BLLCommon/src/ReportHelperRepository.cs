@@ -420,15 +420,14 @@ namespace BLL.Common
         }
         /// <summary>
         /// Counts distinct holiday dates from the configured period start day up to vacationToDate,
-        /// inclusive at both ends. It uses a strict &gt; test, while
-        /// GetDayesCountDependsOnStartPeriod uses &gt;=. So on the start day itself this window
-        /// begins a month earlier than the day count does.
+        /// inclusive at both ends. Like GetDayesCountDependsOnStartPeriod, a date on the start day
+        /// itself begins the window on that day.
         /// </summary>
         private double GetHolidayByMonthByStartAndEndPeriod(DateTime vacationToDate)
         {
             DateTime startDate = new DateTime();
             var startpPeriod = Convert.ToInt32(AppBranchProperties.GetConfigParameter("WFStartPeriodTransaction").ConfigValue);
-            if (vacationToDate.Day > startpPeriod)
+            if (vacationToDate.Day >= startpPeriod)
             {
                 startDate = new DateTime(vacationToDate.Year, vacationToDate.Month, startpPeriod);
 
