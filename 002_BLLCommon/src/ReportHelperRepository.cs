@@ -92,19 +92,19 @@ namespace BLL.Common
                 {
                     StringBuilder stb = new StringBuilder();
                     stb.AppendLine("Select max(period) from Closing where PYear=@year ");
-                    var aa = db.Query<byte?>(stb.ToString(), new { year }).FirstOrDefault();
+                    var lastClosedPeriod = db.Query<byte?>(stb.ToString(), new { year }).FirstOrDefault();
 
-                    if (aa == null)
+                    if (lastClosedPeriod == null)
                     {
                         return 1;
                     }
                     else
-                        if (aa == 12)
+                        if (lastClosedPeriod == 12)
                     {
-                        return Convert.ToByte(aa);
+                        return Convert.ToByte(lastClosedPeriod);
                     }
                     else
-                    { return Convert.ToByte(aa) + 1; }
+                    { return Convert.ToByte(lastClosedPeriod) + 1; }
 
 
                 }

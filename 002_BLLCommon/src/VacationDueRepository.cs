@@ -78,17 +78,17 @@ namespace BLL.Common
                     sb.AppendLine("Select max(period) from Closing where PYear=@year ");
 
 
-                    var id = cn.Query<byte?>(sb.ToString(),
+                    var lastClosedPeriod = cn.Query<byte?>(sb.ToString(),
                         new
                         {
                             year = year
                         }).FirstOrDefault();
 
-                    if (!id.HasValue) return 1;
+                    if (!lastClosedPeriod.HasValue) return 1;
                     else
-                        if (id == 12) return id.GetValueOrDefault();
+                        if (lastClosedPeriod == 12) return lastClosedPeriod.GetValueOrDefault();
                     // Example: periods 1 to 4 closed gives max 4, so the balance month is 5.
-                    return id.GetValueOrDefault() + 1;
+                    return lastClosedPeriod.GetValueOrDefault() + 1;
                 }
             }
             catch (Exception ex)
@@ -884,15 +884,15 @@ namespace BLL.Common
                     {
                         // Columns are read for currentMonth+1. When currentMonth is 12 they
                         // resolve to 0, so only the base remains.
-                        double x1 = GetAnnualByMonth(currentMonth + 1, vD);
-                        double y1 = GetConsumeAnnualByMonth(currentMonth + 1, vD);
-                        double z1 = GetDiscountAnnualByMonth(currentMonth + 1, vD);
+                        double allowance = GetAnnualByMonth(currentMonth + 1, vD);
+                        double consumed = GetConsumeAnnualByMonth(currentMonth + 1, vD);
+                        double discounted = GetDiscountAnnualByMonth(currentMonth + 1, vD);
                         // Pro-rates over a fixed 30-day month. Example: 2.5 accrued, 12 days gives
                         // 2.5/30*12 = 1.0. Consumption and discount for that month are then
                         // subtracted whole.
-                        double zy = x1 / 30 * days;
+                        double proRated = allowance / 30 * days;
 
-                        DueAmount = DueAmount + zy - y1 - z1;
+                        DueAmount = DueAmount + proRated - consumed - discounted;
                     }
                     break;
                 #endregion
@@ -909,15 +909,15 @@ namespace BLL.Common
 
                     if (days > 0)
                     {
-                        double x2 = GetDayoffByMonth(currentMonth + 1, vD);
-                        double y2 = GetConsumeDayoffByMonth(currentMonth + 1, vD);
-                        double z2 = GetDiscountDayoffByMonth(currentMonth + 1, vD);
+                        double allowance = GetDayoffByMonth(currentMonth + 1, vD);
+                        double consumed = GetConsumeDayoffByMonth(currentMonth + 1, vD);
+                        double discounted = GetDiscountDayoffByMonth(currentMonth + 1, vD);
 
                         // Day-off pro-rates by the month length given by GetMonthDays instead of
                         // the fixed 30.
-                        double zy2 = x2 / CommonFunctions.GetMonthDays(currentMonth + 1) * days;
+                        double proRated = allowance / CommonFunctions.GetMonthDays(currentMonth + 1) * days;
 
-                        DueAmount = DueAmount + zy2 - y2 - z2;
+                        DueAmount = DueAmount + proRated - consumed - discounted;
                     }
                     break;
                 #endregion
@@ -968,12 +968,12 @@ namespace BLL.Common
                     {
                         // For this kind, the amount pro-rated is the next month's balance column,
                         // not an accrual column.
-                        double x1 = GetFourthBalanceByMonth(currentMonth + 1, vD);
-                        double y1 = GetConsumeFourthByMonth(currentMonth + 1, vD);
-                        double z1 = GetDiscountFourthByMonth(currentMonth + 1, vD);
-                        double zy = x1 / 30 * days;
+                        double allowance = GetFourthBalanceByMonth(currentMonth + 1, vD);
+                        double consumed = GetConsumeFourthByMonth(currentMonth + 1, vD);
+                        double discounted = GetDiscountFourthByMonth(currentMonth + 1, vD);
+                        double proRated = allowance / 30 * days;
 
-                        DueAmount = DueAmount + zy - y1 - z1;
+                        DueAmount = DueAmount + proRated - consumed - discounted;
                     }
                     break;
                 #endregion
@@ -1573,12 +1573,12 @@ namespace BLL.Common
 
             if (days > 0)
             {
-                double x1 = GetAnnualByMonth(currentMonth + 1, vD);
-                double y1 = GetConsumeAnnualByMonth(currentMonth + 1, vD);
-                double z1 = GetDiscountAnnualByMonth(currentMonth + 1, vD);
-                double zy = x1 / 30 * days;
+                double allowance = GetAnnualByMonth(currentMonth + 1, vD);
+                double consumed = GetConsumeAnnualByMonth(currentMonth + 1, vD);
+                double discounted = GetDiscountAnnualByMonth(currentMonth + 1, vD);
+                double proRated = allowance / 30 * days;
 
-                Annual = Annual + zy - y1 - z1;
+                Annual = Annual + proRated - consumed - discounted;
             }
 
             vacBalanceCalcPeriod = GetcBalanceCalcPeriod(2);
@@ -1597,14 +1597,14 @@ namespace BLL.Common
 
             if (days > 0)
             {
-                double x1 = GetDayoffByMonth(currentMonth + 1, vD);
-                double y1 = GetConsumeDayoffByMonth(currentMonth + 1, vD);
-                double z1 = GetDiscountDayoffByMonth(currentMonth + 1, vD);
+                double allowance = GetDayoffByMonth(currentMonth + 1, vD);
+                double consumed = GetConsumeDayoffByMonth(currentMonth + 1, vD);
+                double discounted = GetDiscountDayoffByMonth(currentMonth + 1, vD);
 
                 // Pro-rated by month length like the single day-off path.
-                double zy = x1 / CommonFunctions.GetMonthDays(currentMonth + 1) * days;
+                double proRated = allowance / CommonFunctions.GetMonthDays(currentMonth + 1) * days;
 
-                DayOff = DayOff + zy - y1 - z1;
+                DayOff = DayOff + proRated - consumed - discounted;
             }
 
             vacBalanceCalcPeriod = GetcBalanceCalcPeriod(3);
@@ -1657,12 +1657,12 @@ namespace BLL.Common
             if (days > 0)
             {
                 // The next month's balance column is pro-rated, as in the single fourth-kind path.
-                double x1 = GetFourthBalanceByMonth(currentMonth + 1, vD);
-                double y1 = GetConsumeFourthByMonth(currentMonth + 1, vD);
-                double z1 = GetDiscountFourthByMonth(currentMonth + 1, vD);
-                double zy = x1 / 30 * days;
+                double allowance = GetFourthBalanceByMonth(currentMonth + 1, vD);
+                double consumed = GetConsumeFourthByMonth(currentMonth + 1, vD);
+                double discounted = GetDiscountFourthByMonth(currentMonth + 1, vD);
+                double proRated = allowance / 30 * days;
 
-                Other = Other + zy - y1 - z1;
+                Other = Other + proRated - consumed - discounted;
             }
 
             total = Annual + DayOff + Holidays + Other;
