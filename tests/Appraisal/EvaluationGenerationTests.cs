@@ -82,14 +82,16 @@ namespace Tests.Appraisal
             Assert.Equal(new[] { expected }, Evaluated(type));
         }
 
-        [Fact]
-        public void UpdateEmployeeEvaluation_SkipsEmployeesEvaluatedForTheTypeInAnyPeriod()
+        [Theory]
+        [InlineData(9541, "IsSpecificEmployees = 1", new[] { 1 })]
+        [InlineData(9544, "IsSpecificEmployees = 1, IsRepeated = 1", new[] { 1, 2 })]
+        public void UpdateEmployeeEvaluation_SkipsEmployeesEvaluatedForTheTypeInAnyPeriod_UnlessTheTypeRepeats(int type, string columns, int[] periods)
         {
-            Type(9541, "IsSpecificEmployees = 1");
-            Sql<int>("INSERT INTO appraisal.EvaluationTypeEmployee (EvaluationTypeCode, EmployeeCode) VALUES (9541, 95001)");
-            Sql<int>("INSERT INTO appraisal.EmployeeEvaluation (EmployeeCode, EvaluationTypeCode, EvaluationPeriodCode) VALUES (95001, 9541, 1)");
-            Assert.True(Run(9541, 2));
-            Assert.Equal(new[] { 95001 }, Evaluated(9541));
+            Type(type, columns);
+            Sql<int>("INSERT INTO appraisal.EvaluationTypeEmployee (EvaluationTypeCode, EmployeeCode) VALUES (@type, 95001)", new { type });
+            Sql<int>("INSERT INTO appraisal.EmployeeEvaluation (EmployeeCode, EvaluationTypeCode, EvaluationPeriodCode) VALUES (95001, @type, 1)", new { type });
+            Assert.True(Run(type, 2));
+            Assert.Equal(periods, AppraisalServices.Query<int>(cs, "SELECT EvaluationPeriodCode FROM appraisal.EmployeeEvaluation WHERE EvaluationTypeCode = @type ORDER BY 1", new { type }));
         }
 
         [Theory]

@@ -198,9 +198,9 @@ namespace BLL.Appraisal.AppServices
                         }
                     }
                     // Any existing evaluation for this type removes the employee, whatever its
-                    // period. An employee evaluated in an earlier period of the same type is never
-                    // picked again by this method.
-                    var empExist = db.Query<int>("SELECT EmployeeCode from appraisal.EmployeeEvaluation where EvaluationTypeCode=@EvaluationTypeCode ", new { EvaluationTypeCode = evaluationTypeCode }).ToList();
+                    // period, unless the type is repeated: then only an evaluation for this period
+                    // does, so each later period evaluates the employees again.
+                    var empExist = db.Query<int>("SELECT EmployeeCode from appraisal.EmployeeEvaluation where EvaluationTypeCode=@EvaluationTypeCode " + (type != null && type.IsRepeated ? "and EvaluationPeriodCode=@EvaluationPeriodCode " : ""), new { EvaluationTypeCode = evaluationTypeCode, EvaluationPeriodCode = evaluationPeriodCode }).ToList();
                     // Contains runs against a List, so each lookup is a linear scan. The cost
                     // grows with employees times existing evaluations.
                     employees = employees.Where(x => !empExist.Contains(x.EmployeeCode)).ToList();
