@@ -32,15 +32,16 @@ namespace Tests.Notification
         public void KpiPeriodReminder_NotifiesManagerAndResponsibleUser_MarksPeriodSent()
         {
             // Sent period 5101 holds a KPI element for user type 5100; user 5102 has the manager's employee code as user code.
-            Exec("INSERT INTO PMS.AppraisalEmployeeperiods (AppraisalEmployeeperiodCode, AppraisalperiodCode, AppraisalSettingCode, IsSentToEmployee, Status) VALUES (5100, 5100, 5100, 1, NULL), (5101, 5100, 5100, 1, 1);"
-                + "INSERT INTO PMS.AppraisalEmployeeSubEvaluations (AppraisalEmployeeSubEvaluationCode, AppraisalEmployeeperiodCode, EmployeeCode) VALUES (5100, 5100, 5101), (5101, 5101, 5101);"
+            // Pending period 5099, read first, names a setting that does not exist.
+            Exec("INSERT INTO PMS.AppraisalEmployeeperiods (AppraisalEmployeeperiodCode, AppraisalperiodCode, AppraisalSettingCode, IsSentToEmployee, Status) VALUES (5099, 5100, 5199, 1, NULL), (5100, 5100, 5100, 1, NULL), (5101, 5100, 5100, 1, 1);"
+                + "INSERT INTO PMS.AppraisalEmployeeSubEvaluations (AppraisalEmployeeSubEvaluationCode, AppraisalEmployeeperiodCode, EmployeeCode) VALUES (5099, 5099, 5101), (5100, 5100, 5101), (5101, 5101, 5101);"
                 + "INSERT INTO PMS.AppraisalEmployeeKPIs (AppraisalEmployeeSubEvaluationCode, KPIElementCode) VALUES (5101, 5100);"
                 + "INSERT INTO PMS.KPIElementUserType (KPIElementCode, UserTypeCode) VALUES (5100, 5100);"
                 + "INSERT INTO SecurityUser (SecurityUserCode, UserName, UserTypeCode) VALUES (5102, 'stranger', NULL), (5104, 'kpitype', 5100)");
 
             Appraisal.SendNotificationToEmployeesBeforKPIPeriodStarted();
 
-            Assert.Equal(1, Query<int>("SELECT Status FROM PMS.AppraisalEmployeeperiods WHERE AppraisalEmployeeperiodCode = 5100").Single());
+            Assert.Equal(new int?[] { null, 1 }, Query<int?>("SELECT Status FROM PMS.AppraisalEmployeeperiods WHERE AppraisalEmployeeperiodCode IN (5099, 5100) ORDER BY 1"));
             var body = "Yearly Q1 2026: 2026-01-01 to 2099-12-31";
             Assert.Equal(new[] { (1, body, 5101), (1, body, 5103), (1, body, 5104) }, Notifications(5100));
             Assert.Contains("STARTTLS", SmtpCommands); // the mail client requires TLS; its error is dropped

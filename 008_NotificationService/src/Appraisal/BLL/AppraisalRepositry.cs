@@ -111,9 +111,9 @@ namespace NotificationService.Appraisal.BLL
                             userList.Add(reponsibleKpiUser);
 
                         }
-                        // With nobody to notify the period keeps Status null and is retried on the
-                        // next run.
-                        if (userList.Count == 0)
+                        // With nobody to notify, or no setting or evaluation to name in the mail,
+                        // the period keeps Status null and is retried on the next run.
+                        if (userList.Count == 0 || appraisalSetting == null)
                             continue;
 
 
@@ -139,8 +139,6 @@ namespace NotificationService.Appraisal.BLL
 
                         }
 
-                        // Throws if appraisalSetting is null; the outer catch then ends the whole
-                        // run, not just this period.
                         var emailTemplateSendToEmployee = GetEmailTemplate(appraisalSetting, periodModel, EmailTemplateCodes.KPIServicePeriodStarting);
                         // Send by email
                         SendEmailAndNotification(employeeSetting, currDate, userList, emailTemplateSendToEmployee, "");
