@@ -48,7 +48,7 @@ namespace BLL.Personal
             .WhereIf(!empNotTask, p => listEmployeeCodeHaveTasks.Contains(p.EmployeeCode))
             .WhereIf(empNotTask, p => !listEmployeeCodeHaveTasks.Contains(p.EmployeeCode))
             .WhereIf(active, p => country == "EG" ? p.Active == 1 : statusList.Contains(p.HRStatusCode.Value))
-            .WhereIf(active, p => p.ResignationDate >= todayDate)
+            .WhereIf(active, p => p.ResignationDate == null || p.ResignationDate >= todayDate)
             .WhereIf(!active, p => p.ResignationDate == null || p.ResignationDate <= todayDate)
             .WhereIf(departmentCode != "", d => d.DepartmentCode == departmentCode)
             .WhereIf(sectionCode != "", s => s.SectionCode == sectionCode)
@@ -90,8 +90,8 @@ namespace BLL.Personal
             teamWork.ForEach(p =>
             {
                 // Each member is matched to the position row with the same code from the list just
-                // loaded.
-                p.PositionName = LanguageId == Languages.Arabic ? listPositions.FirstOrDefault(x => x.PositionCode == p.PositionCode).Arabic_Name : listPositions.FirstOrDefault(x => x.PositionCode == p.PositionCode).Name;
+                // loaded; a member with no such row keeps no position name.
+                p.PositionName = LanguageId == Languages.Arabic ? listPositions.FirstOrDefault(x => x.PositionCode == p.PositionCode)?.Arabic_Name : listPositions.FirstOrDefault(x => x.PositionCode == p.PositionCode)?.Name;
             });
 
             return teamWork;

@@ -27,6 +27,11 @@ namespace Tests.Personal
             var codes = new List<int> { 30001, 30002, 30003 };
             Assert.Equal(new[] { (30002, "30002 - Nour Ali") }, repo.GetEmployeesHaveTasks(codes, "SA", true, "", "", false, new DateTime(2048, 1, 2)).Select(e => (e.EmployeeCode, e.UserFullName)));
             Assert.Equal(new[] { 30003 }, repo.GetEmployeesHaveTasks(codes, "SA", false, "300", "3001", true, null).Select(e => e.EmployeeCode));
+            // A member with no position, and an active employee who never resigned.
+            Sql("UPDATE Employees SET PositionCode = NULL WHERE EmployeeCode = 30003; UPDATE Employees SET ResignationDate = NULL WHERE EmployeeCode = 30002");
+            Assert.Null(repo.GetTeamWork(30001).Single(e => e.EmployeeCode == 30003).PositionName);
+            Assert.Single(repo.GetEmployeesHaveTasks(codes, "SA", true, "", "", false, new DateTime(2048, 1, 2)));
+            Sql("UPDATE Employees SET PositionCode = '31' WHERE EmployeeCode = 30003");
             Assert.False(repo.IsHrManger(30002));
             Sql("UPDATE SecurityUser SET UserTypeCode = 4 WHERE SecurityUserCode = 30002"); // an HR user
             Assert.True(repo.IsHrManger(30002));
