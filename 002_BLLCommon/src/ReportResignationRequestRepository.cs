@@ -40,8 +40,11 @@ namespace BLL.Common
             resignationRequestReportDetails.AddRange(resignationRequestReportDetailsSignatures);
 
             var report = GetResignationRequestReport(id, status);
-            // The header row replaces the first signature row, so this needs at least one
-            // signature row; with none, indexing element zero throws.
+            // A request with no signature rows yet gives the header alone, and an unknown request
+            // gives no rows.
+            if (report == null || resignationRequestReportDetailsSignatures.Count == 0)
+                return report == null ? new List<ResignationRequestReportModel>() : new List<ResignationRequestReportModel> { report };
+            // The header row replaces the first signature row.
             resignationRequestReportDetails[0] = report;
             // Replacing element zero drops that row's signature fields, so these lines copy them
             // back from the first signature row onto the header row.

@@ -144,6 +144,10 @@ namespace Tests.Common
             Assert.Equal(("ok", "Bob Ray", "مسار", (byte)1), (report.SignatureComment, report.SignatureName, report.TrackTypeNameAr, report.Approved));
             Assert.Equal(("بوب راي", "Rejected", "سيد مو"), (report.DepartmentManager, report.DeptManagerSig1, report.FinancialManager)); // the managers' clearance
             AssertSigner(report.Sig1, report.SigDate1, report.UserNameSig1, report.UserTypeNameSig1);
+            // A request nobody has signed yet prints its header alone; an unknown one prints nothing.
+            Sql("DELETE FROM WF_ResignationRequestSignature WHERE ResignationRequestCode = 6901");
+            Assert.Equal("Ann Lee", Assert.Single(new ReportResignationRequestRepository(Cs, Languages.English).GetResignationRequestReportDetails(6901, 1)).EmployeeName);
+            Assert.Empty(new ReportResignationRequestRepository(Cs, Languages.English).GetResignationRequestReportDetails(-1, 1));
         }
 
         [Fact]
