@@ -459,6 +459,9 @@ namespace BLL.Common
                 // from the request, while the names above come from the request's own codes.
                 sql.AppendLine("e.DepartmentCode,");
                 sql.AppendLine("e.PositionCode,");
+                // The section and the current (old) position are the request's own codes.
+                sql.AppendLine("pr.SectionCode,");
+                sql.AppendLine("pr.CurrentPositionCode,");
                 sql.AppendLine("e.HiringDate");
                 sql.AppendLine("from WF_PromotionRequest pr");
                 sql.AppendLine("inner join Employees e on pr.EmployeeCode = e.EmployeeCode");

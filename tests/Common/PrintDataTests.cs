@@ -111,14 +111,14 @@ namespace Tests.Common
                 + "MERGE INTO Basis (BandCode, Name) KEY (BandCode) VALUES (1, 'Basic'), (2, 'Housing');"
                 + "SET IDENTITY_INSERT WF_PromotionRequest ON; DELETE FROM WF_PromotionRequest WHERE PromotionRequestCode = 6901;"
                 + "DELETE FROM WF_PromotionRequestDetail WHERE PromotionRequestCode = 6901; DELETE FROM WF_PromotionRequestSignature WHERE PromotionRequestCode = 6901;"
-                + "INSERT INTO WF_PromotionRequest (PromotionRequestCode, EmployeeCode, DepartmentCode, SectionCode, PositionCode, LevelCode, OldLevelCode, CreationDate, DepartmentApproval)"
-                + " VALUES (6901, 6001, '10', '100', '5', 3, 2, @Day, 1);"
+                + "INSERT INTO WF_PromotionRequest (PromotionRequestCode, EmployeeCode, DepartmentCode, SectionCode, PositionCode, CurrentPositionCode, LevelCode, OldLevelCode, CreationDate, DepartmentApproval)"
+                + " VALUES (6901, 6001, '10', '100', '5', '4', 3, 2, @Day, 1);"
                 + "INSERT INTO WF_PromotionRequestDetail (PromotionRequestCode, BandCode, OldAmount, NewAmount) VALUES (6901, 1, 1000, 1200), (6901, 2, 500, 550);"
                 + "INSERT INTO WF_PromotionRequestSignature (PromotionRequestCode, UserCode, UserTypeCode, SignatureDate) VALUES (6901, 6002, 2, @Day)", new { Day });
             var repo = new ReportPromotionRequestRepository(Cs, Languages.English);
             var lines = repo.GetPromotionReportSalaryDetails(6901);
-            Assert.Equal(new[] { ("Basic", 1200d, "Ann Lee", "Senior", "Junior"), ("Housing", 550d, "Ann Lee", "Senior", "Junior") },
-                lines.OrderBy(l => l.BandCode).Select(l => (l.BandName, l.NewAmount, l.EmployeeName, l.LevelName, l.OldLevelName)));
+            Assert.Equal(new[] { ("Basic", 1200d, "Ann Lee", "Senior", "Junior", "100", "4"), ("Housing", 550d, "Ann Lee", "Senior", "Junior", "100", "4") },
+                lines.OrderBy(l => l.BandCode).Select(l => (l.BandName, l.NewAmount, l.EmployeeName, l.LevelName, l.OldLevelName, l.SectionCode, l.CurrentPositionCode)));
             AssertSigner(lines[0].Sig1, lines[0].SigDate1, lines[0].UserNameSig1, lines[0].UserTypeNameSig1);
             var total = repo.GetPromotionReportDetails(6901).Single();
             Assert.Equal((1500d, 1750d, 16.667, "Senior", "Junior", "Retail"), (total.OldAmount, total.NewAmount, total.IncPercent, total.NewLevel, total.OldLevel, total.DepartmentName));
