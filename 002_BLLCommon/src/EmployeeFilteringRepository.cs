@@ -268,6 +268,8 @@ namespace BLL.Common
                     query2.AppendLine(" insert CircularsDecisionEmployee  ");
                     query2.AppendLine($" SELECT {refID},EmployeeCode ,0,1,0 FROM Employees  ");
                     query2.AppendLine(" where 1=1  ");
+                    // Employees the decision already holds keep their row; only new ones are added.
+                    query2.AppendLine($" and EmployeeCode not in (SELECT EmployeeCode FROM CircularsDecisionEmployee WHERE CircularsDecisionCode = {refID}) ");
                     query2.AppendLine(employeeFilter);
                     db.Execute(query2.ToString());
                 }

@@ -60,6 +60,7 @@ namespace Tests.Common
             var filter = Repo().GetEmployeesSearch(new EmployeeFilteringModel { LocationCodes = "2" }) + " and EmployeeCode BETWEEN 6001 AND 6003";
             Repo().UpdateEmployeeConditions(6401, filter, 1);
             Repo().UpdateEmployeeConditions(6402, filter, 5);
+            Repo().UpdateEmployeeConditions(6402, filter, 5); // saved again: no second row
             Repo().UpdateEmployeeConditions(6403, filter, 4);
             Assert.Equal(filter, Sql<string>("SELECT EmployeeFilter FROM WF_RequestType WHERE RequestTypeId = 6401"));
             Assert.Equal(filter, Sql<string>("SELECT EmployeeFilter FROM CircularsDecision WHERE CircularsDecisionCode = 6402"));
