@@ -132,9 +132,9 @@ namespace BLL.Personal
                 statusList = db.Query<int>(@"SELECT HRStatusCode from HRStatus where HRActive=1").ToList();
             }
             var existsEmps = _dbContext.Employees
-                                        .Where(p => employeeSearch.SrchSectionCode.Contains(p.SectionCode)
-                                                || employeeSearch.SrchDepartmentCode.Contains(p.DepartmentCode)
-                                                || employeeSearch.SrchDivisionCode.Contains(p.DivisionCode)
+                                        .Where(p => employeeSearch.SrchSectionCode != null && employeeSearch.SrchSectionCode == p.SectionCode
+                                                || employeeSearch.SrchDepartmentCode != null && employeeSearch.SrchDepartmentCode == p.DepartmentCode
+                                                || employeeSearch.SrchDivisionCode != null && employeeSearch.SrchDivisionCode == p.DivisionCode
                                                 || employeeSearch.Org4.Contains(p.Org4Code)
                                                 || employeeSearch.Org5.Contains(p.Org5Code)
                                                 || employeeSearch.Org6.Contains(p.Org6Code)

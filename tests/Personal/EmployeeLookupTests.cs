@@ -42,6 +42,13 @@ namespace Tests.Personal
             s.SrchDepartmentCode = s.SrchDivisionCode = "none";
             Assert.Equal(new[] { 30001, 30002, 30801 }, repo.GetEmployeesReplacement(s, "SA", false).Select(e => e.EmployeeCode).OrderBy(c => c));
             Assert.Equal(3, repo.GetEmployeesReplacement(s, "SA", true).Count);
+            s.SrchSectionCode = "30001"; // a code that only contains 3000
+            Assert.Empty(repo.GetEmployeesReplacement(s, "SA", false));
+            s.SrchSectionCode = s.SrchDepartmentCode = s.SrchDivisionCode = null; // no unit searched: not those without one
+            Sql("INSERT INTO Employees (EmployeeCode, Name, HRStatusCode, LocationCode, Active) VALUES (30501, 'No Unit', 30, 30, 1)");
+            Assert.Empty(repo.GetEmployeesReplacement(s, "SA", false));
+            Sql("DELETE FROM Employees WHERE EmployeeCode = 30501");
+            s.SrchSectionCode = "3000";
             s.EmpCode = 30001;
             Assert.Equal(new[] { 30002, 30801 }, repo.GetEmployeesGuarantor(s, "SA", false).Select(e => e.EmployeeCode).OrderBy(c => c));
             Assert.Equal(new[] { 30002 }, repo.GetEmployeesGuarantor(s, "SA", true).Where(e => e.EmployeeCode / 10 == 3000).Select(e => e.EmployeeCode));
