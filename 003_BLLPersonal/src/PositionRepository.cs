@@ -221,8 +221,8 @@ namespace BLL.Personal
 
         public PositionModel GetPositionsByEmpCode(int employeeCode)
         {
-            // An unknown employee gives a null position code, and Single below then throws because
-            // no position matches.
+            // An unknown employee, or one without a position, gives a null position code, and no
+            // position then matches: the result is null.
             string positionCode = _dbContext.Employees.Where(p => p.EmployeeCode == employeeCode).Select(p => p.PositionCode).FirstOrDefault();
 
             PositionModel PositionModel = _dbContext.Positions.Select(s => new PositionModel
@@ -230,7 +230,7 @@ namespace BLL.Personal
                 PositionCode = s.PositionCode,
                 Name = s.Name,
                 Arabic_Name = s.Arabic_Name
-            }).Single(p => p.PositionCode == positionCode);
+            }).SingleOrDefault(p => p.PositionCode == positionCode);
             return PositionModel;
         }
 

@@ -22,6 +22,7 @@ namespace Tests.Personal
             Assert.Equal((3000.0, 6000.0), (Repo().GetById("30").MinimumSalary.Value, Repo().GetById("30").MaximumSalary.Value));
             Assert.Contains(Repo().GetAll(), p => p.PositionCode == "30201" && p.Name == "Driver");
             Assert.Equal("Worker", Repo().GetPositionsByEmpCode(30002).Name);
+            Assert.Null(Repo().GetPositionsByEmpCode(-1));
             Assert.Contains(Repo().GetAllPositions(DropDownTextKinds.Name), p => p.Name == "Driver");
             Assert.Contains(Repo().GetAllPositions(DropDownTextKinds.Code_Arabic), p => p.Name == "30201 - Driver");
             Assert.Equal(new[] { "30201" }, Repo().GetAllPositionsByLevelCode(new List<byte?> { 32 }).Select(p => p.PositionCode));

@@ -93,7 +93,6 @@ namespace Tests.Personal
             new object[] { (Action<string>)(cs => new EmployeeGroupRepositry(cs, Languages.English).Edit(new EmployeeGroupModel { EmployeeGroupCode = -1 })), typeof(InvalidOperationException) },
             new object[] { (Action<string>)(cs => new EmployeeDelegationRepositry(cs, Languages.English).GetById(-1)), typeof(InvalidOperationException) },
             new object[] { (Action<string>)(cs => new PositionRepository(cs, Languages.English).GetById("none")), typeof(InvalidOperationException) },
-            new object[] { (Action<string>)(cs => new PositionRepository(cs, Languages.English).GetPositionsByEmpCode(-1)), typeof(InvalidOperationException) },
         };
 
         [Theory]
