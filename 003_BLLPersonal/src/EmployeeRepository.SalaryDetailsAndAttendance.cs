@@ -23,8 +23,8 @@ namespace BLL.Personal
         /// <summary>
         /// Builds the pay slip lines for one employee. Every band from Basis starts as a line, the
         /// employee's result rows are added into the band named by their CollectIn, and only
-        /// non-zero bands whose IsEffect equals isEffect are returned. Any failure is swallowed,
-        /// and whatever was added up to that point is still filtered and returned.
+        /// non-zero bands whose IsEffect equals isEffect are returned. A failure is passed on to
+        /// the caller, so no partly summed slip is returned.
         /// </summary>
         public List<SalaryItemDetailModel> GetEmpSalaryDetails(int employeeCode, string tabelName, byte calculateNo,
         bool isEffect, bool roundSalaryDetailsToInteger)
@@ -122,6 +122,7 @@ namespace BLL.Personal
             }
             catch (System.Exception)
             {
+                throw;
             }
 
             // Bands that nothing was added to stay at 0 and are dropped here, as are bands on the

@@ -102,6 +102,8 @@ namespace Tests.Personal
             Assert.Equal((3061, 1000.0), (earned.Single().BandCode, earned.Single().BandValue));
             Assert.Equal(3062, Employees().GetEmpSalaryDetails(30002, "PayResult30601", 0, false, false).Single().BandCode);
             Assert.Empty(Employees().GetEmpSalaryDetails(30002, "NoSuchTable", 0, true, false));
+            Sql("INSERT INTO PayResult30601 VALUES (30002, NULL, 3061, NULL, 0, 0, 3061, NULL, 1)"); // a line without its value
+            Assert.Throws<InvalidOperationException>(() => Employees().GetEmpSalaryDetails(30002, "PayResult30601", 1, true, true));
         }
     }
 }
