@@ -227,6 +227,17 @@ namespace Tests
             Assert.Equal(("Budget", "Year", "Period"), (Label("Budget"), Label("PYear"), Label("Period")));
         }
 
+        [Fact]
+        public void EmployeeTracks_RequireTheirRequestType()
+        {
+            foreach (var track in new object[] { new ApiEmployeeTrackModel { TrackId = 1 }, new ApiOtherEmployeeTrackModel { TrackId = 1 } })
+            {
+                var errors = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
+                Assert.False(Validator.TryValidateObject(track, new ValidationContext(track), errors, true));
+                Assert.Equal("RequestTypeId", Assert.Single(Assert.Single(errors).MemberNames));
+            }
+        }
+
         [Theory]
         [InlineData(null, true)]
         [InlineData("1445/09/01", true)]

@@ -15,7 +15,7 @@ namespace Models.WorkFlow.ApiDto
         public int? EmployeeId { get; set; }
         [Display(ResourceType = typeof(EmployeeTrackRes), Name = "RequestType")]
         [Required(ErrorMessageResourceType = typeof(EmployeeTrackRes), ErrorMessageResourceName = "RequestTypeRequired")]
-        public int RequestTypeId { get; set; }
+        public int? RequestTypeId { get; set; }
         [Display(ResourceType = typeof(EmployeeTrackRes), Name = "TrackName")]
         [Required(ErrorMessageResourceType = typeof(EmployeeTrackRes), ErrorMessageResourceName = "TrackRequired")]
         public int? TrackId { get; set; }
