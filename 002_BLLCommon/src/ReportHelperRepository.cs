@@ -604,7 +604,7 @@ namespace BLL.Common
                     if (days > 0)
                     {
                         //retrieve Daily allowance
-                        double totalAllowance = GetFourthBalanceByMonth(currentMonth + 1, dbVacationDue);
+                        double totalAllowance = GetFourthByMonth(currentMonth + 1, dbVacationDue);
                         //retrieve the consumed allowance
                         double consumedFourth = GetConsumeFourthByMonth(currentMonth + 1, dbVacationDue);
                         //retrieve the Discounted allowance
@@ -658,6 +658,39 @@ namespace BLL.Common
                     return (double)(vacationDue.DiscountFourth11 == null ? 0 : vacationDue.DiscountFourth11);
                 case 12:
                     return (double)(vacationDue.DiscountFourth12 == null ? 0 : vacationDue.DiscountFourth12);
+            }
+
+            return 0;
+        }
+
+        private double GetFourthByMonth(int month, VacationDueModel vacationDue)
+        {
+            switch (month)
+            {
+                case 1:
+                    return (double)(vacationDue.Fourth01 == null ? 0 : vacationDue.Fourth01);
+                case 2:
+                    return (double)(vacationDue.Fourth02 == null ? 0 : vacationDue.Fourth02);
+                case 3:
+                    return (double)(vacationDue.Fourth03 == null ? 0 : vacationDue.Fourth03);
+                case 4:
+                    return (double)(vacationDue.Fourth04 == null ? 0 : vacationDue.Fourth04);
+                case 5:
+                    return (double)(vacationDue.Fourth05 == null ? 0 : vacationDue.Fourth05);
+                case 6:
+                    return (double)(vacationDue.Fourth06 == null ? 0 : vacationDue.Fourth06);
+                case 7:
+                    return (double)(vacationDue.Fourth07 == null ? 0 : vacationDue.Fourth07);
+                case 8:
+                    return (double)(vacationDue.Fourth08 == null ? 0 : vacationDue.Fourth08);
+                case 9:
+                    return (double)(vacationDue.Fourth09 == null ? 0 : vacationDue.Fourth09);
+                case 10:
+                    return (double)(vacationDue.Fourth10 == null ? 0 : vacationDue.Fourth10);
+                case 11:
+                    return (double)(vacationDue.Fourth11 == null ? 0 : vacationDue.Fourth11);
+                case 12:
+                    return (double)(vacationDue.Fourth12 == null ? 0 : vacationDue.Fourth12);
             }
 
             return 0;

@@ -475,6 +475,41 @@ namespace BLL.Common
         }
 
         /// <summary>
+        /// Allowance column for the fourth ("Other") leave kind, by month.
+        /// </summary>
+        private Double GetFourthByMonth(int month, VacationDueModel vacationDue)
+        {
+            switch (month)
+            {
+                case 1:
+                    return vacationDue.Fourth01.GetValueOrDefault();
+                case 2:
+                    return vacationDue.Fourth02.GetValueOrDefault();
+                case 3:
+                    return vacationDue.Fourth03.GetValueOrDefault();
+                case 4:
+                    return vacationDue.Fourth04.GetValueOrDefault();
+                case 5:
+                    return vacationDue.Fourth05.GetValueOrDefault();
+                case 6:
+                    return vacationDue.Fourth06.GetValueOrDefault();
+                case 7:
+                    return vacationDue.Fourth07.GetValueOrDefault();
+                case 8:
+                    return vacationDue.Fourth08.GetValueOrDefault();
+                case 9:
+                    return vacationDue.Fourth09.GetValueOrDefault();
+                case 10:
+                    return vacationDue.Fourth10.GetValueOrDefault();
+                case 11:
+                    return vacationDue.Fourth11.GetValueOrDefault();
+                case 12:
+                    return vacationDue.Fourth12.GetValueOrDefault();
+                default: return 0;
+            }
+        }
+
+        /// <summary>
         /// Consumption column for the fourth ("Other") leave kind, by month.
         /// </summary>
         private Double GetConsumeFourthByMonth(int month, VacationDueModel vacationDue)
@@ -966,9 +1001,8 @@ namespace BLL.Common
 
                     if (days > 0)
                     {
-                        // For this kind, the amount pro-rated is the next month's balance column,
-                        // not an accrual column.
-                        double allowance = GetFourthBalanceByMonth(currentMonth + 1, vD);
+                        // As for the other kinds, the next month's allowance is pro-rated.
+                        double allowance = GetFourthByMonth(currentMonth + 1, vD);
                         double consumed = GetConsumeFourthByMonth(currentMonth + 1, vD);
                         double discounted = GetDiscountFourthByMonth(currentMonth + 1, vD);
                         double proRated = allowance / 30 * days;
@@ -1656,8 +1690,8 @@ namespace BLL.Common
 
             if (days > 0)
             {
-                // The next month's balance column is pro-rated, as in the single fourth-kind path.
-                double allowance = GetFourthBalanceByMonth(currentMonth + 1, vD);
+                // The next month's allowance is pro-rated, as in the single fourth-kind path.
+                double allowance = GetFourthByMonth(currentMonth + 1, vD);
                 double consumed = GetConsumeFourthByMonth(currentMonth + 1, vD);
                 double discounted = GetDiscountFourthByMonth(currentMonth + 1, vD);
                 double proRated = allowance / 30 * days;

@@ -11,15 +11,15 @@ namespace Tests.Common
     /// <summary>
     /// Leave balances of VacationDueRepository and ReportHelperRepository (employee 6701, year 2031).
     /// March balances: annual 10, day off 4, holiday 2, other 5; April: annual allowance 6, consumed
-    /// 1, discounted 0.5. VacationsBalances: March totals 20/8/3/1, monthly due 3.
+    /// 1, discounted 0.5, other allowance 6. VacationsBalances: March totals 20/8/3/1, monthly due 3.
     /// </summary>
     public class VacationTests : CommonDb
     {
         public VacationTests(SqlServerFixture db) : base(db)
         {
             Sql("DELETE FROM VacationDue WHERE EmployeeCode = 6701; DELETE FROM VacationsBalances WHERE EmployeeCode = 6701;"
-                + "INSERT INTO VacationDue (EmployeeCode, PYear, Open_Balanc, AnnualBalance03, Annual04, ConsumeAnnual04, DiscountAnnual04, DayoffBalance03, HolidayBalance03, FourthBalance03)"
-                + " VALUES (6701, 2031, 7, 10, 6, 1, 0.5, 4, 2, 5);"
+                + "INSERT INTO VacationDue (EmployeeCode, PYear, Open_Balanc, AnnualBalance03, Annual04, ConsumeAnnual04, DiscountAnnual04, DayoffBalance03, HolidayBalance03, FourthBalance03, Fourth04, FourthBalance04)"
+                + " VALUES (6701, 2031, 7, 10, 6, 1, 0.5, 4, 2, 5, 6, 50);"
                 + "INSERT INTO VacationsBalances (EmployeeCode, PYear, Period, PAnnual, TAnnual, DueAnnual, TDayOff, THolidays, TOther) VALUES"
                 + " (6701, 2031, 1, 15, 16, 3, 0, 0, 0), (6701, 2031, 3, 15, 20, 3, 8, 3, 1), (6701, 2030, 12, 1, 1, 1, 1, 1, 1)");
             foreach (var key in new[] { "VacBalanceCalcPeriod", "VacDayoffBalanceCalcPeriod", "VacHolidayBalanceCalcPeriod", "VacOtherBalanceCalcPeriod" })
@@ -52,6 +52,12 @@ namespace Tests.Common
             Assert.Equal(new[] { 4d, 2, 5 }, new[] { 2, 3, 8 }.Select(k => repo.GetEmployeeVacationDueSeperated(6701, March, null, k, March, null, March, null)));
             Assert.Equal(10 + 4 + 2 + 5, repo.GetEmployeeWithOutVacationDueSeperated(6701, March, null, March, null, March, null));
             Assert.Equal(0, repo.GetEmployeeVacationDueSeperated(6701, new DateTime(2040, 3, 1), null, 1, March, null, March, null));
+            // From the vacation's start: March + 15 days of April's other allowance (not of its balance).
+            Config("VacOtherBalanceCalcPeriod", "28");
+            repo = new VacationDueRepository(Cs, Languages.English);
+            Assert.Equal(new[] { 8d, 8, 10 + 4 + 2 + 8 }, new[] { repo.GetEmployeeVacationDueSeperated(6701, March, null, 8, April16, null, April16, null),
+                new ReportHelperRepository(Cs, Languages.English).GetEmployeeVacationDueSeperated(6701, March, null, 8, April16, null, April16, null),
+                repo.GetEmployeeWithOutVacationDueSeperated(6701, March, null, April16, null, April16, null) });
         }
 
         [Fact]
