@@ -42,8 +42,10 @@ namespace BLL.Common
             var report = GetResignationRequestReport(id, status);
             // A request with no signature rows yet gives the header alone, and an unknown request
             // gives no rows.
-            if (report == null || resignationRequestReportDetailsSignatures.Count == 0)
-                return report == null ? new List<ResignationRequestReportModel>() : new List<ResignationRequestReportModel> { report };
+            if (report == null)
+                return new List<ResignationRequestReportModel>();
+            if (resignationRequestReportDetailsSignatures.Count == 0)
+                return new List<ResignationRequestReportModel> { report };
             // The header row replaces the first signature row.
             resignationRequestReportDetails[0] = report;
             // Replacing element zero drops that row's signature fields, so these lines copy them
